@@ -1,0 +1,196 @@
+using System;
+using System.IO;
+using System.Text;
+using OpenMcdf;
+
+namespace Veltatec.File
+{
+    public class VeltatecDoc
+    {
+        public FileInfo File { get; set; }
+        
+        public PeaksTable Peaks { get; set; }
+        public Passport Passport { get; set; }
+        public RawData Data { get; set; }
+        
+        public bool IsPeaksRead { get; set; } = false;
+        public bool IsPassportRead { get; set; } = false;
+        public bool IsDataRead { get; set; } = false;
+
+        public bool IsAllRead { get { return IsPeaksRead && IsPassportRead && IsDataRead; } }
+
+        public VeltatecDoc()
+        {
+            this.Peaks = new PeaksTable();
+            this.Passport = new Passport();
+            this.Data = new RawData();
+        }
+
+        /// <summary>
+        /// Конструктор принимающий параметры и создающий запись
+        /// </summary>
+        /// <param name="fileName">Имя файла</param>
+        public VeltatecDoc(string fileName) : this(new FileInfo(fileName))
+        {
+        }
+
+        /// <summary>
+        /// Конструктор принимающий параметры и создающий запись
+        /// </summary>
+        /// <param name="file">Файл</param>
+        public VeltatecDoc(FileInfo file) : this()
+        {
+            this.File = file;
+        }
+
+        public bool ReadAll()
+        {
+            if (!this.File.Exists)
+                return false;
+            try
+            {
+                if (!IsPeaksRead || !IsDataRead || !IsPassportRead)
+                {
+                    using (CompoundFile rdr = new CompoundFile(this.File.FullName))
+                    {
+                        if (!IsDataRead)
+                        {
+                            ReadData(rdr.RootStorage);
+                        }
+
+                        Peaks.SetData(Data);
+                        
+                        if (!IsPeaksRead)
+                        {
+                            ReadPeaks(rdr.RootStorage);
+                        }
+                        if(!IsPassportRead)
+                        {
+                            ReadPassport(rdr.RootStorage);
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public bool CalculateNoiseDrift(ref NoiseDriftData noiseDriftData)
+        {
+            if (!IsAllRead)
+                return false;
+            Data.GetBestNoiseDrift(10.0, 0.5, ref noiseDriftData);
+            this.Passport.Noise = noiseDriftData.Noise;
+            this.Passport.ZeroDrift = noiseDriftData.Drift;
+            return true;
+        }
+
+        public bool ReadData()
+        {
+            if (!this.File.Exists) 
+                return false;
+            try
+            {
+                if (!IsDataRead)
+                {
+                    using (CompoundFile rdr = new CompoundFile(this.File.FullName))
+                    {
+                        ReadData(rdr.RootStorage);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public bool ReadPeaks()
+        {
+            if (!this.File.Exists)
+                return false;
+            try
+            {
+                if (!IsPeaksRead)
+                {
+                    using (CompoundFile rdr = new CompoundFile(this.File.FullName))
+                    {
+                        if (!IsDataRead)
+                        {
+                            ReadData(rdr.RootStorage);
+                        }
+                        Peaks.SetData(Data);
+                        ReadPeaks(rdr.RootStorage);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public bool ReadPassport()
+        {
+            if (!this.File.Exists) 
+                return false;
+            try
+            {
+                if (!IsPassportRead)
+                {
+                    using (CompoundFile passportFile = new CompoundFile(this.File.FullName))
+                    {
+                        ReadPassport(passportFile.RootStorage);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
+        }
+
+        private void ReadData(CFStorage rootStorage)
+        {
+            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Raw_data").GetData()) )
+            using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
+            {
+                Data.LoadValues(reader);
+            }
+
+            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Time").GetData() ))
+            using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
+            {
+                Data.LoadTimes(reader);
+            }
+            IsDataRead = true;
+        }
+
+        private void ReadPeaks( CFStorage rootStorage)
+        {
+            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Table").GetData()))
+            using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
+            {
+                Peaks.Load(reader);
+            }
+            IsPeaksRead = true;
+        }
+
+        private void ReadPassport(CFStorage rootStorage)
+        {
+            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Passport").GetData() ) )
+            using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
+            {
+
+                this.Passport.Read(reader);
+            }
+            IsPassportRead = true;
+        }
+    }
+}

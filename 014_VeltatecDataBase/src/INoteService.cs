@@ -1,0 +1,8 @@
+using Veltatec.DataBase.Models;
+
+namespace Veltatec.DataBase;
+
+public interface INoteService
+{
+	Note SelectNoteByCode(int code, string? language = null);
+}

@@ -1,0 +1,10 @@
+namespace Veltatec.DataBase.Models
+{
+    /// <summary>
+    /// Only one preparation parameter is defined.
+    /// </summary>
+    public enum PreparationParameters
+    {
+        ManualMode = 0
+    }
+}

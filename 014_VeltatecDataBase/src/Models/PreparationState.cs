@@ -1,0 +1,14 @@
+namespace Veltatec.DataBase.Models
+{
+    /// <summary>
+    /// Values follow the preparation steps in order, with Error last.
+    /// </summary>
+    public enum PreparationState
+    {
+        NotStarted = 0,
+        Starting = 1,
+        Started = 2,
+        Completed = 3,
+        Error = 4
+    }
+}
