@@ -51,22 +51,22 @@ namespace Veltatec.File
             {
                 if (!IsPeaksRead || !IsDataRead || !IsPassportRead)
                 {
-                    using (CompoundFile rdr = new CompoundFile(this.File.FullName))
+                    using (RootStorage rdr = RootStorage.OpenRead(this.File.FullName))
                     {
                         if (!IsDataRead)
                         {
-                            ReadData(rdr.RootStorage);
+                            ReadData(rdr);
                         }
 
                         Peaks.SetData(Data);
                         
                         if (!IsPeaksRead)
                         {
-                            ReadPeaks(rdr.RootStorage);
+                            ReadPeaks(rdr);
                         }
                         if(!IsPassportRead)
                         {
-                            ReadPassport(rdr.RootStorage);
+                            ReadPassport(rdr);
                         }
                     }
                 }
@@ -96,9 +96,9 @@ namespace Veltatec.File
             {
                 if (!IsDataRead)
                 {
-                    using (CompoundFile rdr = new CompoundFile(this.File.FullName))
+                    using (RootStorage rdr = RootStorage.OpenRead(this.File.FullName))
                     {
-                        ReadData(rdr.RootStorage);
+                        ReadData(rdr);
                     }
                 }
             }
@@ -117,14 +117,14 @@ namespace Veltatec.File
             {
                 if (!IsPeaksRead)
                 {
-                    using (CompoundFile rdr = new CompoundFile(this.File.FullName))
+                    using (RootStorage rdr = RootStorage.OpenRead(this.File.FullName))
                     {
                         if (!IsDataRead)
                         {
-                            ReadData(rdr.RootStorage);
+                            ReadData(rdr);
                         }
                         Peaks.SetData(Data);
-                        ReadPeaks(rdr.RootStorage);
+                        ReadPeaks(rdr);
                     }
                 }
             }
@@ -143,9 +143,9 @@ namespace Veltatec.File
             {
                 if (!IsPassportRead)
                 {
-                    using (CompoundFile passportFile = new CompoundFile(this.File.FullName))
+                    using (RootStorage passportFile = RootStorage.OpenRead(this.File.FullName))
                     {
-                        ReadPassport(passportFile.RootStorage);
+                        ReadPassport(passportFile);
                     }
                 }
             }
@@ -156,15 +156,15 @@ namespace Veltatec.File
             return true;
         }
 
-        private void ReadData(CFStorage rootStorage)
+        private void ReadData(Storage rootStorage)
         {
-            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Raw_data").GetData()) )
+            using (Stream stream = rootStorage.OpenStream("Raw_data"))
             using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
             {
                 Data.LoadValues(reader);
             }
 
-            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Time").GetData() ))
+            using (Stream stream = rootStorage.OpenStream("Time"))
             using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
             {
                 Data.LoadTimes(reader);
@@ -172,9 +172,9 @@ namespace Veltatec.File
             IsDataRead = true;
         }
 
-        private void ReadPeaks( CFStorage rootStorage)
+        private void ReadPeaks( Storage rootStorage)
         {
-            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Table").GetData()))
+            using (Stream stream = rootStorage.OpenStream("Table"))
             using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
             {
                 Peaks.Load(reader);
@@ -182,9 +182,9 @@ namespace Veltatec.File
             IsPeaksRead = true;
         }
 
-        private void ReadPassport(CFStorage rootStorage)
+        private void ReadPassport(Storage rootStorage)
         {
-            using (MemoryStream stream = new MemoryStream(rootStorage.GetStream("Passport").GetData() ) )
+            using (Stream stream = rootStorage.OpenStream("Passport"))
             using (BinaryReader reader = new BinaryReader(stream, Encoding.Default))
             {
 
