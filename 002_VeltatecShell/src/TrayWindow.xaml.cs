@@ -64,30 +64,6 @@ namespace Veltatec.Shell
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        static extern int InitiateSystemShutdownEx(string lpMachineName, string lpMessage, uint dwTimeout,
-            bool bForseAppsClosed, bool bReebootAfterShutdown, uint dwReason);
-        public static bool Shutdown(int flag)
-        {
-            // The shutdown privilege has to be enabled on the process token before the call. If it
-            // cannot be enabled, nothing is attempted.
-            if (!TokenAdjuster.EnablePrivilege("SeShutdownPrivilege", true))
-            {           
-                return false;            
-            }
-
-            // A zero return from InitiateSystemShutdownEx means the call failed, but it is treated
-            // as failure only when a Win32 error code is also set. The empty machine name targets
-            // the local machine, the timeout is 3 seconds, and running applications are not
-            // force-closed. Flag 2 requests a restart and any other value a plain shutdown.
-            if (InitiateSystemShutdownEx("", "", 3, false, flag == 2, 0) == 0
-                && Marshal.GetLastWin32Error() != 0)
-            {
-                return false;
-            }
-            return true;
-        }
-
         private bool ShowProcessByName(string processName)
         {
             // Instances without a main window cannot be brought forward, so they are skipped. A
@@ -297,10 +273,10 @@ namespace Veltatec.Shell
                     case MessageBoxResult.Cancel:
                         break;
                     case MessageBoxResult.Yes:
-                        Shutdown(1);
+                        Veltatec.Tools.HasSystem.Shutdown(1);
                         break;
                     case MessageBoxResult.No:
-                        Shutdown(2);
+                        Veltatec.Tools.HasSystem.Shutdown(2);
                         break;
                     default:
                         break;
