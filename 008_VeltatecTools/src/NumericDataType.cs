@@ -19,5 +19,9 @@ namespace Veltatec.Tools
 
         Float,
         Double,
+
+        Unknown = None,
+        UInt16 = Ui16,
+        UInt32 = Ui32,
     }
 }
