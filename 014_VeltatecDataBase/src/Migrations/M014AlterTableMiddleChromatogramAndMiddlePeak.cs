@@ -1,5 +1,6 @@
 using FluentMigrator;
 using FluentMigrator.Runner.Extensions;
+using FluentMigrator.SqlServer;
 
 using Veltatec.DataBase.Helpers.Migration;
 

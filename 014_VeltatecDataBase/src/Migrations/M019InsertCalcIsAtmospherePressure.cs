@@ -32,8 +32,8 @@ namespace Veltatec.DataBase.Migrations
             Insert.IntoTable(MigrationTables.Option).Row(new
             {
                 id = Guid.NewGuid(),
-                nameoption = prefix + nameOption,
-                valueoption = valueOption
+                name = prefix + nameOption,
+                value = valueOption
             });
         }
 
@@ -41,7 +41,7 @@ namespace Veltatec.DataBase.Migrations
         {
             Delete.FromTable(MigrationTables.Option).Row(new
             {
-                nameoption = prefix + nameOption
+                name = prefix + nameOption
             });
         }
     }

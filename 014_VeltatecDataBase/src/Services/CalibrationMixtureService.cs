@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using Veltatec.DataBase.Models;
 using NPoco;
+using Veltatec.DataBase.Extensions;
 
 namespace Veltatec.DataBase.Services
 {

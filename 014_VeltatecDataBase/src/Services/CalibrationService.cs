@@ -1,7 +1,8 @@
 using Veltatec.DataBase.Models;
 using Veltatec.Tools;
 
-using NPoco.DatabaseFactory;
+using NPoco;
+using Veltatec.DataBase.Extensions;
 
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,8 @@ namespace Veltatec.DataBase.Services
             base(dbService, db, culture)
         {
         }
+
+        private IColumnSerializer ColumnSerializer => Db.Mappers.ColumnSerializer;
 
         /// <summary>
         /// Returns the newest usable calibration (ok, control not failed, active), with its

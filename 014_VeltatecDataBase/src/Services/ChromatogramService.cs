@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Veltatec.DataBase.Models;
 using NPoco;
+using Veltatec.DataBase.Extensions;
 
 namespace Veltatec.DataBase.Services {
     public class ChromatogramService: TableService, IChromatogramService {

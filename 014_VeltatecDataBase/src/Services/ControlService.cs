@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Veltatec.DataBase.Models;
 using NPoco;
+using Veltatec.DataBase.Extensions;
 
 namespace Veltatec.DataBase.Services
 {

@@ -28,6 +28,7 @@ namespace Veltatec.DataBase.Services
 
 	//---------------------------------------------------------------------------------------------------------------
 
+#if LEGACY_DBSERVICE // older copy of DbServiceMySQL, left out of the build
 	public class DbService : IDbService, IDisposable
 	{
 		//-----------------------------------------------------------------------------------------------------------
@@ -168,4 +169,5 @@ namespace Veltatec.DataBase.Services
 
 		//-----------------------------------------------------------------------------------------------------------
 	}
+#endif
 }

@@ -138,13 +138,12 @@ namespace Veltatec.DataBase.Services {
       // Passing false ignores user overrides of the en-GB culture, so numbers and dates stored as
       // option strings are formatted and parsed the same way on every machine.
       Culture = new CultureInfo("en-GB", false);
-      // Set on the static factory before the database object is created, so JSON column
-      // serialization applies to this and every later NPoco database in the process.
-      NPoco.DatabaseFactory.ColumnSerializer = new NPoco.JsonNetColumnSerializer();
       // The command timeout of 2147483 seconds is the largest whole number of seconds that still
       // fits in int.MaxValue milliseconds (2147483 * 1000 = 2147483000).
       Database = new NpocoDb(connection, NPoco.DatabaseType.MySQL) { CommandTimeout = 2147483, KeepConnectionAlive = false };
-      Database.Mappers.Add(new Mapper()); ;
+      Database.Mappers.Add(new Mapper());
+      // JSON column serialization with Json.NET for every [SerializedColumn] of this database.
+      Database.Mappers.ColumnSerializer = new JsonNetColumnSerializer();
       // Option is built first because other services reach it through this service, as Note does
       // for the web culture.
       Option = new OptionService(this, Database, Culture);

@@ -1,4 +1,4 @@
-using Veltatec.DataBase.Models; using Veltatec.Tools;
+using Veltatec.DataBase.Models; using Veltatec.Tools; using Veltatec.DataBase.Extensions;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
