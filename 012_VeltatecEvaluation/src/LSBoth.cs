@@ -104,7 +104,7 @@ namespace Veltatec.Evaluation
         /// FreeCoTaskMem. An empty array gives IntPtr.Zero. When fewer than minLength items are
         /// given, the block is padded to minLength elements with the size of items[0].
         /// </summary>
-        public static IntPtr GetArrayPointer<T>(T[] items, int minLength = 0)
+        public static IntPtr GetArrayPointer<T>(this T[] items, int minLength = 0)
         {
             if (items.Length < 1)
                 return IntPtr.Zero;
