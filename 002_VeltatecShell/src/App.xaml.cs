@@ -1,4 +1,6 @@
+using System;
 using System.Windows;
+using Veltatec.Shell.Tools;
 
 namespace Veltatec.Shell
 {
@@ -7,5 +9,15 @@ namespace Veltatec.Shell
     /// </summary>
     public partial class App : Application
     {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            // Without a valid licence key the shell does not start.
+            if (!KeyTool.CheckRegistryKey())
+            {
+                MessageBox.Show("Лицензионный ключ отсутствует или недействителен", "Veltatec");
+                Environment.Exit(1);
+            }
+            base.OnStartup(e);
+        }
     }
 }

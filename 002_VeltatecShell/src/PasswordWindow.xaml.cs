@@ -19,12 +19,6 @@ namespace Veltatec.Shell
         #region Variables
 
         /// <summary>
-        /// Separate salts make the same password hash differently per level; changing either
-        /// invalidates its stored hash.
-        /// </summary>
-        private static string _saltUser = "|^5ChFl1+)";
-        private static string _saltAdmin = "7|^ChFl)+2";
-        /// <summary>
         /// Empty until ShowDialog loads them; a missing appSettings key leaves null, which no
         /// computed hash equals.
         /// </summary>
@@ -92,30 +86,6 @@ namespace Veltatec.Shell
             return base.ShowDialog();
         }
 
-        /// <summary>
-        /// Converts string into secure password hash
-        /// </summary>
-        /// <param name="inputString">string to convert</param>
-        /// <returns>hashed string</returns>
-        private static string GetHashString(string inputString, AccessLevel accessLevel)
-        {
-            // SHA-256 gives 32 bytes, so the result is 64 lowercase hex characters; stored hashes
-            // must use that same form because comparison is ordinal.
-            var sha = SHA256.Create();
-            //get salted string
-            var saltString = (accessLevel == AccessLevel.Admin) ? _saltAdmin : _saltUser;
-            // Salt is prepended to the typed text before UTF-8 encoding.
-            var bytes = sha.ComputeHash(Encoding.UTF8.GetBytes(saltString + inputString));
-
-            //convert to string
-            var sb = new StringBuilder();
-            foreach (Byte b in bytes)
-            {
-                sb.Append(b.ToString("x2"));
-            }
-            return sb.ToString(); //return hashed string
-        }
-
         #endregion Methods
 
         #region Control events
@@ -138,8 +108,8 @@ namespace Veltatec.Shell
         /// <param name="e">eventargs</param>
         private void CurrentPasswordText_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            _curHashUser = GetHashString(CurrentPasswordText.Password, AccessLevel.User);
-            _curHashAdmin = GetHashString(CurrentPasswordText.Password, AccessLevel.Admin);
+            _curHashUser = PasswordRules.GetHashString(CurrentPasswordText.Password, AccessLevel.User);
+            _curHashAdmin = PasswordRules.GetHashString(CurrentPasswordText.Password, AccessLevel.Admin);
 
             // Rehashed with both salts on every keystroke, so the level follows the text as typed.
             if (_curHashUser == _pwdHashUser || _curHashAdmin == _pwdHashAdmin)
@@ -182,8 +152,8 @@ namespace Veltatec.Shell
         /// <param name="e">eventargs</param>
         private void NewPasswordText_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            _curHashNewUser = GetHashString(NewPasswordText.Password, AccessLevel.User);
-            _curHashNewAdmin = GetHashString(NewPasswordText.Password, AccessLevel.Admin);
+            _curHashNewUser = PasswordRules.GetHashString(NewPasswordText.Password, AccessLevel.User);
+            _curHashNewAdmin = PasswordRules.GetHashString(NewPasswordText.Password, AccessLevel.Admin);
 
             // The new password must differ from both stored passwords, equal the repeat box and
             // pass complexity.
@@ -191,7 +161,7 @@ namespace Veltatec.Shell
                 && _curHashNewUser != _pwdHashUser
                 && _curHashNewAdmin != _pwdHashAdmin
                 && NewPasswordText.Password == RepeatPasswordText.Password
-                && CheckPasswordComplexity(NewPasswordText.Password))
+                && PasswordRules.CheckPasswordComplexity(NewPasswordText.Password))
             {
                 ChangePasswordButton.IsEnabled = true;
             }
@@ -213,50 +183,6 @@ namespace Veltatec.Shell
         }
 
         /// <summary>
-        /// Check password complexity
-        /// </summary>
-        /// <param name="password"></param>
-        /// <returns></returns>
-        private bool CheckPasswordComplexity(string password)
-        {
-            // Rule: at least 10 characters and at least three of four classes. Example:
-            // "abcdefgh12" has 2 classes and fails; "abcdefgh1!" has 3 and passes.
-            if (string.IsNullOrEmpty(password) || password.Length < 10)
-            {
-                return false;
-            }
-
-            int upperCase = 0;
-            int lowerCase = 0;
-            int numeric = 0;
-            int special = 0;
-
-            for (int i = 0; i < password.Length; i++)
-            {
-                if (password[i] >= 'A' && password[i] <= 'Z')
-                {
-                    // Flags are set, not incremented, so each class counts at most once.
-                    upperCase = 1;
-                }
-                else if (password[i] >= 'a' && password[i] <= 'z')
-                {
-                    lowerCase = 1;
-                }
-                else if (password[i] >= '0' && password[i] <= '9')
-                {
-                    numeric = 1;
-                }
-                else
-                {
-                    // Anything outside ASCII letters and digits counts as special, including
-                    // spaces and non-ASCII letters.
-                    special = 1;
-                }
-            }
-            return ((upperCase + lowerCase + numeric + special) >= 3);
-        }
-
-        /// <summary>
         /// Change button click event
         /// </summary>
         /// <param name="sender">sender</param>
@@ -268,14 +194,14 @@ namespace Veltatec.Shell
                 && _curHashNewUser != _pwdHashUser
                 && _curHashNewAdmin != _pwdHashAdmin
                 && NewPasswordText.Password == RepeatPasswordText.Password
-                && CheckPasswordComplexity(NewPasswordText.Password))
+                && PasswordRules.CheckPasswordComplexity(NewPasswordText.Password))
             {
                 // Writes the executable's config file and replaces only the unlocked level's hash,
                 // salted for that level.
                 var configuration = ConfigurationManager.OpenExeConfiguration((ConfigurationUserLevel.None));
                 var newSetting = (_curLevel == AccessLevel.User) ? "UserPasswordHash" : "AdminPasswordHash";
                 string error;
-                ConfigurationHelper.SetConfigValue(configuration, newSetting, GetHashString(NewPasswordText.Password, _curLevel), out error );
+                ConfigurationHelper.SetConfigValue(configuration, newSetting, PasswordRules.GetHashString(NewPasswordText.Password, _curLevel), out error );
                 // A non-empty error means the write failed; the dialog stays open and nothing is
                 // refreshed.
                 if (!string.IsNullOrEmpty(error))

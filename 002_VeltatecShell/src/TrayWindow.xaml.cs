@@ -1,4 +1,3 @@
-using CefSharp;
 using Veltatec.Communication;
 using System;
 using System.Linq;
