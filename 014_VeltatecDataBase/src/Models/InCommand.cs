@@ -32,6 +32,7 @@ namespace Veltatec.DataBase.Models
         SetAnalysisTime = 16,
         ValidationFailure = 17,
 
-        StartManualAnalysis = 18
+        StartManualAnalysis = 18,
+        None = Unknown,
     }
 }

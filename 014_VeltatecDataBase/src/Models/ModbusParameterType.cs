@@ -14,6 +14,12 @@ namespace Veltatec.DataBase.Models
         Float = 6,
         Double = 7,
         Bool = 8,
-        Rs420 = 9
+        Rs420 = 9,
+        UInt16 = Uint16,
+        UInt32 = Uint32,
+        UInt64 = Uint64,
+        Single = Float,
+        BitField = Bool,
+        RS420 = Rs420,
     }
 }

@@ -8,6 +8,9 @@ namespace Veltatec.DataBase.Models
          HoldingRegister = 0,
          InputRegister = 1,
          Coil = 2,
-         Input = 3
+         Input = 3,
+         HoldingRegisters = HoldingRegister,
+         InputRegisters = InputRegister,
+         DiscreteInput = Input,
     }
 }

@@ -8,5 +8,7 @@ namespace Veltatec.DataBase.Models
         ContinueWithPrevious = 0,
         DisableAutomation = 1,
         ShutdownSystem = 2,
+        OnlyAutomationOff = DisableAutomation,
+        PowerOff = ShutdownSystem,
     }
 }

@@ -9,6 +9,7 @@ namespace Veltatec.DataBase.Models
         StartPreparation = 1,
         AnalysisEnded = 2,
         StartManualPreparation = 3,
-        NewDataReady = 4
+        NewDataReady = 4,
+        None = Unknown,
     }
 }

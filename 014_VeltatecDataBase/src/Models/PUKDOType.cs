@@ -8,5 +8,7 @@ namespace Veltatec.DataBase.Models
         None = 0,
         Single = 1,
         Changeover = 2,
+        PUK = Single,
+        Ognestoyk = Changeover,
     }
 }

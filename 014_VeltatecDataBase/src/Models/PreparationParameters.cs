@@ -5,6 +5,8 @@ namespace Veltatec.DataBase.Models
     /// </summary>
     public enum PreparationParameters
     {
-        ManualMode = 0
+        ManualMode = 0,
+        ForcePrepare = 1,
+        SampleIndex = 2,
     }
 }

@@ -9,6 +9,14 @@ namespace Veltatec.DataBase.Models
         Starting = 1,
         Started = 2,
         Completed = 3,
-        Error = 4
+        Error = 4,
+        NotConfigured = 5,
+        None = NotStarted,
+        Inactive = NotStarted,
+        Ready = NotStarted,
+        Run = Started,
+        Complete = Completed,
+        FinalPreparation = Completed,
+        ErrorPreparation = Error,
     }
 }

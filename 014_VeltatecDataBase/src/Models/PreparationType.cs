@@ -8,6 +8,10 @@ namespace Veltatec.DataBase.Models
         Veltatec = 0,
         PUK = 1,
         Net = 2,
-        Complex = 3
+        Complex = 3,
+        Immortal = Veltatec,
+        Puk = PUK,
+        MoovAndJulie = Net,
+        Whale = Complex,
     }
 }

@@ -14,6 +14,14 @@ namespace Veltatec.DataBase.Models
         EQ,
         NEQ,
         RNG,
-        NRNG
+        NRNG,
+        LessThan = LT,
+        MoreThan = GT,
+        LessThanOrEqual = LTE,
+        MoreThanOrEqual = GTE,
+        Equal = EQ,
+        NotEqual = NEQ,
+        Between = RNG,
+        Outside = NRNG,
     }
 }
