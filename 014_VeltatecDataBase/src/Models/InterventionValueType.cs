@@ -12,6 +12,17 @@ namespace Veltatec.DataBase.Models
         Float = 2,
         Boolean = 3,
         DateTime = 4,
-        String = 5
+        String = 5,
+        Int = Integer,
+        Double = Float,
+        DecimalOldNewMultiplier1 = Float,
+        TimeSpan = Float,
+        BooleanOldNew = Boolean,
+        StringOldNew = String,
+        ObjectString = String,
+        MainSubstance = String,
+        Temperature = Integer,
+        Ms = Integer,
+        Time = DateTime,
     }
 }

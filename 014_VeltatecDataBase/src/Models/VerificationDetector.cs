@@ -18,5 +18,14 @@ namespace Veltatec.DataBase.Models
         TCD_Hydrogen,
         FPD_Hydrogen_Sulphide,
         CCD_Oxygen,
+        FIDChannelA = 9,
+        FIDChannelB = 10,
+        FPD = 11,
+        ECD = 12,
+        TCD1 = 13,
+        TCD3 = 14,
+        TCD4 = 15,
+        MSD = 16,
+        UnsupportedDetector = 17,
     }
 }

@@ -43,5 +43,15 @@ namespace Veltatec.DataBase.Models
         /// Общая ошибка
         /// </summary>
         GenericError,
+        NoConnection = ServerCommunicationError,
+        ServerError = ServerCommunicationError,
+        ProtocolError = ServerCommunicationError,
+        RequestError = ServerCommunicationError,
+        IdentificationError = IdentificationDataCheckFailed,
+        DataError = AnalyticalDataCollectionError,
+        AnalyticDataError = AnalyticalDataCheckFailed,
+        VerificationError = ParameterCheckFailed,
+        ExternalError = GenericError,
+        TBD = GenericError,
     }
 }
