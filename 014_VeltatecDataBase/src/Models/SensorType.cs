@@ -53,5 +53,21 @@ namespace Veltatec.DataBase.Models
         /// Корунд-001МРС
         /// </summary>
         Korund001MRS,
+        ADC12 = 12,
+        ADC24 = 13,
+        Dummy = Constant,
+        ModbusTcp = ModbusTCP,
+        ModbusRtu = ModbusRTU,
+        Switch = ModbusRTU,
+        Temp = Temperature,
+        Analytical = Hydrogen,
+        FlowMeter = Flowmeter,
+        HydrocarbonDewpoint = KongPrima,
+        FASW_DP = FASWDewPoint,
+        DewPointTemperature = FASWDewPoint,
+        FASW_DCP = FASWCalculatedDewPoint,
+        DewPointTemperatureReduced = FASWCalculatedDewPoint,
+        Mida15 = MIDA15,
+        Korund001 = Korund001MRS,
     }
 }
