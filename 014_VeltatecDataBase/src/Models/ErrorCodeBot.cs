@@ -44,7 +44,25 @@ namespace Veltatec.DataBase.Models
 
         VerificationError = 300,
 
-        ValidationError = 400
-
+        ValidationError = 400,
+        None = Reserved0,
+        NoneError = Reserved0,
+        NotError = Reserved0,
+        Default = Reserved0,
+        AnalysisProcessorCalculationError = LogicErrorDefectChromatogram,
+        IncorrectAssay = LogicErrorDefectChromatogram,
+        InvalidMeasurement = LogicErrorDefectChromatogram,
+        Measure100 = LogicErrorDefectChromatogram,
+        PreparationAlreadyRunning = LogicErrorPreparation,
+        ErrorGettingExternalData = LogicErrorExternalParameters,
+        ExternalParameterError = LogicErrorExternalParameters,
+        FewChromatogramFiles = LogicErrorChromatogramFiles,
+        NotEnoughFiles = LogicErrorChromatogramFiles,
+        NoMethodsAndChannelsAssignedToFlow = LogicErrorNoMethodsChannelsForFlow,
+        CalibrationCurveMissing = LogicErrorNoActiveCalibration,
+        VeltatecConnectionError = LogicErrorDeviceConnection,
+        ErrorSwitchFlow = LogicErrorFlowSwitching,
+        FlowStopError = LogicErrorFlowSwitching,
+        TearDownError = LogicErrorTimeout,
     }
 }
