@@ -20,5 +20,7 @@ namespace Veltatec.DataBase.Models
         Exponent = NonLinear,
         Linearization = NonLinear,
         Autonomous = NonLinear,
+        BroadRe = NonLinear,
+        HomoGlobin = NonLinear,
     }
 }

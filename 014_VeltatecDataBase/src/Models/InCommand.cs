@@ -34,5 +34,22 @@ namespace Veltatec.DataBase.Models
 
         StartManualAnalysis = 18,
         None = Unknown,
+        AutomationStartCheckingProperties = 19,
+        AutomationStartWashing = 20,
+        PreparationStartFilling = 21,
+        PreparationStopFilling = 22,
+        PreparationSycnTime = 23,
+        PreparationStart = PreparationStarted,
+        AutomationStartAnalysis = StartAnalysis,
+        AutomationStartCalibration = StartCalibration,
+        AutomationEnableAutomation = EnableAutomation,
+        AutomationDisableAutomation = DisableAutomation,
+        AutomationSetSequential = SetAutomationModeSequential,
+        AutomationSetNonSequential = SetAutomationModeTimeBased,
+        AutomationSequenceReset = ResetSequence,
+        SequenceSchedulerEnableFlow = EnableFlowInSequence,
+        SequenceSchedulerDisableFlow = DisableFlowInSequence,
+        SequenceSchedulerEnableAllFlows = EnableAllFlowsInSequence,
+        SequenceSchedulerDisableAllFlows = DisableAllFlowsInSequence,
     }
 }
