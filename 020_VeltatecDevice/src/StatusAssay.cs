@@ -17,5 +17,9 @@ namespace Veltatec.Device
         /// Анализ остановлен
         /// </summary>
         Stopped = 2,
+        Start = Started,
+        Run = Started,
+        Running = Started,
+        Stop = Stopped,
     }
 }

@@ -1012,7 +1012,7 @@ namespace Veltatec.Device
         /// </summary>
         public uint GetMethodChecksum(string method)
         {
-            return _methodsChecksums.GetOrDefault(method, 0);
+            return _methodsChecksums.GetOrDefault(method, 0u);
         }
 
         public void ResetCurrentFlow()

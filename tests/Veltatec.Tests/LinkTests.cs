@@ -12,7 +12,7 @@ namespace Veltatec.Tests
 {
     public class LinkTests : IDisposable
     {
-        private class Folders : RegistryVeltatecInfoProvider
+        internal class Folders : RegistryVeltatecInfoProvider
         {
             public readonly string Root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             public override string GetChromatogramStoragePath() => Path.Combine(Root, "chrm");

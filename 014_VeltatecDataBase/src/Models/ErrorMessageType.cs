@@ -7,5 +7,11 @@ public enum ErrorMessageType
 	/// </summary>
 	None,
 	Veltatec,
-	Bot
+	Bot,
+	BusyBoxError = Veltatec,
+	ChromatographError = Veltatec,
+	Device = Veltatec,
+	VeltatecAppError = Bot,
+	Error = Bot,
+	OneError = Bot,
 }
