@@ -1,6 +1,5 @@
 using System;
 
-using DataBase;
 using Veltatec.Calc;
 
 namespace Veltatec.Evaluation

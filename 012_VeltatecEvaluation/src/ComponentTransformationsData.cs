@@ -1,5 +1,4 @@
 using Veltatec.Evaluation.CalcLib3136921;
-using Debug;
 using System;
 using System.Collections.Generic;
 using System.Linq;

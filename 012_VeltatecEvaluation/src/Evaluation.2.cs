@@ -22,7 +22,7 @@ namespace Veltatec.Evaluation
 			return Gost347232021Aliases.Reverse[name] ?? name;
 		}
 
-		public static string ToGost3137172020Name(string name)
+		public static string ToGost3137172020Name(this string name)
 		{
 			if (string.IsNullOrWhiteSpace(name)) return name;
 			return Gost3137172020Aliases.Forward[name] ?? name;
