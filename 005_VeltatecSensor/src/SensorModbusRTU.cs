@@ -1,6 +1,7 @@
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Communication;
+using Veltatec.ModBus;
 using Veltatec.Tools;
 using System;
 using System.IO.Ports;

@@ -10,6 +10,15 @@ namespace Veltatec.Modbus
         protected byte SlaveId;
         protected Thread SlaveThread;
         public abstract void InitializeModbusSlave();
+
+        /// <summary>
+        /// Creates the slave and the thread that runs its Listen loop.
+        /// </summary>
+        protected void Initialize()
+        {
+            InitializeModbusSlave();
+            SlaveThread = new Thread(Slave.Listen) { IsBackground = true };
+        }
         public bool ReverseBytes { get; protected set; }
         public bool ReverseWords { get; protected set; }
         public ModbusSlave Slave { get; protected set; }

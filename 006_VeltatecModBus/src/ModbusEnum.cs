@@ -53,6 +53,27 @@ namespace Veltatec.ModBus
         Preparation,
         VaporPhaseSampler,
         MethodChecksum,
-        InParam
+        InParam,
+        IsAuditDone,
+        Lat
+    }
+
+    /// <summary>
+    /// Filling state of the sample preparation, sent with "preparation_setstate".
+    /// </summary>
+    public enum PreparationStatus
+    {
+        Filling = 1,
+        Filled = 2
+    }
+
+    /// <summary>
+    /// Result of an external validation, written by the master to InParam.ValidationResult.
+    /// </summary>
+    public enum ExternalValidationResult
+    {
+        None,
+        Success,
+        Failure
     }
 }

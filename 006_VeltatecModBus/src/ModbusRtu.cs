@@ -1,6 +1,7 @@
 using Modbus.Data;
 using Modbus.Device;
 using Veltatec.DataBase.Models;
+using Veltatec.ModBus;
 using Veltatec.Tools;
 
 namespace Veltatec.Modbus

@@ -69,10 +69,31 @@ namespace Veltatec.ModBus
             {
                 throw new InvalidOperationException("Cannot set RTS_CONTROL_TOGGLE until after the port has been opened.");
             }
+            // The DCB and SetCommState exist on Windows only; elsewhere the driver keeps its own
+            // RS-485 direction control.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return;
             // Flag index 12 is the RTS control field of the DCB, and value 3 selects toggle mode.
             SetDcbFlag(12, 3);
             // Recorded so that closing only restores the DCB when this instance changed it.
             _rtsControlToggleSet = true;
+        }
+
+        /// <summary>
+        /// Puts a v2 converter into master (polling) or slave (answering) mode: the port is opened
+        /// with DTR set for master and cleared for slave, then closed again for its owner to open.
+        /// </summary>
+        public void ConfigureConverter(bool master)
+        {
+            Open();
+            try
+            {
+                DtrEnable = master;
+            }
+            finally
+            {
+                Close();
+            }
         }
 
         /// <summary>

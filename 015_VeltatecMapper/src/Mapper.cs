@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Xml;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
+using Veltatec.ModBus;
 using Veltatec.Tools;
 using Modbus;
 using Modbus.Device;

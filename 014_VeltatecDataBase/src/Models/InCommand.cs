@@ -34,5 +34,22 @@ namespace Veltatec.DataBase.Models
 
         StartManualAnalysis = 18,
         None = Unknown,
+        PreparationStartFilling = 19,
+        PreparationStopFilling = 20,
+        PreparationSycnTime = 21,
+        AutomationStartCheckingProperties = 22,
+        AutomationStartWashing = 23,
+        PreparationStart = PreparationStarted,
+        AutomationStartAnalysis = StartAnalysis,
+        AutomationStartCalibration = StartCalibration,
+        AutomationEnableAutomation = EnableAutomation,
+        AutomationDisableAutomation = DisableAutomation,
+        AutomationSetSequential = SetAutomationModeSequential,
+        AutomationSetNonSequential = SetAutomationModeTimeBased,
+        SequenceSchedulerEnableFlow = EnableFlowInSequence,
+        SequenceSchedulerDisableFlow = DisableFlowInSequence,
+        SequenceSchedulerEnableAllFlows = EnableAllFlowsInSequence,
+        SequenceSchedulerDisableAllFlows = DisableAllFlowsInSequence,
+        AutomationSequenceReset = ResetSequence,
     }
 }

@@ -53,8 +53,8 @@ namespace Veltatec.DataBase.Models
         /// Корунд-001МРС
         /// </summary>
         Korund001MRS,
-        ADC12 = 12,
-        ADC24 = 13,
+        ADC12 = FASWDewPoint,
+        ADC24 = FASWCalculatedDewPoint,
         Dummy = Constant,
         ModbusTcp = ModbusTCP,
         ModbusRtu = ModbusRTU,

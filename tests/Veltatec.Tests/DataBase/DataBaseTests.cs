@@ -224,7 +224,7 @@ namespace Veltatec.Tests.DataBase
                 Assert.Equal(15, db.ErrorMessage.SelectLog(start, DateTime.Now.AddMinutes(1)).Items.Single().ErrorCode);
                 Assert.Null(db.ErrorMessage.SelectError(start, 1));
 
-                db.Intervention.InsertIntervention(new Intervention { InterventionCode = InterventionCode.UserAdd, NewObjectValue = new Sensor(SensorType.Hydrogen) { Name = "H2" }, UserName = "admin" });
+                db.Intervention.InsertIntervention(new Intervention { InterventionCode = InterventionCode.UserAdd, NewObjectValue = new Veltatec.DataBase.Models.Sensor(SensorType.Hydrogen) { Name = "H2" }, UserName = "admin" });
                 db.Intervention.InsertIntervention(new Intervention { InterventionCode = InterventionCode.UserDelete, OldValue = 1, NewValue = 2 });
                 var all = db.Intervention.SelectInterventionsPage(start, DateTime.Now.AddMinutes(1));
                 Assert.Equal(2, all.TotalItems);
