@@ -53,7 +53,10 @@ namespace Veltatec.Tests
 
                     master.WriteMultipleCoils(1, 3, new[] { true });
                     using (var db = new DbServiceMySQL(new MySqlConnection()))
-                        Assert.True(db.Option.SelectStartupOptions().IsAutomationEnabled);
+                        modbus.StartupOptions = db.Option.SelectStartupOptions();
+                    Assert.True(modbus.StartupOptions.IsAutomationEnabled);
+                    // A read refreshes the block from the current state (Device.AutomationStatus).
+                    Assert.Equal(1, master.ReadInputRegisters(1, 2, 1).ConvertFromUshorts<short>(true, true));
                     // A command runs on the coil's rising edge only.
                     master.WriteMultipleCoils(1, 1, new[] { true });
                     master.WriteMultipleCoils(1, 1, new[] { true });
