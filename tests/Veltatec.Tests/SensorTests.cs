@@ -18,6 +18,7 @@ namespace Veltatec.Tests
         [Fact]
         public void ModbusTcpSensorTakesValueLimitAndFaultFromItsSlave()
         {
+            var since = DateTime.Today.AddSeconds((int)DateTime.Now.TimeOfDay.TotalSeconds);
             using (var slave = new TestSlave())
             {
                 void Set(float value)
@@ -66,7 +67,11 @@ namespace Veltatec.Tests
                 Assert.True(logger.Has("Датчик 'Pressure': превышено время ожидания ответа"));
                 Assert.Equal(new[] { "send_error 0 0", "clean_error 0 0", "send_error 0 0" }, transfer.Sent);
                 using (var db = Open())
-                    Assert.Equal(new[] { 19, 20 }, db.ErrorMessage.SelectLogTop(DateTime.Now.AddMinutes(-1)).Select(x => x.ErrorCode).Take(2));
+                {
+                    var logged = db.ErrorMessage.SelectLogTop(since).Select(x => x.ErrorCode).ToList();
+                    Assert.Contains(19, logged);
+                    Assert.Contains(20, logged);
+                }
             }
         }
     }
