@@ -32,6 +32,24 @@ namespace Veltatec.DataBase.Models
         SetAnalysisTime = 16,
         ValidationFailure = 17,
 
-        StartManualAnalysis = 18
+        StartManualAnalysis = 18,
+        None = Unknown,
+        AutomationStartCheckingProperties = 19,
+        AutomationStartWashing = 20,
+        PreparationStartFilling = 21,
+        PreparationStopFilling = 22,
+        PreparationSycnTime = 23,
+        PreparationStart = PreparationStarted,
+        AutomationStartAnalysis = StartAnalysis,
+        AutomationStartCalibration = StartCalibration,
+        AutomationEnableAutomation = EnableAutomation,
+        AutomationDisableAutomation = DisableAutomation,
+        AutomationSetSequential = SetAutomationModeSequential,
+        AutomationSetNonSequential = SetAutomationModeTimeBased,
+        AutomationSequenceReset = ResetSequence,
+        SequenceSchedulerEnableFlow = EnableFlowInSequence,
+        SequenceSchedulerDisableFlow = DisableFlowInSequence,
+        SequenceSchedulerEnableAllFlows = EnableAllFlowsInSequence,
+        SequenceSchedulerDisableAllFlows = DisableAllFlowsInSequence,
     }
 }
