@@ -45,7 +45,7 @@ namespace Veltatec.Processor
                 foreach (var list in mixturesChromatograms.Values)
                 {
                     var mxchsIds = 0;
-                    foreach (var chromatogram in list.Select(k => db.Chromatogram.SelectChromatogram(k)))
+                    foreach (var chromatogram in list.Select(k => db.Chromatogram.SelectChromatogramWithPeaks(k)))
                     {
                         if (chromatogram != null)
                         {
@@ -136,7 +136,7 @@ namespace Veltatec.Processor
                         // calibrations is loaded once.
                         mchIdsToSelect = oldMixChrs.Where(k => !chromatograms.Keys.Contains(k)).ToList();
                         mixturesCurCalib = curCalib.MixtureChromatograms
-                            .Select(mxchr => db.Mixture.SelectMixture(mxchr.First)).ToList();
+                            .Select(mxchr => db.Mixture.SelectMixtureById(mxchr.First)).ToList();
                     }
                     else
                     {
@@ -144,7 +144,7 @@ namespace Veltatec.Processor
                         mchIdsToSelect = oldMixChrs.SelectMany(mxchr => mxchr.Second).Distinct()
                             .Where(k => !chromatograms.Keys.Contains(k)).ToList();
                         mixturesCurCalib = oldMixChrs.Select(mxchr => mxchr.First).Distinct()
-                            .Select(id => db.Mixture.SelectMixture(id)).ToList();
+                            .Select(id => db.Mixture.SelectMixtureById(id)).ToList();
                     }
 
 
@@ -154,7 +154,7 @@ namespace Veltatec.Processor
                     curCalibMixGasComps = mixturesCurCalib.Select(mix => new Pair<Mixture, List<string>>(mix,
                             mix.Concentrations.Select(c => c.NameId).Where(n => curCalibNameIds.Contains(n)).ToList()))
                         .ToArray();
-                    foreach (var chromatogram in mchIdsToSelect.Select(id => db.Chromatogram.SelectChromatogram(id)))
+                    foreach (var chromatogram in mchIdsToSelect.Select(id => db.Chromatogram.SelectChromatogramWithPeaks(id)))
                     {
                         if (chromatogram != null)
                             chromatograms[chromatogram.Id] = chromatogram;
@@ -214,9 +214,9 @@ namespace Veltatec.Processor
                             var inputPeaks = managingChMixt.Second
                                 .SelectMany(id => chromatograms[id].Peaks).Where(p => p.NameId == da).ToList();
                             points.AddRange(inputPeaks.Select(peak => new Pair<double, double>(
-                                (double)(concentration?.Concentration ?? 0d), peak.Area.Value)));
+                                (double)(concentration?.Concentration ?? 0d), peak.Area)));
 
-                            var areas = inputPeaks.Select(p => p.Area.Value);
+                            var areas = inputPeaks.Select(p => p.Area);
                             // Delta is the spread of the repeated peak areas as a percentage of
                             // their mean. For example, areas 98, 100 and 102 give (102-98)/100*100
                             // = 4.
@@ -231,7 +231,7 @@ namespace Veltatec.Processor
                         }
 
                         evalLib.KAbsolutClassic(points.Count, points.Select(p => p.First).ToArray(),
-                            points.Select(p => p.Second).ToArray(), ref average);
+                            points.Select(p => p.Second).ToArray(), out average);
 
                         var coefficient = new Coefficient
                         {
@@ -263,9 +263,9 @@ namespace Veltatec.Processor
                             var inputPeaks = managingChMixt.Second
                                 .SelectMany(id => chromatograms[id].Peaks).Where(p => p.NameId == da).ToList();
                             points.AddRange(inputPeaks.Select(peak => new Pair<double, double>(
-                                (double)(concentration?.Concentration ?? 0d), peak.Area.Value)));
+                                (double)(concentration?.Concentration ?? 0d), peak.Area)));
 
-                            var areas = inputPeaks.Select(p => p.Area.Value);
+                            var areas = inputPeaks.Select(p => p.Area);
                             concent[calcIdx] =
                                 (areas.Max() - areas.Min()) / areas.Average() * 100.0;
                             calcIdx++;
@@ -384,7 +384,7 @@ namespace Veltatec.Processor
                             var managingChMixt3 = coeffMixtureChrms.First(mxchrs => mixtures[0].First.Id == mxchrs.First);
                             var inputPeaks3 = managingChMixt3.Second
                                 .SelectMany(id => chromatograms[id].Peaks).Where(p => p.NameId == da)
-                                .Select(p => p.Area.Value)
+                                .Select(p => p.Area)
                                 .ToList();
 
                             concent[0] = (inputPeaks3.Max() - inputPeaks3.Min()) / inputPeaks3.Average() * 100.0;
@@ -431,7 +431,7 @@ namespace Veltatec.Processor
                                 coeffMixtureChrms.First(mxchrs => mixtures[0].First.Id == mxchrs.First);
                             var inputPeaks1 = managingChMixt1.Second
                                 .SelectMany(id => chromatograms[id].Peaks).Where(p => p.NameId == da)
-                                .Select(p => p.Area.Value).ToList();
+                                .Select(p => p.Area).ToList();
 
 
                             // The first segment runs from the origin to the lowest mixture. Its
@@ -489,7 +489,7 @@ namespace Veltatec.Processor
                                     managingChMixt.Second
                                         .SelectMany(id => chromatograms[id].Peaks)
                                         .Where(p => p.NameId == da)
-                                        .Select(p => p.Area.Value).ToList();
+                                        .Select(p => p.Area).ToList();
 
                                 var averagePeakArea = inputPeaks.Average();
 
@@ -555,7 +555,7 @@ namespace Veltatec.Processor
                                 coeffMixtureChrms.First(mxchrs => mixtures[mixtureCount].First.Id == mxchrs.First);
                             var inputPeaks2 = managingChMixt2.Second
                                 .SelectMany(id => chromatograms[id].Peaks).Where(p => p.NameId == da)
-                                .Select(p => p.Area.Value).ToList();
+                                .Select(p => p.Area).ToList();
 
                             var areasPeaksInRange2 = inputPeaks2;
 

@@ -9,6 +9,7 @@ using Veltatec.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CalcLib31371720 = Veltatec.Evaluation.CalcLib31371720;
 
 #endregion using
 

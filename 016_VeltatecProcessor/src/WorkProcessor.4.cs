@@ -3,27 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Veltatec.Calc;
-using Veltatec.Calc.Interface;
-using Veltatec.Calc.Interface.ValueTransformation;
-using Veltatec.Calc.Interface.ValueTransformation.Converters;
 using Veltatec.Communication;
-using Veltatec.Communication.Data.Packets;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
-using Veltatec.Device.Devices;
-using Veltatec.Device.SignalsSetter;
 using Veltatec.Evaluation;
 using Veltatec.Evaluation.CalcLib31371720;
-using Veltatec.File.Chromatography.Models;
-using Veltatec.File.Chromatography.Readers;
 using Veltatec.Tools;
-using Veltatec.Tools.Extensions;
-using Veltatec.DataBase.Datas;
-using Veltatec.Device.Connection;
-using Veltatec.Device.Interpreter;
-using Veltatec.File.Chromatography.Writers;
-using Veltatec.Processor.Properties;
 
 namespace Veltatec.Processor
 {

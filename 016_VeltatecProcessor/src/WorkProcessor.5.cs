@@ -6,7 +6,6 @@ using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
 using Veltatec.Evaluation;
-using Veltatec.File.LChfile;
 using Veltatec.Tools;
 using CalcLib31371720 = Veltatec.Evaluation.CalcLib31371720;
 

@@ -8,6 +8,7 @@ using Veltatec.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Peak = Veltatec.DataBase.Models.Peak;
 
 namespace Veltatec.Processor
 {
@@ -19,6 +20,9 @@ namespace Veltatec.Processor
 
 		#region GOST 35228-2024
 		public bool Gost352282024CalibrationAssayProcessing(int currentFlow, List<Guid> param1, List<Guid> param2)
+			=> PowerCalibrationAssayProcessing(currentFlow, param1, param2, CalibrationType.Gost352282024, CalibrationFormula.power);
+
+		private bool PowerCalibrationAssayProcessing(int currentFlow, List<Guid> param1, List<Guid> param2, CalibrationType calibrationType, CalibrationFormula formula)
 		{
 			using (IDbService dbService = _dbFactory())
 			{
@@ -82,12 +86,12 @@ namespace Veltatec.Processor
 				Calibration calibration = new Calibration
 				{
 					Id = Guid.NewGuid(),
-					CalibrationType = CalibrationType.Gost352282024,
+					CalibrationType = calibrationType,
 					FlowNumber = currentFlow,
 					Created = DateTime.Now,
 					IsOk = false,
 					AtmospherePressure = _device.AtmospherePressure,
-					Formula = CalibrationFormula.power,
+					Formula = formula,
 					MixtureChromatograms = new List<Pair<Guid, List<Guid>>> {
 						new Pair<Guid, List<Guid>>(mixture.Id, paramChromatograms1.ConvertAll((Chromatogram x) => x.Id)),
 						new Pair<Guid, List<Guid>>(mixture2.Id, paramChromatograms2.ConvertAll((Chromatogram x) => x.Id))
@@ -138,8 +142,8 @@ namespace Veltatec.Processor
 							CalibrationId = calibration.Id,
 							NameId = nameId,
 							IsOk = dev1 <= chk1 && dev2 <= chk2,
-							CalibrationType = CalibrationType.Gost352282024,
-							Formula = CalibrationFormula.power,
+							CalibrationType = calibrationType,
+							Formula = formula,
 							Values = new Dictionary<string, double> {
 								{"K", calibrationK},
 								{"N", calibrationN},
@@ -165,8 +169,8 @@ namespace Veltatec.Processor
 							CalibrationId = calibration.Id,
 							NameId = nameId,
 							IsOk = false,
-							CalibrationType = CalibrationType.Gost352282024,
-							Formula = CalibrationFormula.power,
+							CalibrationType = calibrationType,
+							Formula = formula,
 							Values = new Dictionary<string, double> {
 								{"K", 0.0},
 								{"N", 0.0},

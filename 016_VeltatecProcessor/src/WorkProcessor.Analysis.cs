@@ -2,7 +2,6 @@ using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Evaluation;
 using Veltatec.Evaluation.CalcLib31371720;
-using Veltatec.Processor.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -12,10 +12,12 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using ILogger = Veltatec.Tools.ILogger;
+using BurnoutTemperature = Veltatec.Calc.BurnoutTemperature;
+using MeasureTemperature = Veltatec.Calc.MeasureTemperature;
 
 namespace Veltatec.Processor
 {
-    public class WorkProcessor : IProcessor
+    public partial class WorkProcessor : IProcessor
     {
         private readonly IVeltatecInfoProvider _veltatecInfoProvider;
         private readonly ILogger _logger;
