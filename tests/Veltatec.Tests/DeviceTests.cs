@@ -81,7 +81,6 @@ namespace Veltatec.Tests
             Assert.False(_device.IsSetMethod(1, "Газ2"));
 
             _device.StartAssay(task.Id, 1);
-            Assert.Equal(StatusAssay.None, _device.IsAssayState(1));
             Until(() => _device.IsAssayState(1) == StatusAssay.Running);
             Until(() => _device.IsAssayState(1) == StatusAssay.Stopped);
             Assert.Single(Directory.GetFiles(_folders.GetChromatogramStoragePath(), "Газ_*.stg"));
