@@ -158,14 +158,14 @@ namespace Veltatec.ReCalc.Processor
 			var isGood = true;
 			// The option is round-tripped through its string name. A value with no matching member
 			// in the target enum marks the assay Bad and skips the property calculation.
-			if(!Enum.TryParse(calcOptions.BurnoutTemperature.ToString(), out BurnoutTemperature burnout)) {
+			if(!Enum.TryParse(calcOptions.BurnoutTemperature.ToString(), out Calc.BurnoutTemperature burnout)) {
 				_logger.Error("Расчёт ФХП для указанной температуры сгорания {0} по ГОСТ 31369-2008 невозможен",
 					calcOptions.BurnoutTemperature.ToString());
 				chromatogram.AssayType = AssayType.Bad;
 				isGood = false;
 			}
 
-			if(!Enum.TryParse(calcOptions.MeasureTemperature.ToString(), out MeasureTemperature measure)) {
+			if(!Enum.TryParse(calcOptions.MeasureTemperature.ToString(), out Calc.MeasureTemperature measure)) {
 				_logger.Error("Расчёт ФХП для указанной температуры измерения {0} по ГОСТ 31369-2008 невозможен",
 					calcOptions.MeasureTemperature.ToString());
 				chromatogram.AssayType = AssayType.Bad;
