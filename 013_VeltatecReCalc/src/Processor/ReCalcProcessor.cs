@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Peak = Veltatec.DataBase.Models.Peak;
 
 namespace Veltatec.ReCalc.Processor
 {

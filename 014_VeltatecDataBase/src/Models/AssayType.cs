@@ -26,4 +26,5 @@ public enum AssayType
 	NotCalculated = Defect,
 	Chromatography = Defect,
 	РАВНОВЕСИЕ_ПАР = Defect,
+	Bad = Defect,
 }

@@ -57,5 +57,7 @@ namespace Veltatec.DataBase.Models
         /// Объемная доля в объемная концентрация
         /// </summary>
         PPMToFraction,
+        MassConcentrationToOrganicallyBoundChlorine = MassConcentrationToOrganicallyBoundChlorinePPM,
+        MolarFractionToVolPPM_AGCC = MolarFractionToVolPPMAGCC,
     }
 }
