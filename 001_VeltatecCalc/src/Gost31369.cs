@@ -9,14 +9,21 @@ namespace Veltatec.Calc
         T0,
         T15,
         T20,
-        T25
+        T25,
+        K273 = T0,
+        K288 = T15,
+        K293 = T20,
+        K298 = T25
     }
 
     public enum MeasureTemperature
     {
         T0,
         T15,
-        T20
+        T20,
+        K273 = T0,
+        K288 = T15,
+        K293 = T20
     }
 
     public class Gost31369Result
