@@ -31,7 +31,6 @@ using WebConsole.UI;
 #line hidden
 	
 	#line 3 "..\..\Views\Shared\EditorTemplates\Double.cshtml"
-using Veltatec.WebConsole.Metadata;
 
 #line default
 #line hidden
@@ -55,13 +54,11 @@ using Veltatec.WebConsole;
 #line hidden
 	
 	#line 7 "..\..\Views\Shared\EditorTemplates\Double.cshtml"
-using Veltatec.WebConsole.Data;
 
 #line default
 #line hidden
 	
 	#line 8 "..\..\Views\Shared\EditorTemplates\Double.cshtml"
-using Veltatec.WebConsole.Localization;
 
 #line default
 #line hidden
@@ -73,25 +70,21 @@ using Veltatec.WebConsole.Models;
 #line hidden
 	
 	#line 10 "..\..\Views\Shared\EditorTemplates\Double.cshtml"
-using Veltatec.WebConsole.Repository;
 
 #line default
 #line hidden
 	
 	#line 11 "..\..\Views\Shared\EditorTemplates\Double.cshtml"
-using Veltatec.WebConsole.Security;
 
 #line default
 #line hidden
 	
 	#line 12 "..\..\Views\Shared\EditorTemplates\Double.cshtml"
-using Veltatec.WebConsole.SpaApi;
 
 #line default
 #line hidden
 	
 	#line 13 "..\..\Views\Shared\EditorTemplates\Double.cshtml"
-using Veltatec.WebConsole.Tools.Unility;
 
 #line default
 #line hidden

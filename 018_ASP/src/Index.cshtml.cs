@@ -8,7 +8,6 @@ namespace ASP {
     using System.Web.Mvc.Ajax;
     using System.Web.Mvc.Html;
     using System.Web.Routing;
-    using Microsoft.AspNet.Identity;
     using Veltatec.WebConsole.Models.ViewModels;
     using Veltatec.DataBase.Models;
     using Veltatec.WebConsole.Resources;

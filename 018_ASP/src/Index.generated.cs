@@ -38,7 +38,6 @@ namespace ASP
     #line hidden
     
     #line 7 "..\..\Views\_ViewImports.cshtml"
-    using Veltatec.WebConsole.Models.Repo;
     
     #line default
     #line hidden
@@ -62,13 +61,11 @@ namespace ASP
     #line hidden
     
     #line 13 "..\..\Views\_ViewImports.cshtml"
-    using Veltatec.WebConsole.Helpers;
     
     #line default
     #line hidden
     
     #line 14 "..\..\Views\_ViewImports.cshtml"
-    using WebGrease;
     
     #line default
     #line hidden
@@ -103,10 +100,9 @@ namespace ASP
             
         #line 3 "..\..\Views\Verification\Index.cshtml"
   
-    ViewBag.Title = Resources.MenuVerification;
+    ViewBag.Title = Resources.MainMenuVerification;
 
-    var config = Model.AppConfig;
-    var refreshRate = int.Parse(config.GetParameter("verification_refresh_rate"));
+    var refreshRate = ((Veltatec.WebConsole.Controllers.BaseController)ViewContext.Controller).Options.HomeRefreshRate;
 
             
             #line default

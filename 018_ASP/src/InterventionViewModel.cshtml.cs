@@ -2,6 +2,9 @@
 
 namespace ASP
 {
+    using System.Linq;
+    using System.Web.Mvc;
+    using System.Web.Mvc.Html;
     /// <summary>
     /// Display template for a single logged intervention. It shows a summary table first, then the
     /// old value and then the new value. Each value is laid out with the template for its setting

@@ -18,7 +18,6 @@ namespace ASP
     using Veltatec.WebConsole.Models;
     using Veltatec.WebConsole.Models.ViewModels;
     using Veltatec.WebConsole.Resources;
-    using WebConsole.Models;
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorGenerator", "2.0.0.0")]
     [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Settings/ResponseFactorDelete.cshtml")]

@@ -15,7 +15,6 @@ namespace ASP
     using System.Web.Routing;
     using System.Web.Security;
     using System.Web.UI;
-    using Veltatec.WebConsole.Common.Extensions;
     using Veltatec.WebConsole.Models.ViewModels;
     using Veltatec.WebConsole.Resources;
     

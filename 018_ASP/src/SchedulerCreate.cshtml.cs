@@ -6,14 +6,9 @@ namespace ASP
     using System.Web.Security;
     using System.Web.UI;
     using System.Web.WebPages;
-    using Microsoft.AspNet.Identity;
-    using WebGrease.Css.Extensions;
 
     using Veltatec.WebConsole;
-    using Veltatec.WebConsole.Helpers;
     using Veltatec.WebConsole.Models;
-    using Veltatec.WebConsole.Common;
-    using Microsoft.AspNet.Identity.Owin;
     using System.Diagnostics.CodeAnalysis;
     
 

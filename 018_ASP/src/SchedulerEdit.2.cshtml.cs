@@ -16,7 +16,6 @@ namespace ASP
     using Veltatec.WebConsole;
     using Veltatec.WebConsole.Models;
     using Veltatec.WebConsole.Models.ViewModels;
-    using WebConsole.Models;
     
     #line 1 "..\..\Views\Settings\SchedulerEdit.cshtml"
     using Veltatec.WebConsole.Resources;

@@ -14,17 +14,12 @@ namespace ASP
     using System.Web.WebPages;
     using Veltatec.DataBase;
     using Veltatec.WebConsole;
-    using Veltatec.WebConsole.WebApp;
     using MvcFlash.Core;
     using Veltatec.WebConsole.Models;
     using Veltatec.WebConsole.Models.ViewModels;
-    using Veltatec.WebConsole.Classes;
     using Veltatec.WebConsole.Controllers;
-    using EnumerableExtensions = Veltatec.WebConsole.Classes.EnumerableExtensions;
-    using Veltatec.WebConsole.Models.DataFilter;
     
     #line 2 "..\..\Views\Settings\SchedulerEdit.cshtml"
-    using Veltatec.WebConsole.Classes;
     
     #line default
     #line hidden

@@ -22,7 +22,6 @@ namespace ASP
     
     #line default
     #line hidden
-    using WebMatrix.Data;
     
     #line 5 "..\..\Views\Analyzes\Shewhart.cshtml"
     using Veltatec.WebConsole.Resources;
@@ -37,7 +36,6 @@ namespace ASP
     #line hidden
     
     #line 7 "..\..\Views\Analyzes\Shewhart.cshtml"
-    using Veltatec.WebConsole.Global.HtmlServiceTags;
     
     #line default
     #line hidden
@@ -49,7 +47,6 @@ namespace ASP
     #line hidden
     
     #line 9 "..\..\Views\Analyzes\Shewhart.cshtml"
-    using Veltatec.WebConsole.Models.FormsModels;
     
     #line default
     #line hidden
@@ -61,7 +58,6 @@ namespace ASP
     #line hidden
     
     #line 11 "..\..\Views\Analyzes\Shewhart.cshtml"
-    using Veltatec.WebConsole.UserData;
     
     #line default
     #line hidden
@@ -80,7 +76,6 @@ namespace ASP
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorGenerator", "2.0.0.0")]
     [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Analyzes/Shewhart.cshtml")]
-    [System.Web.WebPages.PageMetaDataAttribute("modelvalidation")]
     public class _Page_Views_Analyzes_Shewhart_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.ShewhartViewModel>
     {
         public _Page_Views_Analyzes_Shewhart_cshtml()

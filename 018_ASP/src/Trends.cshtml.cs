@@ -24,13 +24,11 @@ namespace ASP
     
     
     #line 1 "..\..\Views\Analyzes\Trends.cshtml"
-    using Veltatec.WebConsole.Globals;
     
     #line default
     #line hidden
     
     #line 2 "..\..\Views\Analyzes\Trends.cshtml"
-    using Tools = Veltatec.WebConsole.Globals.Tools;
     
     #line default
     #line hidden

@@ -14,13 +14,11 @@ namespace ASP
     using System.Web.WebPages;
     
     #line 1 "..\..\Views\Analyzes\TrendsByComponent.cshtml"
-    using Veltatec.Tools.Extensions;
     
     #line default
     #line hidden
     
     #line 2 "..\..\Views\Analyzes\TrendsByComponent.cshtml"
-    using Veltatec.WebConsole.Global.Extensions;
     
     #line default
     #line hidden
@@ -47,8 +45,6 @@ namespace ASP
     using System.Web.WebPages.Instrumentation;
     using Veltatec.WebConsole;
     using Veltatec.WebConsole.Global.Helpers;
-    using Veltatec.WebConsole.Models.Bindings;
-    using Microsoft.AspNet.Identity;
     
     [System.Runtime.CompilerServices.CompilerGlobalScopeAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorGenerator", "2.2.117.0")]

@@ -38,13 +38,11 @@ using Veltatec.WebConsole;
 #line hidden
 	
 	#line 4 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-using Veltatec.WebConsole.Data;
 
 #line default
 #line hidden
 	
 	#line 5 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-using Veltatec.WebConsole.Localization;
 
 #line default
 #line hidden
@@ -56,25 +54,21 @@ using Veltatec.WebConsole.Models;
 #line hidden
 	
 	#line 7 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-using Veltatec.WebConsole.Metadata;
 
 #line default
 #line hidden
 	
 	#line 8 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-using Veltatec.WebConsole.Repository;
 
 #line default
 #line hidden
 	
 	#line 9 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-using Veltatec.WebConsole.Security;
 
 #line default
 #line hidden
 	
 	#line 10 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-using Veltatec.WebConsole.SpaApi;
 
 #line default
 #line hidden
@@ -86,7 +80,6 @@ using WebConsole.UI;
 #line hidden
 	
 	#line 12 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-using Veltatec.WebConsole.Tools.Unility;
 
 #line default
 #line hidden

@@ -19,9 +19,6 @@ namespace ASP
     using Veltatec.Tools;
     using MvcFlash.Core.Models;
     using Newtonsoft.Json;
-    using Veltatec.WebConsole.Classes.Presenters;
-    using Veltatec.WebConsole.Classes;
-    using Veltatec.WebConsole.Helpers;
     
     #line 2 "..\..\Views\Home\_IndexPartial.cshtml"
     using Newtonsoft.Json;

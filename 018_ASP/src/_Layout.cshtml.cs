@@ -2,6 +2,7 @@ namespace ASP {
     using Veltatec.WebConsole;
     using Veltatec.WebConsole.Global.Helpers;
     using MvcFlash.Core.Extensions;
+    using Resources = Veltatec.WebConsole.Resources;
     
     
     /// <summary>

@@ -30,7 +30,6 @@ namespace ASP
     #line hidden
     
     #line 4 "..\..\Views\Archive\LogFilesSensor.cshtml"
-    using Veltatec.WebConsole.Global.Utils;
     
     #line default
     #line hidden

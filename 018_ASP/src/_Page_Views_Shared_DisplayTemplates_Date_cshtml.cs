@@ -1,8 +1,6 @@
 namespace ASP
 {
     using System;
-    using System.Data.Entity;
-    using System.Data.Entity.ModelConfiguration.Conventions;
     using System.Web;
     using System.Web.Caching;
     using System.Web.Profile;
@@ -16,7 +14,6 @@ namespace ASP
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
-    using WebApplication1;
     
     
     public class _Page_Views_Shared_DisplayTemplates_Date_cshtml : System.Web.Mvc.WebViewPage<System.Nullable<System.DateTime>>

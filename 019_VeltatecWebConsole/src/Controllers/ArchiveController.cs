@@ -1,7 +1,6 @@
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.WebConsole.Global;
-using Veltatec.WebConsole.Global.Authorization;
 using Veltatec.WebConsole.Global.Helpers;
 using Veltatec.WebConsole.Models;
 using Veltatec.WebConsole.Models.ViewModels;
@@ -290,7 +289,7 @@ namespace Veltatec.WebConsole.Controllers
 				output.Add(error.ErrorDate, "dd.MM.yyyy HH:mm:ss");
 				output.Add(ErrorMessageViewModel.GetErrorTypeName(error.ErrorType));
 				output.Add((int) error.ErrorCode);
-				output.Add(Messages.GetMessage((ushort) error.ErrorType, error.ErrorCode));
+				output.Add(Messages.GetMessage((ushort) error.ErrorType, (ushort) error.ErrorCode));
 				output.AddLine();
 			}
 

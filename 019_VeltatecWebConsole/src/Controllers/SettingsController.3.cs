@@ -1,7 +1,6 @@
 using Veltatec.DataBase.Models;
 using Veltatec.Tools;
 using Veltatec.WebConsole.Models.ViewModels;
-using Veltatec.WebConsole.Utilities;
 using NPoco;
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using Veltatec.Communication;
 using Veltatec.DataBase.Models;
-using Veltatec.WebConsole.Misc;
 using Veltatec.WebConsole.Models.ViewModels;
 using Veltatec.WebConsole.Resources;
 using MvcFlash.Core.Extensions;

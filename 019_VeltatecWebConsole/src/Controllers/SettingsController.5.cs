@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Tools;
-using Veltatec.WebConsole.Chromatograph;
 using Veltatec.WebConsole.Models;
 using Veltatec.WebConsole.Models.ViewModels;
 using Veltatec.WebConsole.Resources;

@@ -1,6 +1,5 @@
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
-using Veltatec.DataBase.Repositories;
 using Veltatec.Communication;
 using Veltatec.Tools;
 using Veltatec.WebConsole.Models;

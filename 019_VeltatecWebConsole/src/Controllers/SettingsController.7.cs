@@ -2,7 +2,6 @@ using Veltatec.DataBase.Models;
 using Veltatec.WebConsole.Global;
 using Veltatec.WebConsole.Models.ViewModels;
 using Veltatec.WebConsole.Resources;
-using Microsoft.AspNet.Identity;
 using MvcFlash.Core.Extensions;
 using System;
 using System.Collections.Generic;

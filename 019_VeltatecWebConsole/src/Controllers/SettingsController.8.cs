@@ -5,11 +5,9 @@ using System.Web;
 using System.Web.Mvc;
 using Veltatec.WebConsole.Models;
 using Veltatec.DataBase.Models;
-using Veltatec.WebConsole.Models.Filters;
 using NPoco;
 using Veltatec.WebConsole.Models.ViewModels;
 using Veltatec.Tools;
-using Veltatec.Tools.Models;
 
 namespace Veltatec.WebConsole.Controllers
 {

@@ -379,8 +379,8 @@ namespace Veltatec.WebConsole.Controllers
 					{
 						InterventionDate = now,
 						InterventionCode = InterventionCode.MainSubstance,
-						OldObjectValue = new WrapperForObject<string>(calcOption.MainSubstance),
-						NewObjectValue = new WrapperForObject<string>(collection.MainSubstance),
+						OldObjectValue = new DataContainer<string>(calcOption.MainSubstance),
+						NewObjectValue = new DataContainer<string>(collection.MainSubstance),
 						InterventionValueType = InterventionValueType.MainSubstance,
 						UserName = userName
 					});

@@ -1,7 +1,6 @@
 using NPoco;
 using System.ComponentModel.DataAnnotations;
 using Veltatec.DataBase;
-using Veltatec.Evaluation.Models;
 using Veltatec.Tools;
 using Veltatec.WebConsole.Models.ViewModels;
 

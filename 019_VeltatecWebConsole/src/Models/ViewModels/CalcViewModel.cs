@@ -11,7 +11,6 @@ namespace Veltatec.WebConsole.Models.ViewModels
     using System.ComponentModel.DataAnnotations;
     using Veltatec.DataBase;
     using Veltatec.Tools;
-    using Veltatec.Calc;
 
     #endregion
 

@@ -25,7 +25,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
         public double Concentration { get; set; }
 
         [Display(Name = "VmConcentrationName", ResourceType = typeof(Resources.Resources))]
-        public string Name { get { return ComponentNames.GetName(NameId); } }
+        public string Name { get { return ComponentNames.GetResourcesName(NameId) ?? NameId; } }
 
         public SelectList NameIdSelectList
         {
@@ -33,7 +33,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
             {
                 // Built anew on every read, binding each entry's Key as the value and its Value as
                 // the shown text.
-                return new SelectList(ComponentNames.GetList(), "Key", "Value");
+                return new SelectList(ComponentNames.GetResourcesList(), "Key", "Value");
             }
         }
 

@@ -1,4 +1,3 @@
-using Veltatec.Communication.Component;
 using Veltatec.DataBase.Models;
 using Veltatec.WebConsole.Global.Helpers;
 using System;

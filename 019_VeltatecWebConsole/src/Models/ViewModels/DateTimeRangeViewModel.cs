@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Web.Mvc;
-using Veltatec.Analysis.Trends;
 
 namespace Veltatec.WebConsole.Models.ViewModels
 {

@@ -117,7 +117,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
                 InterventionValueType.Integer => ((int)value).ToString(),
                 InterventionValueType.Float => $"{value:F2}",
                 InterventionValueType.Boolean => value != 0 ? Resources.Resources.VmInterventionBooleanValueTrue : Resources.Resources.VmInterventionBooleanValueFalse,
-                InterventionValueType.DateTime => $"{DateTimeHelpers.UnixTimeToDateTime((long)value):G} | {(long)value}",
+                InterventionValueType.DateTime => $"{Veltatec.Tools.DataConverters.UnixTimeToDateTime((long)value):G} | {(long)value}",
                 InterventionValueType.String => objectValue == null ? Resources.Resources.VmInterventionObjectValueNone : (string)objectValue["S"],
                 _ => "—",
             };

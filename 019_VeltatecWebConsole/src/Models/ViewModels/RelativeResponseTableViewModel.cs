@@ -226,7 +226,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
         /// Returns null for a null model instead of throwing, so callers can pass a missing lookup
         /// straight through.
         /// </summary>
-        public static RelativeResponseTableViewModel Init(RelativeResponseTable model, Chromatogram chromatogram1, Chromatogram chromatogram2, Chromatogram chromatogram3, ComponentNames componentNames, FlowNames flowNames)
+        public static RelativeResponseTableViewModel Init(RelativeResponseTable model, Chromatogram chromatogram1 = null, Chromatogram chromatogram2 = null, Chromatogram chromatogram3 = null, ComponentNames componentNames = null, FlowNames flowNames = null)
         {
             return
                 model != null ?

@@ -1,5 +1,4 @@
 using Veltatec.Calc;
-using Veltatec.Calculation;
 using Veltatec.Analysis;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;

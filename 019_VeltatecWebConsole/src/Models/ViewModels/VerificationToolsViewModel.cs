@@ -1,6 +1,5 @@
 using Veltatec.Communication.Models;
 using Veltatec.DataBase.Models;
-using Microsoft.Owin.Security.Cookies;
 using NPoco;
 using System;
 using System.ComponentModel.DataAnnotations;
