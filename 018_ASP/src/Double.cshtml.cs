@@ -100,6 +100,7 @@ using static Veltatec.WebConsole.ResourceReader;
     /// Editor template for nullable double values: a form-control text box followed by a vertical
     /// pair of increment and decrement glyph buttons inside one input-group.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/EditorTemplates/Double.cshtml")]
     public class _Page_Views_Shared_EditorTemplates_Double_cshtml : System.Web.Mvc.WebViewPage<double?>
     {
         public _Page_Views_Shared_EditorTemplates_Double_cshtml()

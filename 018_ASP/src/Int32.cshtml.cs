@@ -100,6 +100,7 @@ using static Veltatec.WebConsole.ResourceReader;
     /// Editor template for nullable int values, laid out exactly like the Double template but with
     /// the input type set to "number".
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/EditorTemplates/Int32.cshtml")]
     public class _Page_Views_Shared_EditorTemplates_Int32_cshtml : System.Web.Mvc.WebViewPage<int?>
     {
         public _Page_Views_Shared_EditorTemplates_Int32_cshtml()

@@ -10,6 +10,7 @@ namespace ASP
     /// old value and then the new value. Each value is laid out with the template for its setting
     /// type where possible.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/DisplayTemplates/InterventionViewModel.cshtml")]
     public class _Page_Views_Shared_DisplayTemplates_InterventionViewModel_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.InterventionViewModel>
     {
         public _Page_Views_Shared_DisplayTemplates_InterventionViewModel_cshtml()

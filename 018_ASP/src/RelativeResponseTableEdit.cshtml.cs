@@ -13,6 +13,7 @@ namespace ASP
     /// three reference chromatogram slots and the factor list. Every edit action is shown only
     /// while the table is not in use.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Settings/RelativeResponseTableEdit.cshtml")]
     public class _Page_Views_Settings_RelativeResponseTableEdit_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.RelativeResponseTableViewModel>
     {
         public _Page_Views_Settings_RelativeResponseTableEdit_cshtml()

@@ -13,6 +13,7 @@ namespace ASP
     /// mixture form, the charts, the lists of rule violations, and export and print actions. It
     /// also renders a PDF variant without the form layout.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Analyzes/ShewhartForControl.cshtml")]
     public class _Page_Views_Analyzes_ShewhartForControl_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.ShewhartForControlViewModel>
     {
 /// <summary>

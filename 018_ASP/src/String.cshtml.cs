@@ -100,6 +100,7 @@ using static Veltatec.WebConsole.ResourceReader;
     /// Editor template for string values; it emits no markup of its own and hands every value to
     /// the shared base partial, so input-type rules live in one place.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/EditorTemplates/String.cshtml")]
     public class _Page_Views_Shared_EditorTemplates_String_cshtml : System.Web.Mvc.WebViewPage<object>
     {
         public _Page_Views_Shared_EditorTemplates_String_cshtml()

@@ -94,6 +94,7 @@ using static Veltatec.WebConsole.ResourceReader;
     /// Shared partial that picks an HTML input type from the runtime type of the model and renders
     /// a single form-control text box.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/EditorTemplates/_BasePartial.cshtml")]
     public class _Page_Views_Shared_EditorTemplates__BasePartial_cshtml : System.Web.Mvc.WebViewPage<object>
     {
         public _Page_Views_Shared_EditorTemplates__BasePartial_cshtml()

@@ -36,6 +36,7 @@ namespace ASP
     /// Renders the home status block from a HomeViewModel: the automation toggle, mode, error, one
     /// row per current action, sensor alerts, address and update time, then the chromatograms.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Home/_IndexPartial.cshtml")]
     public class _Page_Views_Home__IndexPartial_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.HomeViewModel>
     {
         public _Page_Views_Home__IndexPartial_cshtml()

@@ -9,6 +9,7 @@ namespace ASP {
     /// Nested settings layout: it renders inside the shared site layout and wraps each settings
     /// page in a sidebar menu plus a content column headed by the page title and flash messages.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Settings/_Layout.cshtml")]
     public class _Page_Views_Settings__Layout_cshtml : System.Web.Mvc.WebViewPage<dynamic> {
         
         

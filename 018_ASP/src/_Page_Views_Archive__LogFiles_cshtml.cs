@@ -100,7 +100,7 @@ WriteLiteral("</td>-->\n<td class=\"text-right\">\n<div class=\"btn-group\" role
 Write(Html.ActionLink(Resources.AnalyzesTitleShow, "LogFileDetails",
                                         new {
                                             log = item.Log,
-                                            file = item.Name,
+                                            name = item.Name,
                                             redirect = (Request.Url != null ? Request.Url.PathAndQuery : null)
                                         },
                                         new {
@@ -117,7 +117,7 @@ WriteLiteral("\n");
 Write(Html.ActionLink(Resources.ArchiveActionDownload, "LogFilesDownload",
                                         new {
                                             log = item.Log,
-                                            file = item.Name
+                                            name = item.Name
                                         },
                                         new {
                                             @class = "btn btn-primary"

@@ -10,6 +10,7 @@ namespace ASP
     /// Confirmation page for deleting a component's transformation formula; the formula text itself
     /// is the value sent back.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Settings/ComponentTransformationDelete.cshtml")]
     public class _Page_Views_Settings_ComponentTransformationDelete_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.ComponentTransformationViewModel>
     {
         #region Fields

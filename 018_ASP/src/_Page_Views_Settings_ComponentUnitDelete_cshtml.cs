@@ -10,6 +10,7 @@ namespace ASP
     /// Confirmation page for deleting a component's unit; the record key posted back is made of
     /// three hidden values.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Settings/ComponentUnitDelete.cshtml")]
     public class _Page_Views_Settings_ComponentUnitDelete_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.ComponentUnitViewModel>
     {
         #region Fields

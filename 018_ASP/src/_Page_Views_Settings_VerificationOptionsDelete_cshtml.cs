@@ -10,6 +10,7 @@ namespace ASP
     /// Confirmation page for deleting a channel's verification option; it renders a form that posts
     /// back to the same action with the channel number as the only key.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Settings/VerificationOptionsDelete.cshtml")]
     public class _Page_Views_Settings_VerificationOptionsDelete_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.VerificationOptionsViewModel>
     {
         #region Fields

@@ -16,6 +16,7 @@ namespace ASP
     using System.Web.UI.WebControls.WebParts;
     
     
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/DisplayTemplates/Date.cshtml")]
     public class _Page_Views_Shared_DisplayTemplates_Date_cshtml : System.Web.Mvc.WebViewPage<System.Nullable<System.DateTime>>
     {
         public _Page_Views_Shared_DisplayTemplates_Date_cshtml()

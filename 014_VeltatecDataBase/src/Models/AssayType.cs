@@ -27,4 +27,6 @@ public enum AssayType
 	Chromatography = Defect,
 	РАВНОВЕСИЕ_ПАР = Defect,
 	Bad = Defect,
+	Measurement = Normal,
+	MeasurementRefined = 6,
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using MvcFlash.Core.Extensions;
@@ -37,11 +36,10 @@ namespace Veltatec.WebConsole.Controllers
                 ViewBag.ReturnUrl = returnUrl;
                 return View(model);
             }
-            var now = DateTime.Now;
-            var ticket = new FormsAuthenticationTicket(1, user.UserName, now, now.Add(FormsAuthentication.Timeout), model.RememberMe, user.Roles ?? "");
-            var cookie = new HttpCookie(FormsAuthentication.FormsCookieName, FormsAuthentication.Encrypt(ticket)) { HttpOnly = true };
-            if (model.RememberMe)
-                cookie.Expires = ticket.Expiration;
+            var cookie = FormsAuthentication.GetAuthCookie(user.UserName, model.RememberMe);
+            var ticket = FormsAuthentication.Decrypt(cookie.Value);
+            cookie.Value = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(ticket.Version, ticket.Name, ticket.IssueDate,
+                ticket.Expiration, ticket.IsPersistent, user.Roles ?? "", ticket.CookiePath));
             Response.Cookies.Add(cookie);
             return Url.IsLocalUrl(returnUrl) ? (ActionResult)Redirect(returnUrl) : RedirectToAction("Index", "Home");
         }

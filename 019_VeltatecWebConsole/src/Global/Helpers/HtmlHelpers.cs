@@ -56,6 +56,15 @@ namespace Veltatec.WebConsole.Global.Helpers
             return value > 0 ? RoundSignFor(html, expression, expression) : MvcHtmlString.Create(emptyText);
         }
 
+        /// <summary>
+        /// Column headers of a list shown a page at a time (NPoco's Page), as MVC gives them for lists.
+        /// </summary>
+        public static MvcHtmlString DisplayNameFor<TModel, TValue>(this HtmlHelper<NPoco.Page<TModel>> html, Expression<Func<TModel, TValue>> expression)
+        {
+            var metadata = ModelMetadata.FromLambdaExpression(expression, new ViewDataDictionary<TModel>());
+            return MvcHtmlString.Create(HttpUtility.HtmlEncode(metadata.DisplayName ?? metadata.PropertyName));
+        }
+
         public static MvcHtmlString Json(this HtmlHelper html, object value)
         {
             return MvcHtmlString.Create(JsonConvert.SerializeObject(value));

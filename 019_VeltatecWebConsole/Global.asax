@@ -1,0 +1,1 @@
+<%@ Application Inherits="Veltatec.WebConsole.MvcApplication" ClassName="Veltatec.WebConsole.WebConsoleApplication" Language="C#" %>

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using MySql.Data.MySqlClient;
+using Veltatec.Communication;
+using Veltatec.DataBase.Models;
+using Veltatec.DataBase.Services;
+using Veltatec.WebConsole.Global;
+using Xunit;
+
+namespace Veltatec.Tests
+{
+    /// <summary>
+    /// The web console as README starts it (fastcgi-mono-server4 behind nginx, here on 127.0.0.1:18080)
+    /// from a copy of the site root whose Web.config names the test database.
+    /// </summary>
+    public class WebSite : IDisposable
+    {
+        public const string Url = "http://127.0.0.1:18080/";
+        private readonly List<Process> _processes = new List<Process>();
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "veltatec-web-" + Guid.NewGuid().ToString("N"));
+
+        public WebSite()
+        {
+            var site = AppDomain.CurrentDomain.BaseDirectory;
+            while (!System.IO.File.Exists(Path.Combine(site, "019_VeltatecWebConsole/Web.config")))
+                site = Path.GetDirectoryName(site);
+            site = Path.Combine(site, "019_VeltatecWebConsole");
+            Directory.CreateDirectory(_root);
+            foreach (var name in new[] { "bin", "Views", "Global.asax" })
+                Run("ln", $"-s \"{Path.Combine(site, name)}\" \"{Path.Combine(_root, name)}\"").WaitForExit();
+            System.IO.File.WriteAllText(Path.Combine(_root, "Web.config"), Regex.Replace(System.IO.File.ReadAllText(Path.Combine(site, "Web.config")),
+                "(key=\"connectionstring\" value=\")[^\"]*", "${1}" + ConfigurationManager.AppSettings["connectionstring"]));
+            System.IO.File.WriteAllText(Path.Combine(_root, "nginx.conf"), System.IO.File.ReadAllText(Path.Combine(site, "nginx.conf"))
+                .Replace("8080", "18080").Replace("9000", "19000").Replace("/tmp/veltatec-web-nginx", _root + "/nginx"));
+            Directory.CreateDirectory(_root + "/nginx");
+            if (!Listening(1883))
+                Run("mosquitto", "-d -c .ci/mosquitto.conf", Path.GetDirectoryName(site)).WaitForExit();
+            _processes.Add(Run("fastcgi-mono-server4", $"/applications=/:{_root} /socket=tcp:127.0.0.1:19000 /printlog=false"));
+            Run("nginx", $"-p {_root} -c {_root}/nginx.conf").WaitForExit();
+            using (var db = new DbServiceMySQL(new MySqlConnection()))
+                foreach (var role in new[] { "admin", "operator" })
+                    if (db.User.SelectUserByName(role) == null)
+                        db.User.CreateUser(new User { UserId = Guid.NewGuid(), UserName = role, Roles = role, PasswordHash = PasswordHasher.HashPassword(role + "-pass") });
+            // The first request starts the application, which migrates the database.
+            using (var client = new HttpClient { Timeout = TimeSpan.FromMinutes(3) })
+                for (var end = DateTime.Now.AddMinutes(3); ; Thread.Sleep(500))
+                {
+                    try { if (client.GetAsync(Url + "Analyzes/Shewhart").Result.StatusCode == HttpStatusCode.OK) break; }
+                    catch (AggregateException) { }
+                    Assert.True(DateTime.Now < end, "the web console did not start");
+                }
+        }
+
+        public static bool Listening(int port)
+        {
+            try { using (new TcpClient("127.0.0.1", port)) return true; }
+            catch (SocketException) { return false; }
+        }
+
+        private static Process Run(string file, string arguments, string directory = null) =>
+            Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false, WorkingDirectory = directory ?? Path.GetTempPath() });
+
+        public void Dispose()
+        {
+            Run("nginx", $"-p {_root} -c {_root}/nginx.conf -s stop").WaitForExit();
+            for (var i = 0; i < 50 && System.IO.File.Exists(_root + "/nginx.pid"); i++)
+                Thread.Sleep(100);
+            foreach (var process in _processes)
+                try { process.Kill(); process.WaitForExit(); } catch (InvalidOperationException) { }
+            Directory.Delete(_root, true);
+        }
+    }
+
+    [Collection("MariaDB")]
+    public class WebConsoleTests : IClassFixture<WebSite>
+    {
+        private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
+            { BaseAddress = new Uri(WebSite.Url), Timeout = TimeSpan.FromMinutes(2) };
+
+        private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
+
+        private HttpResponseMessage Get(string path) => _client.GetAsync(path).Result;
+
+        private string Page(string path)
+        {
+            var response = Get(path);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        private HttpResponseMessage Post(string path, string tokenPage, params string[] fields)
+        {
+            var form = fields.Select(x => x.Split(new[] { '=' }, 2)).Select(x => new KeyValuePair<string, string>(x[0], x[1])).ToList();
+            if (tokenPage != null)
+                form.Add(new KeyValuePair<string, string>("__RequestVerificationToken",
+                    Regex.Match(Page(tokenPage), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value));
+            return _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+        }
+
+        private void LogIn(string role)
+        {
+            var response = Post("Account/Login", null, "UserName=" + role, "Password=" + role + "-pass");
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+        }
+
+        private void AssertRefused(string path) => Assert.StartsWith("/Account/Login?ReturnUrl=", Get(path).Headers.Location.OriginalString);
+
+        [Fact]
+        public void LogInWithUserOfUserTableAndOut()
+        {
+            Assert.NotEqual(HttpStatusCode.Redirect, Post("Account/Login", null, "UserName=admin", "Password=wrong").StatusCode);
+            AssertRefused("Settings");
+            LogIn("admin");
+            Assert.Contains("admin", Page("Settings"));
+            Assert.Equal(HttpStatusCode.Redirect, Post("Account/LogOff", "Settings").StatusCode);
+            AssertRefused("Settings");
+        }
+
+        [Fact]
+        public void AdminPagesAreRefusedToAnonymousAndOperator()
+        {
+            AssertRefused("Settings/Scheduler");
+            LogIn("operator");
+            Page("Settings");
+            AssertRefused("Settings/Scheduler");
+        }
+
+        [Fact]
+        public void PagesRenderFromDatabase()
+        {
+            var logs = Path.Combine(Path.GetTempPath(), "veltatec-logs-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(logs);
+            System.IO.File.WriteAllText(Path.Combine(logs, "flow-2026-01-02.log"), "");
+            var scheduler = new Scheduler { Id = Guid.NewGuid(), ActionCode = SchedulerAction.Cooling, FlowNumber = 0 };
+            using (var db = Open())
+            {
+                db.Option.UpdateLogOptions(new LogOptions { FilePathVeltatec = logs, FilePathBot = logs, FilePathWeb = logs });
+                var options = db.Option.SelectWebOptions();
+                options.Components = new List<string> { "methane" };
+                db.Option.UpdateWebOptions(options);
+                var startup = db.Option.SelectStartupOptions();
+                startup.PurgeTime = TimeSpan.FromSeconds(77);
+                db.Option.UpdateStartupOptions(startup);
+                db.Scheduler.CreateScheduler(scheduler);
+            }
+            LogIn("admin");
+            Assert.Contains("00:01:17", Page("Settings"));
+            Assert.Contains(scheduler.Id.ToString(), Page("Settings/Scheduler"));
+            Assert.Contains("flow-2026-01-02.log", Page("Archive/LogFilesVeltatec"));
+            Assert.Contains("value=\"methane\"", Page("Analyzes/Trends"));
+            Assert.Contains("value=\"methane\"", Page("Analyzes/Shewhart"));
+            Directory.Delete(logs, true);
+        }
+
+        [Fact]
+        public void SettingsPostIsStoredLoggedAndAnnounced()
+        {
+            var messages = new BlockingCollection<string>();
+            new PipeServer().Listen("has", (message, w, l) => messages.Add(message));
+            var probe = new PipeClient();
+            for (var i = 0; !messages.TryTake(out _, 300); i++)
+            {
+                Assert.True(i < 50, "the broker does not deliver");
+                probe.Send("has", "probe");
+            }
+            using (var db = Open())
+            {
+                var calc = db.Option.SelectCalcOptions();
+                calc.ExternalComponents.Add(new ExternalComponent { NameId = "nitrogen", Concentration = 1, FlowNumber = 2, SourceId = Guid.Empty });
+                db.Option.UpdateCalcOptions(calc);
+            }
+            var start = DateTime.Now.AddSeconds(-1);
+            LogIn("admin");
+            var response = Post("Settings/ExternalComponentDelete?nameId=nitrogen&flowNumber=2", "Settings/ExternalComponentDelete?nameId=nitrogen&flowNumber=2",
+                "NameId=nitrogen", "FlowNumber=2", "Concentration=1", "SourceId=" + Guid.Empty);
+            Assert.Equal("/Settings/Calc", response.Headers.Location.OriginalString);
+            using (var db = Open())
+            {
+                Assert.DoesNotContain(db.Option.SelectCalcOptions().ExternalComponents, x => x.NameId == "nitrogen");
+                var intervention = Assert.Single(db.Intervention.SelectInterventions(start, DateTime.Now.AddSeconds(1), InterventionCode.OldExternalComponentDelete));
+                Assert.Equal("admin", intervention.UserName.Split(' ')[0]);
+            }
+            string sent;
+            do Assert.True(messages.TryTake(out sent, 10000)); while (sent == "probe");
+            Assert.Equal("send_intervention", sent);
+        }
+
+        [Fact]
+        public void TrendsExportIsPdf()
+        {
+            var response = Post("Analyzes/Trends", "Analyzes/Trends", "DateTimeFrom=01.01.2026 0:00:00", "DateTimeTo=02.01.2026 0:00:00",
+                "FlowNumber=-1", "GroupBy=-1", "NameId=methane", "Export=true");
+            Assert.Equal("application/pdf", response.Content.Headers.ContentType.MediaType);
+            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(response.Content.ReadAsByteArrayAsync().Result, 0, 4));
+        }
+    }
+}
