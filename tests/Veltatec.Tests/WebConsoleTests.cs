@@ -20,12 +20,12 @@ using Xunit;
 namespace Veltatec.Tests
 {
     /// <summary>
-    /// The web console as README starts it (fastcgi-mono-server4 behind nginx, here on 127.0.0.1:18080)
-    /// from a copy of the site root whose Web.config names the test database.
+    /// The web console as README starts it (fastcgi-mono-server4 behind nginx, here on free ports of
+    /// 127.0.0.1) from a copy of the site root whose Web.config names the test database.
     /// </summary>
     public class WebSite : IDisposable
     {
-        public const string Url = "http://127.0.0.1:18080/";
+        public readonly string Url;
         private readonly List<Process> _processes = new List<Process>();
         private readonly string _root = Path.Combine(Path.GetTempPath(), "veltatec-web-" + Guid.NewGuid().ToString("N"));
 
@@ -36,21 +36,23 @@ namespace Veltatec.Tests
                 site = Path.GetDirectoryName(site);
             site = Path.Combine(site, "019_VeltatecWebConsole");
             Directory.CreateDirectory(_root);
+            int http = FreePort(), fastcgi = FreePort();
+            Url = $"http://127.0.0.1:{http}/";
             foreach (var name in new[] { "bin", "Views", "Global.asax" })
                 Run("ln", $"-s \"{Path.Combine(site, name)}\" \"{Path.Combine(_root, name)}\"").WaitForExit();
             System.IO.File.WriteAllText(Path.Combine(_root, "Web.config"), Regex.Replace(System.IO.File.ReadAllText(Path.Combine(site, "Web.config")),
                 "(key=\"connectionstring\" value=\")[^\"]*", "${1}" + ConfigurationManager.AppSettings["connectionstring"]));
             System.IO.File.WriteAllText(Path.Combine(_root, "nginx.conf"), System.IO.File.ReadAllText(Path.Combine(site, "nginx.conf"))
-                .Replace("8080", "18080").Replace("9000", "19000").Replace("/tmp/veltatec-web-nginx", _root + "/nginx"));
+                .Replace("127.0.0.1:8080", "127.0.0.1:" + http).Replace("127.0.0.1:9000", "127.0.0.1:" + fastcgi).Replace("/tmp/veltatec-web-nginx", _root + "/nginx"));
             Directory.CreateDirectory(_root + "/nginx");
             if (!Listening(1883))
                 Run("mosquitto", "-d -c .ci/mosquitto.conf", Path.GetDirectoryName(site)).WaitForExit();
-            _processes.Add(Run("fastcgi-mono-server4", $"/applications=/:{_root} /socket=tcp:127.0.0.1:19000 /printlog=false"));
+            _processes.Add(Run("fastcgi-mono-server4", $"/applications=/:{_root} /socket=tcp:127.0.0.1:{fastcgi} /printlog=false"));
             Run("nginx", $"-p {_root} -c {_root}/nginx.conf").WaitForExit();
             using (var db = new DbServiceMySQL(new MySqlConnection()))
                 foreach (var role in new[] { "admin", "operator" })
-                    if (db.User.SelectUserByName(role) == null)
-                        db.User.CreateUser(new User { UserId = Guid.NewGuid(), UserName = role, Roles = role, PasswordHash = PasswordHasher.HashPassword(role + "-pass") });
+                    if (db.User.SelectUserByName("web-" + role) == null)
+                        db.User.CreateUser(new User { UserId = Guid.NewGuid(), UserName = "web-" + role, Roles = role, PasswordHash = PasswordHasher.HashPassword(role + "-pass") });
             // The first request starts the application, which migrates the database.
             using (var client = new HttpClient { Timeout = TimeSpan.FromMinutes(3) })
                 for (var end = DateTime.Now.AddMinutes(3); ; Thread.Sleep(500))
@@ -59,6 +61,15 @@ namespace Veltatec.Tests
                     catch (AggregateException) { }
                     Assert.True(DateTime.Now < end, "the web console did not start");
                 }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public static bool Listening(int port)
@@ -85,7 +96,9 @@ namespace Veltatec.Tests
     public class WebConsoleTests : IClassFixture<WebSite>
     {
         private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
-            { BaseAddress = new Uri(WebSite.Url), Timeout = TimeSpan.FromMinutes(2) };
+            { Timeout = TimeSpan.FromMinutes(2) };
+
+        public WebConsoleTests(WebSite site) => _client.BaseAddress = new Uri(site.Url);
 
         private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
 
@@ -109,7 +122,7 @@ namespace Veltatec.Tests
 
         private void LogIn(string role)
         {
-            var response = Post("Account/Login", null, "UserName=" + role, "Password=" + role + "-pass");
+            var response = Post("Account/Login", null, "UserName=web-" + role, "Password=" + role + "-pass");
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
         }
 
@@ -118,10 +131,10 @@ namespace Veltatec.Tests
         [Fact]
         public void LogInWithUserOfUserTableAndOut()
         {
-            Assert.NotEqual(HttpStatusCode.Redirect, Post("Account/Login", null, "UserName=admin", "Password=wrong").StatusCode);
+            Assert.NotEqual(HttpStatusCode.Redirect, Post("Account/Login", null, "UserName=web-admin", "Password=wrong").StatusCode);
             AssertRefused("Settings");
             LogIn("admin");
-            Assert.Contains("admin", Page("Settings"));
+            Assert.Contains("web-admin", Page("Settings"));
             Assert.Equal(HttpStatusCode.Redirect, Post("Account/LogOff", "Settings").StatusCode);
             AssertRefused("Settings");
         }
@@ -188,11 +201,11 @@ namespace Veltatec.Tests
             {
                 Assert.DoesNotContain(db.Option.SelectCalcOptions().ExternalComponents, x => x.NameId == "nitrogen");
                 var intervention = Assert.Single(db.Intervention.SelectInterventions(start, DateTime.Now.AddSeconds(1), InterventionCode.OldExternalComponentDelete));
-                Assert.Equal("admin", intervention.UserName.Split(' ')[0]);
+                Assert.Equal("web-admin", intervention.UserName.Split(' ')[0]);
             }
+            // Other programs on the shared broker may send to the same pipe.
             string sent;
-            do Assert.True(messages.TryTake(out sent, 10000)); while (sent == "probe");
-            Assert.Equal("send_intervention", sent);
+            do Assert.True(messages.TryTake(out sent, 10000)); while (sent != "send_intervention");
         }
 
         [Fact]
