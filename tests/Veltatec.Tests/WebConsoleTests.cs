@@ -25,11 +25,17 @@ namespace Veltatec.Tests
     /// </summary>
     public class WebSite : IDisposable
     {
-        public readonly string Url;
+        public string Url { get; private set; }
         private readonly List<Process> _processes = new List<Process>();
         private readonly string _root = Path.Combine(Path.GetTempPath(), "veltatec-web-" + Guid.NewGuid().ToString("N"));
 
         public WebSite()
+        {
+            try { Start(); }
+            catch { Dispose(); throw; }
+        }
+
+        private void Start()
         {
             var site = AppDomain.CurrentDomain.BaseDirectory;
             while (!System.IO.File.Exists(Path.Combine(site, "019_VeltatecWebConsole/Web.config")))
@@ -88,7 +94,8 @@ namespace Veltatec.Tests
                 Thread.Sleep(100);
             foreach (var process in _processes)
                 try { process.Kill(); process.WaitForExit(); } catch (InvalidOperationException) { }
-            Directory.Delete(_root, true);
+            if (Directory.Exists(_root))
+                Directory.Delete(_root, true);
         }
     }
 
