@@ -2,11 +2,15 @@
 
 namespace ASP
 {
+    using System.Linq;
+    using System.Web.Mvc;
+    using System.Web.Mvc.Html;
     /// <summary>
     /// Display template for a single logged intervention. It shows a summary table first, then the
     /// old value and then the new value. Each value is laid out with the template for its setting
     /// type where possible.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/DisplayTemplates/InterventionViewModel.cshtml")]
     public class _Page_Views_Shared_DisplayTemplates_InterventionViewModel_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.InterventionViewModel>
     {
         public _Page_Views_Shared_DisplayTemplates_InterventionViewModel_cshtml()

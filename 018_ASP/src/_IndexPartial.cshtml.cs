@@ -19,9 +19,6 @@ namespace ASP
     using Veltatec.Tools;
     using MvcFlash.Core.Models;
     using Newtonsoft.Json;
-    using Veltatec.WebConsole.Classes.Presenters;
-    using Veltatec.WebConsole.Classes;
-    using Veltatec.WebConsole.Helpers;
     
     #line 2 "..\..\Views\Home\_IndexPartial.cshtml"
     using Newtonsoft.Json;
@@ -39,6 +36,7 @@ namespace ASP
     /// Renders the home status block from a HomeViewModel: the automation toggle, mode, error, one
     /// row per current action, sensor alerts, address and update time, then the chromatograms.
     /// </summary>
+    [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Home/_IndexPartial.cshtml")]
     public class _Page_Views_Home__IndexPartial_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.HomeViewModel>
     {
         public _Page_Views_Home__IndexPartial_cshtml()
