@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Web;
 using System.Web.Mvc;
@@ -65,6 +66,17 @@ namespace Veltatec.WebConsole.Global.Helpers
         {
             var value = ModelMetadata.FromLambdaExpression(expression, html.ViewData).Model;
             return value == null ? (double?)null : Convert.ToDouble(value);
+        }
+
+        /// <summary>
+        /// The values of an enum for a drop-down list: each value once under its first name (aliases
+        /// left out), posted as its number; selected: the value to mark (needed in lists, where MVC does not find it).
+        /// </summary>
+        public static SelectList EnumSelectList(Type type, Func<string, string> text = null, object selected = null)
+        {
+            return new SelectList(Enum.GetNames(type).GroupBy(x => Convert.ToInt64(Enum.Parse(type, x)))
+                .Select(x => new SelectListItem { Value = x.Key.ToString(), Text = text == null ? x.First() : text(x.First()) }), "Value", "Text",
+                selected == null ? null : Convert.ToInt64(selected).ToString());
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Veltatec.WebConsole
     public static class ObjectExtensions
     {
         /// <summary>
-        /// Stores the settable properties of simple type (numbers, text, enums) of a form model as
+        /// Stores the settable properties of simple type (numbers, text, enums, ids) of a form model as
         /// parameters, in the text form that Tools' DictionaryHelpers.Get reads back.
         /// </summary>
         public static void FillFromObject(this IDictionary<string, string> parameters, object source)
@@ -28,7 +28,7 @@ namespace Veltatec.WebConsole
             {
                 var type = property.PropertyType;
                 if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0
-                    || !(type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)))
+                    || !(type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(System.Guid)))
                     continue;
                 var value = property.GetValue(source);
                 if (value != null)
