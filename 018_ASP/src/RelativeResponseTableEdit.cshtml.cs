@@ -400,10 +400,10 @@ WriteLiteral(" class=\"text-right\"");
 
 WriteLiteral(">\n");
 
-                // column tells the chooser which of the three slots (1, 2 or 3) to fill.
-                // flowNumber passes the table's current flow to that action.
+                // chromatogramIndex tells the chooser which of the three slots (1, 2 or 3) to fill.
+                // flow passes the table's current flow to that action.
                 Write(Html.ActionLink(Veltatec.WebConsole.Resources.Resources.SettingsTitleChooseChromatogram, "RelativeResponseTableSelectChromatogram",
-                        new { id = Model.Id, column = 1, flowNumber = Model.FlowNumber, }, new { @class = "btn btn-info", }));
+                        new { relativeResponseTableId = Model.Id, chromatogramIndex = 1, flow = Model.FlowNumber, }, new { @class = "btn btn-info", }));
 
 WriteLiteral("\n</td>\n");
 
@@ -503,7 +503,7 @@ WriteLiteral(" class=\"text-right\"");
 WriteLiteral(">\n");
 
                 Write(Html.ActionLink(Veltatec.WebConsole.Resources.Resources.SettingsTitleChooseChromatogram, "RelativeResponseTableSelectChromatogram",
-                        new { id = Model.Id, column = 2, flowNumber = Model.FlowNumber, }, new { @class = "btn btn-info", }));
+                        new { relativeResponseTableId = Model.Id, chromatogramIndex = 2, flow = Model.FlowNumber, }, new { @class = "btn btn-info", }));
 
 WriteLiteral("\n</td>\n");
 
@@ -603,7 +603,7 @@ WriteLiteral(" class=\"text-right\"");
 WriteLiteral(">\n");
 
                 Write(Html.ActionLink(Veltatec.WebConsole.Resources.Resources.SettingsTitleChooseChromatogram, "RelativeResponseTableSelectChromatogram",
-                        new { id = Model.Id, column = 3, flowNumber = Model.FlowNumber, }, new { @class = "btn btn-info", }));
+                        new { relativeResponseTableId = Model.Id, chromatogramIndex = 3, flow = Model.FlowNumber, }, new { @class = "btn btn-info", }));
 
 WriteLiteral("\n</td>\n");
 
@@ -675,7 +675,7 @@ WriteLiteral(" class=\"col-md-12\"");
 WriteLiteral(">\n");
 
                 Write(Html.ActionLink(Veltatec.WebConsole.Resources.Resources.SettingsActionResponseFactorsEdit, "ResponseFactorsEdit",
-                        new { id = Model.Id, }, new { @class = "btn btn-info", }));
+                        new { relativeResponseTableId = Model.Id, }, new { @class = "btn btn-info", }));
 
 WriteLiteral("\n</div>\n</div>\n");
 
@@ -701,7 +701,7 @@ WriteLiteral(" class=\"col-md-12\"");
 WriteLiteral(">\n");
 
                 Write(Html.ActionLink(Veltatec.WebConsole.Resources.Resources.SettingsActionResponseFactorCreateManual, "ResponseFactorCreate",
-                        new { id = Model.Id, calibrationType = Model.CalibrationType, }, new { @class = "btn btn-primary", }));
+                        new { relativeResponseTableId = Model.Id, calibrationType = Model.CalibrationType, }, new { @class = "btn btn-primary", }));
 
 WriteLiteral("\n</div>\n</div>\n");
 

@@ -6,9 +6,12 @@ namespace ASP
     using System.Web.Security;
     using System.Web.UI;
     using System.Web.WebPages;
+    using System.Web.Mvc.Html;
+    using System.Web.Optimization;
 
     using Veltatec.WebConsole;
     using Veltatec.WebConsole.Models;
+    using Veltatec.WebConsole.Resources;
     using System.Diagnostics.CodeAnalysis;
     
 
@@ -30,6 +33,15 @@ namespace ASP
                 // global_asax.
                 return ((global_asax)(Context.ApplicationInstance));
             }
+        }
+
+        public override void Execute()
+        {
+    ViewBag.Title = Resources.SettingsTitleSchedulerCreate;
+    Layout = "~/Views/Settings/_Layout.cshtml";
+DefineSection("styles", () => Write(Styles.Render("~/Content/form")));
+Write(Html.Partial("_SchedulerForm"));
+DefineSection("scripts", () => Write(Scripts.Render("~/bundles/jqueryval", "~/bundles/jform-chosen")));
         }
     }
 }

@@ -46,6 +46,15 @@ namespace ASP
     
     public partial class _Page_Views_Settings_SchedulerEdit_cshtml : System.Web.Mvc.WebViewPage<Veltatec.WebConsole.Models.ViewModels.SchedulerViewModel>
     {
+        public override void Execute()
+        {
+    ViewBag.Title = Resources.SettingsTitleSchedulerEdit;
+    Layout = "~/Views/Settings/_Layout.cshtml";
+DefineSection("styles", RenderStylesSection);
+Write(Html.Partial("_SchedulerForm"));
+DefineSection("scripts", RenderScriptsSection);
+        }
+
         /// <summary>
         /// Adds the form stylesheet bundle to the layout's styles section.
         /// </summary>
