@@ -84,6 +84,7 @@ namespace ASP
     
     #line 17 "..\..\Views\_ViewImports.cshtml"
     using Veltatec.WebConsole.Resources;
+    using MvcFlash.Core.Extensions;
     
     #line default
     #line hidden
@@ -105,6 +106,142 @@ namespace ASP
     var refreshRate = ((Veltatec.WebConsole.Controllers.BaseController)ViewContext.Controller).Options.HomeRefreshRate;
 
             
+            #line default
+            #line hidden
+WriteLiteral("\n");
+
+#line 8 "..\..\Views\Verification\Index.cshtml"
+    int tab = ViewBag.TabNum;
+    string Pane(int n) => "<div id=\"tab" + n + "\" class=\"tab-pane" + (n == tab ? " active" : "") + "\">\n";
+    void Group(MvcHtmlString label, MvcHtmlString input)
+    {
+        WriteLiteral("<div class=\"form-group\">");
+        Write(label);
+        WriteLiteral("<div class=\"col-md-9\">");
+        Write(input);
+        WriteLiteral("</div></div>\n");
+    }
+    void Submit(string text)
+    {
+        WriteLiteral("<div class=\"form-group\"><div class=\"col-md-offset-3 col-md-9\"><input type=\"submit\" class=\"btn btn-primary\" value=\"");
+        Write(text);
+        WriteLiteral("\" /></div></div>\n");
+    }
+    var label = new { @class = "control-label col-md-3" };
+    var control = new { @class = "form-control" };
+    var form = new { @class = "form-horizontal", role = "form" };
+Write(Html.Flash());
+WriteLiteral("\n<h2>");
+Write(ViewBag.Title);
+WriteLiteral("</h2>\n<ul class=\"nav nav-tabs hidden-print\">\n");
+    foreach (var t in new[] { Tuple.Create(1, Resources.VerificationTitleVerifications), Tuple.Create(2, Resources.VerificationTitleCalibration), Tuple.Create(3, Resources.VerificationTitleMeasurement), Tuple.Create(5, Resources.VerificationTitleVerification), Tuple.Create(4, Resources.VerificationTitleResults) })
+    {
+WriteLiteral(t.Item1 == tab ? "<li class=\"active\">" : "<li>");
+WriteLiteral("<a data-toggle=\"tab\" href=\"#tab" + t.Item1 + "\">");
+Write(t.Item2);
+WriteLiteral("</a></li>\n");
+    }
+WriteLiteral("</ul>\n<div class=\"tab-content\">\n");
+WriteLiteral(Pane(1));
+WriteLiteral("<table class=\"table table-striped\">\n<thead><tr><th>");
+Write(Resources.VmVerificationResultsCreated);
+WriteLiteral("</th><th>");
+Write(Resources.VmVerificationResultsDetector);
+WriteLiteral("</th><th>");
+Write(Resources.VmVerificationResultsMixture);
+WriteLiteral("</th><th>");
+Write(Resources.VmVerificationResultsComponent);
+WriteLiteral("</th><th>");
+Write(Resources.VmVerificationResultsIsOk);
+WriteLiteral("</th><th>&nbsp;</th></tr></thead>\n<tbody>\n");
+    foreach (var item in Model.Verifications.Items)
+    {
+WriteLiteral(item.IsOk ? "<tr class=\"success\"><td>" : "<tr class=\"danger\"><td>");
+Write(item.Created);
+WriteLiteral("</td><td>");
+Write(item.DetectorName);
+WriteLiteral("</td><td>");
+Write(item.MixtureName);
+WriteLiteral("</td><td>");
+Write(item.ComponentName);
+WriteLiteral("</td><td>");
+Write(Html.DisplayFor(m => item.IsOk));
+WriteLiteral("</td><td class=\"text-right\">");
+Write(Html.ActionLink(Resources.AnalyzesTitleShow, "Details", new { id = item.Id }, new { @class = "btn btn-default" }));
+WriteLiteral("</td></tr>\n");
+    }
+WriteLiteral("</tbody>\n</table>\n<div class=\"row\"><div class=\"col-md-6\">");
+Write(string.Format(Resources.PaginationLabel, Model.Verifications.TotalPages < Model.Verifications.CurrentPage ? 0 : Model.Verifications.CurrentPage, Model.Verifications.TotalPages));
+WriteLiteral("</div><div class=\"col-md-6 text-right\">");
+Write(Html.PagedListPager(Model.Verifications, PageUrl));
+WriteLiteral("</div></div>\n</div>\n");
+WriteLiteral(Pane(2));
+Write(Html.Partial("Calibration", Model));
+WriteLiteral("</div>\n");
+WriteLiteral(Pane(3));
+    using (Html.BeginForm("Measurement", "Verification", FormMethod.Post, form))
+    {
+Write(Html.AntiForgeryToken());
+        Group(Html.LabelFor(m => m.MeasurementRunViewModel.ActionCode, label), Html.DropDownListFor(m => m.MeasurementRunViewModel.ActionCode, Model.MeasurementRunViewModel.ActionCodeSelectList, control));
+        Group(Html.LabelFor(m => m.MeasurementRunViewModel.FlowNumber, label), Html.DropDownListFor(m => m.MeasurementRunViewModel.FlowNumber, Model.MeasurementRunViewModel.FlowNumberSelectList, control));
+        Submit(Resources.ActionRun);
+    }
+WriteLiteral("</div>\n");
+WriteLiteral(Pane(5));
+    using (Html.BeginForm("Verification", "Verification", FormMethod.Post, form))
+    {
+Write(Html.AntiForgeryToken());
+        Group(Html.LabelFor(m => m.VerificationRunViewModel.ActionCode, label), Html.DropDownListFor(m => m.VerificationRunViewModel.ActionCode, Model.VerificationRunViewModel.ActionCodeSelectList, control));
+        Group(Html.LabelFor(m => m.VerificationRunViewModel.FlowNumber, label), Html.DropDownListFor(m => m.VerificationRunViewModel.FlowNumber, Model.VerificationRunViewModel.FlowNumberSelectList, control));
+        Group(Html.LabelFor(m => m.VerificationRunViewModel.Detector, label), Html.DropDownListFor(m => m.VerificationRunViewModel.Detector, SchedulerRunViewModel.DetectorSelectList, control));
+        Group(Html.LabelFor(m => m.VerificationRunViewModel.Mixture, label), Html.DropDownListFor(m => m.VerificationRunViewModel.Mixture, SchedulerRunViewModel.MixtureSelectList, control));
+        Group(Html.LabelFor(m => m.VerificationRunViewModel.NumMixtures, label), Html.DropDownListFor(m => m.VerificationRunViewModel.NumMixtures, Model.VerificationRunViewModel.NumMixturesSelectList, control));
+        Submit(Resources.ActionRun);
+    }
+WriteLiteral("</div>\n");
+WriteLiteral(Pane(4));
+WriteLiteral("<p class=\"hidden-print\"><a id=\"btn-refreshpage\" class=\"btn btn-default\" href=\"");
+Write(Url.Action("Index", new { tabnum = 4 }));
+WriteLiteral("\">");
+Write(Resources.ActionUpdate);
+WriteLiteral("</a> <a id=\"btn-update\" class=\"hidden\" href=\"");
+Write(Url.Action("UpdateMonitoring"));
+WriteLiteral("\" onclick=\"$('#monitoring').load(this.href); return false;\"></a></p>\n<div id=\"monitoring\">\n");
+Write(Html.Partial("_IndexPartial", Model.HomeViewModel));
+WriteLiteral("</div>\n");
+    if (Model.ResultViewModel is ChromatogramViewModel)
+    {
+Write(Html.DisplayFor(m => m.ResultViewModel, "ChromatogramViewModel"));
+    }
+    else if (Model.ResultViewModel is VerificationResultViewModel)
+    {
+Write(Html.Partial("Details", Model.ResultViewModel));
+    }
+    else if (Model.LastActionType == "Calibration")
+    {
+        var controller = (Veltatec.WebConsole.Controllers.BaseController)ViewContext.Controller;
+        var model2 = Model.ResultViewModel as ShewhartViewModel ?? new ShewhartViewModel(controller.ComponentNames, controller.FlowNames);
+        using (Html.BeginForm("Index", "Verification", FormMethod.Post, new { @class = "form-horizontal", role = "form", id = "ShewhartForm" }))
+        {
+Write(Html.AntiForgeryToken());
+            Group(Html.Label("model2.DateFrom", Resources.VmShewhartDateFrom, label), Html.TextBox("model2.DateFrom", model2.DateFrom.ToShortDateString(), control));
+            Group(Html.Label("model2.DateTo", Resources.VmShewhartDateTo, label), Html.TextBox("model2.DateTo", model2.DateTo.ToShortDateString(), control));
+            Group(Html.Label("model2.FlowNumber", Resources.VmShewhartFlowNumber, label), Html.DropDownList("model2.FlowNumber", new SelectList(model2.FlowNumberSelectList, "Value", "Text", model2.FlowNumber), control));
+            Group(Html.Label("model2.NameId", Resources.VmShewhartNameId, label), Html.DropDownList("model2.NameId", new SelectList(model2.NameIdSelectList, "Value", "Text", model2.NameId), control));
+WriteLiteral("<div id=\"ExportCheck\">");
+Write(Html.Hidden("model2.Export", false));
+WriteLiteral("</div>\n<div class=\"form-group\"><div class=\"col-md-offset-3 col-md-9\"><input type=\"submit\" class=\"btn btn-primary\" value=\"");
+Write(Resources.ActionEnter);
+WriteLiteral("\" /> <button id=\"btn-export\" class=\"btn btn-warning\">");
+Write(Resources.AnalyzesLabelExport);
+WriteLiteral("</button></div></div>\n");
+        }
+        foreach (var chart in new[] { Tuple.Create("placeholderR", (object)model2.DataR), Tuple.Create("placeholderR1", (object)model2.DataR1), Tuple.Create("placeholderR2", (object)model2.DataR2), Tuple.Create("placeholder", (object)model2.Data), Tuple.Create("placeholderK", (object)model2.DataK), Tuple.Create("placeholderN", (object)model2.DataN) })
+            if (chart.Item2 != null)
+WriteLiteral("<div id=\"" + chart.Item1 + "\" style=\"width: 100%; height: 400px\"></div>\n");
+    }
+WriteLiteral("</div>\n</div>\n");
+
             #line default
             #line hidden
 WriteLiteral("\n");
