@@ -28,10 +28,11 @@ namespace Veltatec.Tests
         private static Chromatogram _c1, _c2;
         private static Guid _calibration, _calibrationControl, _control, _mixture, _intervention, _verification;
         private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
-            { BaseAddress = new Uri(WebSite.Url), Timeout = TimeSpan.FromMinutes(2) };
+            { Timeout = TimeSpan.FromMinutes(2) };
 
-        public WebViewsAnalyzesTests()
+        public WebViewsAnalyzesTests(WebSite site)
         {
+            _client.BaseAddress = new Uri(site.Url);
             if (_c1 == null)
                 Seed();
             Post("Account/Login", null, "UserName=views13", "Password=views13-pass");

@@ -21,7 +21,7 @@ namespace Veltatec.Tests
     public class WebViewsMixtureTests : IClassFixture<WebSite>
     {
         private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
-            { BaseAddress = new Uri(WebSite.Url), Timeout = TimeSpan.FromMinutes(2) };
+            { Timeout = TimeSpan.FromMinutes(2) };
 
         private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
 
@@ -42,8 +42,9 @@ namespace Veltatec.Tests
 
         private string PostTo(string path, params string[] fields) => Post(path, fields).Headers.Location.OriginalString;
 
-        public WebViewsMixtureTests()
+        public WebViewsMixtureTests(WebSite site)
         {
+            _client.BaseAddress = new Uri(site.Url);
             using (var db = Open())
             {
                 var options = db.Option.SelectWebOptions();

@@ -44,13 +44,14 @@ namespace Veltatec.Tests
     public class WebViewsSettingsTests : IClassFixture<SettingsSite>, IDisposable
     {
         private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
-            { BaseAddress = new Uri(WebSite.Url), Timeout = TimeSpan.FromMinutes(2) };
+            { Timeout = TimeSpan.FromMinutes(2) };
         private readonly DateTime _start = DateTime.Now.AddSeconds(-1);
         private readonly DbServiceMySQL _db = new DbServiceMySQL(new MySqlConnection());
         private readonly Guid _sensor = Guid.NewGuid();
 
-        public WebViewsSettingsTests()
+        public WebViewsSettingsTests(SettingsSite site)
         {
+            _client.BaseAddress = new Uri(site.Url);
             var calc = _db.Option.SelectCalcOptions();
             calc.ExternalComponents.RemoveAll(x => x.NameId == "nitrogen");
             calc.ExternalComponents.Add(new ExternalComponent { NameId = "nitrogen", Concentration = 1, FlowNumber = 2 });
@@ -67,7 +68,7 @@ namespace Veltatec.Tests
             bot.VerificationOptions.RemoveAll(x => x.ChannelNum == 3);
             bot.VerificationOptions.Add(new VerificationOptions { ChannelNum = 3 });
             _db.Option.UpdateBotOptions(bot);
-            _db.Sensor.CreateSensor(new Sensor(SensorType.ModbusTcp) { Id = _sensor, Name = "pressure" });
+            _db.Sensor.CreateSensor(new Veltatec.DataBase.Models.Sensor(SensorType.ModbusTcp) { Id = _sensor, Name = "pressure" });
             var modbus = _db.Option.SelectModbusOptions();
             foreach (var list in new System.Collections.IList[] { modbus.ServerRtuEnable, modbus.ServerRtuId, modbus.RtuComPort, modbus.RtuComBaudRate,
                          modbus.RtuComDataBits, modbus.RtuComParity, modbus.RtuComStopBits, modbus.RtuByteOrder })
@@ -80,7 +81,7 @@ namespace Veltatec.Tests
             }
             _db.Option.UpdateModbusOptions(modbus);
             Assert.Equal(HttpStatusCode.Redirect, _client.PostAsync("Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-                { { "UserName", "admin" }, { "Password", "admin-pass" } })).Result.StatusCode);
+                { { "UserName", "web-admin" }, { "Password", "admin-pass" } })).Result.StatusCode);
             Page("Settings");
         }
 
@@ -169,7 +170,7 @@ namespace Veltatec.Tests
             Assert.Equal("/Settings/Calc", Submit("Settings/ComponentRangeDelete?nameId=ethane&flowNumber=3"));
             Assert.DoesNotContain(_db.Option.SelectCalcOptions().ComponentRanges, x => x.NameId == "ethane");
             foreach (var code in new[] { InterventionCode.OldComponentRangeCreate, InterventionCode.OldComponentRangeEdit, InterventionCode.OldComponentRangeDelete })
-                Assert.Equal("admin", Logged(code).UserName.Split(' ')[0]);
+                Assert.Equal("web-admin", Logged(code).UserName.Split(' ')[0]);
         }
 
         [Fact]
