@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
-using Veltatec.Logic.Logging;
 
 namespace Veltatec.Logic
 {

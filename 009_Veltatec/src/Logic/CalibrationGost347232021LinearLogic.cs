@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
-using Veltatec.Logic.Helpers;
-using Veltatec.Processor.Helpers;
 using Newtonsoft.Json;
 
 namespace Veltatec.Logic
@@ -24,7 +22,7 @@ namespace Veltatec.Logic
             _calibrationAssays = new List<Guid>();
             MainStageName = "Calibration";
             TotalChromatogramNumber = 3;
-            IsCalibrationLogic = true;
+            IsCalibrationLogic = 1;
         }
 
         protected override int GetPurgeTime()

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
-using Veltatec.Logic.Helpers;
 using Newtonsoft.Json;
 using System.Linq;
-using Veltatec.Processor.Helpers;
 
 namespace Veltatec.Logic
 {
@@ -39,7 +37,7 @@ namespace Veltatec.Logic
             // Planned total covers both cylinders, 3 each; it rises by one for every extra
             // chromatogram either series needs.
             TotalChromatogramNumber = 6;
-            IsCalibrationLogic = true;
+            IsCalibrationLogic = 1;
         }
 
         protected override int GetPurgeTime()

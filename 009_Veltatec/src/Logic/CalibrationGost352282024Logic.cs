@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
-using Veltatec.Logic.Logging;
 
 namespace Veltatec.Logic;
 

@@ -1,4 +1,3 @@
-using Veltatec.Logic.Helpers;
 using Veltatec.Tools;
 using System.Threading;
 using System.Linq;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
+using StageType = Veltatec.Processor.Models.MeasurementCalculationStage;
 
 namespace Veltatec.Logic
 {

@@ -751,9 +751,10 @@ namespace Veltatec.Logic
         long
         InitDeviceVerification(int flow)
         {
-            if (!Device.IsConnected())
+            int device = (_verificationResult.ChannelNum - 1) >> 8;
+            if (!Device.IsConnected(device))
             {
-                Device.Connect();
+                Device.Connect(device);
 
                 return 1000;
             }
@@ -796,13 +797,13 @@ namespace Veltatec.Logic
 
                 //Запуск всей аналитики
                 _isDeviceInit = true;
-                Device.Prepare();
+                Device.Prepare(device);
 
                 return 100;
             }
 
             //Ожидание готовности всей аналитики
-            if (!Device.IsReady()) return 500;
+            if (!Device.IsReady(device)) return 500;
 
             //Сброс сенсоров
             if (Sensors.IsFirstStart) Sensors.Reset();
