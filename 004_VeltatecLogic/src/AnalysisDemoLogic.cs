@@ -162,7 +162,7 @@ public class AnalysisDemoLogic : AnalysisLogic
             // ignored. Processing then runs on whatever files are present.
             try
             {
-                File.Copy(tmFile[count], Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(tmFile[count])));
+                System.IO.File.Copy(tmFile[count], Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(tmFile[count])));
             }
             catch
             {

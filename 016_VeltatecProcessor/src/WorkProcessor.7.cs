@@ -13,9 +13,9 @@ public interface IProcessor
     /// <summary>
     ///     Обработка хроматограммы ГОСТ 31371.7-2008
     /// </summary>
-    bool Gost3137172008AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype);
+    bool Gost3137172008AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
-    bool Gost3137172008AbsoluteCalibrationProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype);
+    bool Gost3137172008AbsoluteCalibrationProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
     bool AbsoluteCalibrationProcessing(int currentFlow, Guid id, DateTime assayDate);
 
@@ -53,13 +53,13 @@ public interface IProcessor
     /// </summary>
     bool Gost533672009CalibrationAssayProcessing(int currentFlow, List<Guid> param1, List<Guid> param2);
 
-    bool Gost533672009AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype);
+    bool Gost533672009AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
-    bool Gost533672009AbsoluteCalibrationProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype);
+    bool Gost533672009AbsoluteCalibrationProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
     bool Gost533672009LinearCalibrationAssayProcessing(int currentFlow, List<Guid> param);
 
-    bool Gost533672009LinearAssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype);
+    bool Gost533672009LinearAssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
 
     void DiscardChromatograms();
@@ -102,7 +102,7 @@ public interface IProcessor
         VerificationOptions verificationOptions,
         ref VerificationResult verificationResult);
 
-    bool Gost347232021AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype);
+    bool Gost347232021AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
     bool Gost347232021LinearAssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
@@ -147,7 +147,7 @@ public interface IProcessor
 
     bool Gost352282024CalibrationAssayCheck(List<Guid> param, int currentFlow, bool firstMixture = true);
 
-    bool Gost352282024AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype);
+    bool Gost352282024AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default);
 
     bool Gost352282024MixturesCheck(int currentFlow, bool isLinear = false);
 

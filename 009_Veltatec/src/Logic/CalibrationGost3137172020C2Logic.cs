@@ -137,8 +137,7 @@ namespace Veltatec.Logic
                 {
                     try
                     {
-                        // calib: true marks these chromatograms for calibration processing.
-                        _calibrationAssays0.Add(Processor.ProcessingChromatogram(NumberFlow, CurrentChromatogramId, Unit.Conc, CurrentChromatogramTime, calib: true));
+                        _calibrationAssays0.Add(Processor.ProcessingChromatogram(NumberFlow, CurrentChromatogramId, Unit.Conc, CurrentChromatogramTime));
                     }
                     catch (Exception ex)
                     {
@@ -159,7 +158,7 @@ namespace Veltatec.Logic
                     }
                     
                     // Проверка приемлемости
-                    var hromatogramCheck = Processor.Gost3137172020C2CalibrationAssayCheck(_calibrationAssays0, NumberFlow, forceLast3: true);
+                    var hromatogramCheck = Processor.Gost3137172020C2CalibrationAssayCheck(_calibrationAssays0, NumberFlow, firstMixture: true);
                     
                     // Обработка
                     if (hromatogramCheck)
@@ -196,7 +195,7 @@ namespace Veltatec.Logic
                 {
                     try
                     {
-                        _calibrationAssays1.Add(Processor.ProcessingChromatogram(NumberFlow + 1, CurrentChromatogramId, Unit.Conc, CurrentChromatogramTime, calib: true));
+                        _calibrationAssays1.Add(Processor.ProcessingChromatogram(NumberFlow + 1, CurrentChromatogramId, Unit.Conc, CurrentChromatogramTime));
                     }
                     catch (Exception ex)
                     {
@@ -221,7 +220,7 @@ namespace Veltatec.Logic
                     lock (_calibrationAssays0)
                     {
                         // Проверка приемлемости
-                        var hromatogramCheck = Processor.Gost3137172020C2CalibrationAssayCheck(_calibrationAssays1, NumberFlow, forceLast3: false);
+                        var hromatogramCheck = Processor.Gost3137172020C2CalibrationAssayCheck(_calibrationAssays1, NumberFlow, firstMixture: false);
                         
                         // Обработка
                         if (hromatogramCheck)

@@ -158,7 +158,7 @@ public class CalibrationGost352282024Logic : AnalysisLogic
                 }
 
                 // Проверка приемлемости первого баллона
-                var isAcceptable = Processor.Gost352282024CalibrationAssayCheck(_calibrationAssays0, NumberFlow, forceLast3: true);
+                var isAcceptable = Processor.Gost352282024CalibrationAssayCheck(_calibrationAssays0, NumberFlow, firstMixture: true);
 
                 // forceLast3 is true for the first cylinder and false for the second; its effect
                 // is decided inside the processor.
@@ -234,7 +234,7 @@ public class CalibrationGost352282024Logic : AnalysisLogic
                 lock (_calibrationAssays0)
                 {
                     // Проверка приемлемости второго баллона
-                    var isAcceptable = Processor.Gost352282024CalibrationAssayCheck(_calibrationAssays1, NumberFlow, forceLast3: false);
+                    var isAcceptable = Processor.Gost352282024CalibrationAssayCheck(_calibrationAssays1, NumberFlow, firstMixture: false);
 
                     if (isAcceptable)
                     {

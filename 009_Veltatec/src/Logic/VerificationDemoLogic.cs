@@ -367,7 +367,7 @@ namespace Veltatec.Logic
                 }
 
                 Thread.Sleep(measurementsDelay);
-                File.Copy(null_chrm,Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(null_chrm)));
+                System.IO.File.Copy(null_chrm,Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(null_chrm)));
 
                 // NULL - хроматограмма
                 Processor.ProcessNullChromatogram(_verificationResult.ChannelNum, out var noise, out var drift);
@@ -398,7 +398,7 @@ namespace Veltatec.Logic
 
                         ind++;
                         Thread.Sleep(measurementsDelay);
-                        File.Copy(ver_chrm,Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(ver_chrm)));
+                        System.IO.File.Copy(ver_chrm,Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(ver_chrm)));
 
                         var getResult = Processor.VerificationAssayProcessing(_verificationResult.ChannelNum, this.NumberFlow, this._verificationResult.Detector);
                         if (!getResult.Item2)

@@ -196,7 +196,7 @@ namespace Veltatec.Tests.DataBase
         {
             using (var db = Open())
             {
-                var row = new Scheduler { Id = Guid.NewGuid(), SecondStr = "0", MinuteStr = "*/15", HourStr = "8-17", DayOfWeekStr = "1-5", ActionCode = SchedulerAction.Validation, FlowNumber = 1, Parameters = new CalibrationOptions { Formula = 19, NumPoints = 3 } };
+                var row = new Veltatec.DataBase.Models.Scheduler { Id = Guid.NewGuid(), SecondStr = "0", MinuteStr = "*/15", HourStr = "8-17", DayOfWeekStr = "1-5", ActionCode = SchedulerAction.Validation, FlowNumber = 1, Parameters = new CalibrationOptions { Formula = 19, NumPoints = 3 } };
                 db.Scheduler.CreateScheduler(row);
                 var read = db.Scheduler.SelectSchedulerById(row.Id);
                 Assert.Equal(3, ((JObject)read.Parameters).ToObject<CalibrationOptions>().NumPoints);

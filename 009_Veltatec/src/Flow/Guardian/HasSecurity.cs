@@ -29,7 +29,7 @@ namespace Veltatec.Flow.Guardian
 
             try
             {
-                var sha1 = SHA1.Create().ComputeHash(File.ReadAllBytes(fName));
+                var sha1 = SHA1.Create().ComputeHash(System.IO.File.ReadAllBytes(fName));
 
                 _logger.Info("Проверка {2}: {0}, sha1: {1}", fName, HasSystem.BitToString(sha1), dllName);
 
@@ -71,7 +71,7 @@ namespace Veltatec.Flow.Guardian
                 // Hashes the file at the loaded assembly's location. A read failure returns false.
                 var assembly = Assembly.GetAssembly(typeof(Gost31369));
 
-                var sha1 = SHA1.Create().ComputeHash(File.ReadAllBytes(assembly.Location));
+                var sha1 = SHA1.Create().ComputeHash(System.IO.File.ReadAllBytes(assembly.Location));
 
                 _logger.Info("Проверка Veltatec.Calc.dll: {0}, sha1: {1}", assembly.Location,
                     HasSystem.BitToString(sha1));
