@@ -2,31 +2,23 @@ using Chaos.NaCl;
 using Veltatec.Calc;
 using Veltatec.Communication;
 using Veltatec.DataBase;
-using Veltatec.DataBase.Contracts;
 using Veltatec.DataBase.Models;
+using Veltatec.DataBase.Services;
 using Veltatec.Device;
 using Veltatec.Evaluation;
-using Veltatec.Evaluation.Mida15;
-using Veltatec.Evaluation.NetMida15;
-using Veltatec.Flow.Contracts;
+using Veltatec.Flow.Guardian;
 using Veltatec.Flow.Watchdog;
 using Veltatec.Link;
 using Veltatec.Logic;
 using Veltatec.Mapper;
-using Veltatec.Mapper.Devices;
 using Veltatec.Modbus;
-using Veltatec.Modbus.Devices;
 using Veltatec.Preparation;
-using Veltatec.Preparation.Devices.Immortal;
-using Veltatec.Preparation.Devices.Net;
-using Veltatec.Preparation.Devices.Puk;
-using Veltatec.Preparation.Devices.Whale;
+using Veltatec.Processor;
 using Veltatec.Scheduler;
 using Veltatec.Sensor;
-using Veltatec.Sensor.Devices;
 using Veltatec.Tools;
-using Veltatec.Tools.EEV;
 using LightInject;
+using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -39,13 +31,296 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Veltatec.Flow
 {
+    using File = System.IO.File;
+    using Sensor = Veltatec.DataBase.Models.Sensor;
+
     internal static class Program
     {
         private static ExitHandler.ConsoleCtrlDelegate _consoleCtrl;
         private static Action<string, uint, uint> _transferMessageHandler;
+
+        private static void Main()
+        {
+            var logger = new NLogFileLogger();
+            logger.Info("Запуск Veltatec.Flow");
+            Func<IDbService> dbFactory = () => new DbServiceMySQL(new MySqlConnection());
+            new MigrationService().Up();
+            new DbMemory(new MySqlConnection()).Init(true, true);
+            BotOptions botOptions;
+            StartupOptions startup;
+            using (var db = dbFactory())
+            {
+                if (!db.Option.SelectBotOptions().SettingsMigrated)
+                    MigrateSettings(dbFactory);
+                botOptions = db.Option.SelectBotOptions();
+                startup = db.Option.SelectStartupOptions();
+                db.Option.ProcessesStart();
+            }
+
+            var info = new RegistryVeltatecInfoProvider();
+            // Станция-заменитель вне Windows: методы потоков из настроек, состав природного газа
+            ILink StandIn()
+            {
+                var workstation = new Workstation(info, new Dictionary<string, double> { { "Азот", 1.5 }, { "Метан", 94 }, { "Этан", 3.5 }, { "Пропан", 1 } });
+                foreach (var method in botOptions.FlowMethods.Select(x => x.Method).Concat(new[] { botOptions.MethodCooling, botOptions.MethodConditioning })
+                             .Where(x => !string.IsNullOrEmpty(x) && !File.Exists(Path.Combine(info.GetMethodStoragePath(), x + ".mtd"))))
+                    workstation.SaveMethod(method, 200, new Dictionary<string, double> { { "Азот", 30 }, { "Метан", 40 }, { "Этан", 90 }, { "Пропан", 150 } });
+                return workstation;
+            }
+
+            var container = new ServiceContainer();
+            container.SetDefaultLifetime<PerContainerLifetime>();
+            container.RegisterInstance<ILogger>(logger);
+            container.RegisterInstance(dbFactory);
+            container.RegisterInstance<IVeltatecInfoProvider>(info);
+            container.RegisterInstance(Environment.OSVersion.Platform == PlatformID.Win32NT ? new WindowsMessages() : StandIn());
+            container.Register<ITransferClient, PipeClient>();
+            container.Register<ITransferServer, PipeServer>();
+            container.Register<IDevice, VeltatecDevice>();
+            container.Register<IPreparation>(f => botOptions.PreparationType switch
+            {
+                PreparationType.PUK => new VeltatecPUKPreparation(f.GetInstance<IDevice>()),
+                PreparationType.Net => new NetPreparation(logger, dbFactory),
+                PreparationType.Complex => new ComplexPreparation(f.GetInstance<IDevice>(), f.GetInstance<ITransferClient>(), logger),
+                _ => new VeltatecPreparation(f.GetInstance<IDevice>())
+            });
+            container.Register<ISensorList, SensorList>();
+            container.Register<IExternalParameterProvider, UniversalExternalParameterProvider>();
+            container.Register<IProcessor, WorkProcessor>();
+            container.Register<ISchedulerQueue, SchedulerQueue>();
+            container.Register<IScheduler, Scheduler.Scheduler>();
+            container.Register<ISchedulerTask, SchedulerTask>(new PerRequestLifeTime());
+            container.Register<IBot, CoreLogic>();
+            container.Register<IModbus, Modbus.Modbus>();
+            container.Register<IMapper, Mapper.Mapper>();
+            container.Register<IGuardian, HasSecurity>();
+            container.Register<IWatchdogWorker, SusiWorker>();
+            container.Register<ITaskManager, TaskManager>();
+
+            var device = container.GetInstance<IDevice>();
+            var preparation = container.GetInstance<IPreparation>();
+            var sensors = container.GetInstance<ISensorList>();
+            var bot = container.GetInstance<IBot>();
+            var modbus = container.GetInstance<IModbus>();
+            var mapper = container.GetInstance<IMapper>();
+            var watchdog = container.GetInstance<IWatchdogWorker>();
+            var tasks = container.GetInstance<ITaskManager>();
+            var server = container.GetInstance<ITransferServer>();
+            var cts = new CancellationTokenSource();
+
+            sensors.Init();
+            modbus.Start(sensors.GetModbusMapping());
+
+            // Нарушение целостности: запись в протокол и сигнал ошибки
+            void IntegrityFailure()
+            {
+                logger.Error("Проверка целостности не пройдена");
+                using (var db = dbFactory())
+                    db.ErrorMessage.InsertLog(new ErrorMessage { ErrorType = ErrorMessageType.Error, ErrorCode = (int)ErrorCodeBot.IntegrityCheckFailed });
+                modbus.SendError();
+                mapper.SendError();
+            }
+
+            if (!container.GetInstance<IGuardian>().SafetyCheck())
+                IntegrityFailure();
+
+            bot.Start(startup.IsAlwaysChangeFlowAtStart, false);
+
+            try
+            {
+                watchdog.InitLib();
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex);
+            }
+
+            ITask Every(TimeSpan period, Action action) => new PeriodicTimeTask(period, () =>
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    logger.Error(ex);
+                }
+            }, DateTime.Now.AddSeconds(1));
+
+            ITask sensorTask = null, hydrogenTask = null;
+            void UpdateSensorTask()
+            {
+                tasks.RemoveTask(sensorTask);
+                tasks.AddTask(sensorTask = Every(TimeSpan.FromSeconds(botOptions.PollingRate), sensors.Update));
+            }
+            void UpdateHydrogenTask()
+            {
+                tasks.RemoveTask(hydrogenTask);
+                var sensor = sensors.GetSensor(startup.HydrogenSourceId);
+                hydrogenTask = startup.EnableShutdownByHydrogenLevel && sensor != null
+                    ? Every(TimeSpan.FromSeconds(startup.HydrogenMonitoringRate), HydrogenMonitoring(startup.HydrogenLFLPercent, sensor, bot, dbFactory, logger, modbus, mapper))
+                    : null;
+                if (hydrogenTask != null)
+                    tasks.AddTask(hydrogenTask);
+            }
+
+            tasks.AddTask(Every(TimeSpan.FromDays(1), RemoveOldChromatograms(logger, info)));
+            tasks.AddTask(Every(TimeSpan.FromMinutes(1), ProcessesPing(dbFactory)));
+            tasks.AddTask(Every(TimeSpan.FromSeconds(20), watchdog.CheckAndPing));
+            UpdateSensorTask();
+            UpdateHydrogenTask();
+            tasks.Start();
+
+            Task.Run(() => GetVeltatecVersion(device, cts));
+
+            server.Listen("has", _transferMessageHandler = (message, wParam, lParam) =>
+            {
+                try
+                {
+                    switch (message)
+                    {
+                        case "scheduler_runjob":
+                            bot.EnqueueJob((SchedulerAction)wParam, (int)lParam);
+                            break;
+                        case "scheduler_update":
+                            bot.UpdateScheduler();
+                            break;
+                        case "scheduler_resetsequence":
+                            bot.SchedulerResetSequenceIndex();
+                            break;
+                        case "scheduler_clear":
+                            bot.Clear();
+                            break;
+                        case "update_task":
+                            modbus.CurrentDeviceTask = bot.UpdateDeviceTask();
+                            mapper.UpdateDeviceTask(modbus.CurrentDeviceTask);
+                            break;
+                        case "update_startup":
+                            using (var db = dbFactory())
+                                startup = db.Option.SelectStartupOptions();
+                            bot.UpdateStartupOptions(startup);
+                            modbus.StartupOptions = startup;
+                            mapper.UpdateStartupOptions(startup);
+                            break;
+                        case "update_chromatogram":
+                            modbus.Update((int)wParam);
+                            mapper.Update((int)wParam);
+                            break;
+                        case "alarm_flow":
+                            modbus.Alarm((int)wParam, lParam != 0);
+                            mapper.Alarm((int)wParam, lParam != 0);
+                            break;
+                        case "send_error":
+                            modbus.SendError();
+                            mapper.SendError();
+                            UpdatePUKDOError(device, botOptions, 1, cts);
+                            // 1 - авария сети 220 В
+                            if (wParam == 1 && startup.IsRebootOnPowerError)
+                                Task.Run(Reboot);
+                            break;
+                        case "clean_error":
+                        case "integrity_reset":
+                            modbus.CleanError();
+                            mapper.CleanError();
+                            UpdatePUKDOError(device, botOptions, 0, cts);
+                            break;
+                        case "send_intervention":
+                            modbus.SendIntervention(wParam);
+                            break;
+                        case "send_command":
+                            Task.Run(() => SendCommand(modbus, mapper, (OutCommand)wParam, (int)lParam, 1000));
+                            break;
+                        case "preparation_started":
+                            preparation.SetStarted();
+                            break;
+                        case "preparation_setstate":
+                            preparation.SetState(wParam == (uint)ModBus.PreparationStatus.Filled ? PreparationState.Complete : PreparationState.Started);
+                            break;
+                        case "preparation_settime":
+                            preparation.SetCurrentChromatogramTime();
+                            break;
+                        case "system_access":
+                            modbus.SystemAccess = lParam;
+                            break;
+                        case "integrity_failure":
+                            IntegrityFailure();
+                            break;
+                        case "sys_reboot":
+                            HasSystem.Shutdown(HasSystem.Action.Reboot);
+                            break;
+                        case "sys_poweroff":
+                            HasSystem.Shutdown(HasSystem.Action.PowerOff);
+                            break;
+                        case "dump_database":
+                            RunDatabaseDump(logger, botOptions.PathDatabaseDumps);
+                            break;
+                        case "mapper_reboot":
+                            mapper.RebootModules();
+                            break;
+                        case "modbus_reload":
+                            modbus.Stop();
+                            modbus.Start(sensors.GetModbusMapping());
+                            break;
+                        case "appsettings_changed":
+                            using (var db = dbFactory())
+                                botOptions = db.Option.SelectBotOptions();
+                            sensors.Init();
+                            UpdateSensorTask();
+                            break;
+                        case "hydrogen_monitornig_changed":
+                            using (var db = dbFactory())
+                                startup = db.Option.SelectStartupOptions();
+                            UpdateHydrogenTask();
+                            break;
+                        case "validation_failure":
+                            bot.EnqueueJob(SchedulerAction.Validation, (int)lParam);
+                            break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    logger.Error(ex);
+                }
+            });
+
+            var exit = new ManualResetEvent(false);
+            var stopped = new ManualResetEvent(false);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                ExitHandler.SetExitHandler(_consoleCtrl = type => exit.Set() && stopped.WaitOne());
+            else
+                Console.CancelKeyPress += (sender, e) =>
+                {
+                    e.Cancel = true;
+                    exit.Set();
+                };
+
+            logger.Info("Veltatec.Flow запущен");
+            Console.WriteLine("Veltatec.Flow запущен, Ctrl+C - остановка");
+            exit.WaitOne();
+
+            server.Stop();
+            tasks.Stop();
+            cts.Cancel();
+            bot.Stop();
+            modbus.Stop();
+            try
+            {
+                watchdog.StopWDog();
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex);
+            }
+            using (var db = dbFactory())
+                db.Option.ProcessesStop();
+            logger.Info("Veltatec.Flow остановлен");
+            Console.WriteLine("Veltatec.Flow остановлен");
+            stopped.Set();
+        }
 
         private static void Reboot()
         {
@@ -695,7 +970,10 @@ namespace Veltatec.Flow
             {
                 db.Option.UpdateBotOptions(cfgbotopt);
                 foreach (var cfgsen in cfgsens)
+                {
+                    cfgsen.Id = Guid.NewGuid();
                     db.Sensor.CreateSensor(cfgsen);
+                }
             }
 
             // The config is saved only after the database write has succeeded. If the write
