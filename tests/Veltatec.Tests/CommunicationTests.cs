@@ -16,7 +16,7 @@ namespace Veltatec.Tests
 
         public CommunicationTests() => StartBroker();
 
-        private static void StartBroker()
+        internal static void StartBroker()
         {
             if (BrokerUp())
                 return;
