@@ -270,6 +270,7 @@ namespace Veltatec.Flow
                                 botOptions = db.Option.SelectBotOptions();
                             sensors.Init();
                             UpdateSensorTask();
+                            UpdateHydrogenTask();
                             break;
                         case "hydrogen_monitornig_changed":
                             using (var db = dbFactory())
