@@ -52,13 +52,23 @@ namespace Veltatec.Tests
             core.Start(false, false);
             var jobs = timed.Concat(sequence).ToList();
             jobs.ForEach(queue.EnqueueJob);
-            LogicRig.Until(() => _rig.Log.Lines.Count(x => x.EndsWith("прервано.")) == jobs.Count);
+            LogicRig.Until(() => Lines().Count(x => x.EndsWith("прервано.")) == jobs.Count && !Tasks().Any());
             core.Stop();
-            var started = _rig.Log.Lines.Where(x => x.StartsWith("Выполняется задание")).ToList();
+            var started = Lines().Where(x => x.StartsWith("Выполняется задание")).ToList();
             Assert.Equal(jobs.Select(x => $"[{x.Action}-{x.Flow + 1}]").OrderBy(x => x), started.Select(x => x.Split(' ')[2].TrimEnd('.')).OrderBy(x => x));
             Assert.Equal(2, started.Select(x => x.Split(' ').Last()).Distinct().Count());
+        }
+
+        private List<string> Lines()
+        {
+            lock (_rig.Log.Lines)
+                return _rig.Log.Lines.ToList();
+        }
+
+        private static List<TaskData> Tasks()
+        {
             using (var db = LogicRig.Open())
-                Assert.Empty(db.TaskData.SelectCurrentTasks());
+                return db.TaskData.SelectCurrentTasks();
         }
 
         [Fact]
