@@ -161,7 +161,7 @@ namespace Veltatec.Tests
             var logs = Path.Combine(Path.GetTempPath(), "veltatec-logs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(logs);
             System.IO.File.WriteAllText(Path.Combine(logs, "flow-2026-01-02.log"), "");
-            var scheduler = new Scheduler { Id = Guid.NewGuid(), ActionCode = SchedulerAction.Cooling, FlowNumber = 0 };
+            var scheduler = new Veltatec.DataBase.Models.Scheduler { Id = Guid.NewGuid(), ActionCode = SchedulerAction.Cooling, FlowNumber = 0 };
             using (var db = Open())
             {
                 db.Option.UpdateLogOptions(new LogOptions { FilePathVeltatec = logs, FilePathBot = logs, FilePathWeb = logs });

@@ -94,7 +94,7 @@ namespace Veltatec.Tests
             Mixture mixture;
             RelativeResponseTable table;
             List<Chromatogram> chromatograms;
-            var scheduler = new Scheduler { Id = Guid.NewGuid(), ActionCode = SchedulerAction.Cooling, FlowNumber = 0, SecondStr = "0", MinuteStr = "15", HourStr = "*", DayOfMonthStr = "*", MonthStr = "*", DayOfWeekStr = "*" };
+            var scheduler = new Veltatec.DataBase.Models.Scheduler { Id = Guid.NewGuid(), ActionCode = SchedulerAction.Cooling, FlowNumber = 0, SecondStr = "0", MinuteStr = "15", HourStr = "*", DayOfMonthStr = "*", MonthStr = "*", DayOfWeekStr = "*" };
             var group = new ComponentGroup { Id = Guid.NewGuid(), Name = "C2+ " + Guid.NewGuid(), NameId = "c2plus" + DateTime.Now.Ticks, FlowNumber = -1,
                 ComponentGroupPeaks = { new ComponentGroupPeak { Id = Guid.NewGuid(), NameId = "n_pentane" } } };
             var transformation = new ComponentTransformation(TransformationFormula.MassConcentrationToMassPPM) { Id = Guid.NewGuid(), Created = DateTime.Now, NameIds = { "methane" } };
