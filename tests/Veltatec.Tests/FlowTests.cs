@@ -129,6 +129,7 @@ namespace Veltatec.Tests
             Assert.Contains("\"SlaveId\":\"7\"", (string)Sql("SELECT parameters FROM sensor WHERE type = @0", (int)SensorType.Hydrogen));
             Assert.Equal(7L, Sql("SELECT COUNT(*) FROM sensor"));
             Assert.DoesNotContain("PollingRate", System.IO.File.ReadAllText(configPath));
+            Assert.Contains("connectionstring", System.IO.File.ReadAllText(configPath));
             Assert.True(System.IO.File.Exists(configPath + ".old"));
             // The stand-in gets the migrated flow method.
             Assert.True(System.IO.File.Exists(Path.Combine(_dir, "mtd/Газ.mtd")));

@@ -979,7 +979,8 @@ namespace Veltatec.Flow
 
             // The config is saved only after the database write has succeeded. If the write
             // throws, the file keeps its legacy keys and the migration can run again.
-            exeConfig.Save(ConfigurationSaveMode.Modified);
+            // Full, not Modified: Mono drops the whole appSettings section on Modified when a removed key was absent.
+            exeConfig.Save(ConfigurationSaveMode.Full);
 
         }
 
