@@ -138,10 +138,14 @@ namespace Veltatec.Tests
         [Fact]
         public void LogInWithUserOfUserTableAndOut()
         {
+            var login = Page("Account/Login?ReturnUrl=%2FSettings");
+            Assert.Contains("action=\"/Account/Login?ReturnUrl=%2FSettings\"", login);
+            Assert.Contains("name=\"Password\" type=\"password\"", login);
             Assert.NotEqual(HttpStatusCode.Redirect, Post("Account/Login", null, "UserName=web-admin", "Password=wrong").StatusCode);
             AssertRefused("Settings");
             LogIn("admin");
             Assert.Contains("web-admin", Page("Settings"));
+            Assert.Contains(WebConsole.Resources.Resources.HomeLabelDeviceMode, Page(""));
             Assert.Equal(HttpStatusCode.Redirect, Post("Account/LogOff", "Settings").StatusCode);
             AssertRefused("Settings");
         }
