@@ -51,14 +51,14 @@ namespace Veltatec.WebConsole
             const string modules = "~/node_modules/";
             bundles.Add(new ScriptBundle("~/bundles/jquery").Include(modules + "jquery/dist/jquery.min.js"));
             bundles.Add(new ScriptBundle("~/bundles/jqueryval").Include(modules + "jquery-validation/dist/jquery.validate.min.js",
-                modules + "jquery-validation-unobtrusive/dist/jquery.validate.unobtrusive.min.js"));
+                modules + "jquery-validation-unobtrusive/dist/jquery.validate.unobtrusive.min.js", "~/Scripts/form.js"));
             bundles.Add(new ScriptBundle("~/bundles/bootstrap").Include(modules + "bootstrap/dist/js/bootstrap.min.js"));
             bundles.Add(new ScriptBundle("~/bundles/jform").Include(modules + "moment/min/moment-with-locales.min.js",
-                modules + "eonasdan-bootstrap-datetimepicker/build/js/bootstrap-datetimepicker.min.js", "~/Scripts/form.js"));
+                modules + "eonasdan-bootstrap-datetimepicker/build/js/bootstrap-datetimepicker.min.js"));
             bundles.Add(new ScriptBundle("~/bundles/jform-chosen").Include(modules + "chosen-js/chosen.jquery.min.js", "~/Scripts/form-chosen.js"));
             bundles.Add(new ScriptBundle("~/bundles/flot").Include(modules + "moment/min/moment-with-locales.min.js",
                 modules + "flot/dist/es5/jquery.flot.js"));
-            bundles.Add(new StyleBundle("~/Content/css").Include(modules + "bootstrap/dist/css/bootstrap.min.css", "~/Content/site.css"));
+            bundles.Add(new StyleBundle("~/Content/css").Include(modules + "bootstrap/dist/css/bootstrap.min.css"));
             bundles.Add(new StyleBundle("~/Content/form").Include(modules + "eonasdan-bootstrap-datetimepicker/build/css/bootstrap-datetimepicker.min.css",
                 modules + "chosen-js/chosen.min.css"));
         }

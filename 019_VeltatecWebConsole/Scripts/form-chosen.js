@@ -1,0 +1,1 @@
+$(function () { $('.chosen-select').chosen({ width: '100%' }); });
