@@ -215,6 +215,7 @@ namespace Veltatec.Communication
 
         public void Dispose()
         {
+            _disconnectRequested = true;
             if (_client?.IsConnected ?? false)
             {
                 // Task.Run keeps the blocking wait off the caller's synchronization context, which
