@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the web console on http://127.0.0.1:8080/ with what it needs: MariaDB (the database and user
-# of Web.config), the MQTT broker, fastcgi-mono-server4 on 127.0.0.1:9000 and nginx in front of it.
+# of Web.config), the MQTT broker, fastcgi-mono-server4 on 127.0.0.1:9000 and nginx in front of it
+# (MONO_IOMAP=all: the Archive pages name the Modbus and sensor log folders with backslashes).
 # "run.sh stop" stops the web server and nginx again.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -22,7 +23,7 @@ service mariadb start >/dev/null
 until mariadb-admin ping --silent; do sleep 0.5; done
 mariadb -e "CREATE DATABASE IF NOT EXISTS veltatec; CREATE USER IF NOT EXISTS 'veltatec'@'127.0.0.1' IDENTIFIED BY 'veltatec'; GRANT ALL ON veltatec.* TO 'veltatec'@'127.0.0.1';"
 (cd .. && { kill -0 "$(cat /tmp/veltatec-mosquitto.pid 2>/dev/null)" 2>/dev/null || mosquitto -d -c .ci/mosquitto.conf; })
-fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:9000 /printlog=false >/tmp/veltatec-web-fastcgi.log 2>&1 &
+MONO_IOMAP=all fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:9000 /printlog=false >/tmp/veltatec-web-fastcgi.log 2>&1 &
 echo $! > /tmp/veltatec-web-fastcgi.pid
 mkdir -p /tmp/veltatec-web-nginx
 nginx -p "$site" -c "$site/nginx.conf"
