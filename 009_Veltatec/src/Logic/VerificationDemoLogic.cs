@@ -107,7 +107,7 @@ namespace Veltatec.Logic
             var rnd = new Random();
             var folder=folders[rnd.Next(folders.Length)];
             null_chrm=Directory.GetFiles(folder, "*.stg")[0];
-            ver_chrms=Directory.GetFiles(folder+"\\ver\\", "*.stg");
+            ver_chrms=Directory.GetFiles(Path.Combine(folder, "ver"), "*.stg");
         }
 
         protected override int GetPurgeTime()

@@ -41,7 +41,7 @@ namespace Veltatec.WebConsole.Controllers
                 if (collection.IsSequential)
                 {
                     // Sequential jobs store the flow in the low byte of FlowNumber, because
-                    // diagnostic and sensor jobs pack detector, mixture and channel into the upper
+                    // verification jobs pack detector, mixture and channel into the upper
                     // bytes. The mask compares only that low byte with the flow being created, so
                     // two sequential jobs can never share a flow.
                     var maxSeqFlowNum = DbService.Scheduler.SelectScheduler()
@@ -206,8 +206,8 @@ namespace Veltatec.WebConsole.Controllers
 
                             break;
                         }
-                    case SchedulerAction.SensorValidation:
-                    case SchedulerAction.Diagnostics:
+                    case SchedulerAction.VerificationPGH10001:
+                    case SchedulerAction.VerificationPGH10001Demo:
                         {
                             scheduler = new Scheduler
                             {

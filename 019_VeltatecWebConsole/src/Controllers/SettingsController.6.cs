@@ -204,8 +204,8 @@ namespace Veltatec.WebConsole.Controllers
                         Parameters = options
                     };
                 }
-                else if (collection.ActionCode == SchedulerAction.CalibrationAdd ||
-                    collection.ActionCode == SchedulerAction.CalibrationSave)
+                else if (collection.ActionCode == SchedulerAction.VerificationPGH10001 ||
+                    collection.ActionCode == SchedulerAction.VerificationPGH10001Demo)
                 {
                     // FlowNumber packs four fields into one int: Detector in bits 24 and up,
                     // Mixture in bits 16-23, ChannelNum in bits 8-15 and the flow in bits 0-7. For
