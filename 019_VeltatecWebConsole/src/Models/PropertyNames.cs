@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Veltatec.DataBase.Models;
 
@@ -26,11 +25,7 @@ namespace Veltatec.WebConsole.Models
 
         public static IEnumerable<KeyValuePair<string, string>> GetResourcesList()
         {
-            return Resources.Resources.ResourceManager.GetResourceSet(Resources.Resources.Culture ?? CultureInfo.CurrentUICulture, true, true)
-                .Cast<System.Collections.DictionaryEntry>()
-                .Where(x => ((string)x.Key).StartsWith(Prefix))
-                .Select(x => new KeyValuePair<string, string>(((string)x.Key).Substring(Prefix.Length), (string)x.Value))
-                .ToList();
+            return ResourceReader.ByPrefix(Prefix);
         }
 
         /// <summary>
