@@ -119,6 +119,8 @@ namespace Veltatec.Tests
                 WorkingDirectory = _dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
             };
             start.EnvironmentVariables["HOME"] = Path.Combine(_dir, "home");
+            // Mono takes Ctrl+C only through a terminal driver; CI runs with TERM=dumb.
+            start.EnvironmentVariables["TERM"] = "xterm";
             _flow = Process.Start(start);
             _flow.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
             _flow.BeginOutputReadLine();
