@@ -114,13 +114,17 @@ namespace Veltatec.Tests
             var oldPlain = Old(Path.Combine(_dir, "chr/archive"));
             var recent = Directory.CreateDirectory(Path.Combine(_dir, "chr/2030-01-01")).FullName;
 
-            var start = new ProcessStartInfo("script", "-qfec \"mono Veltatec.Flow.exe\" /dev/null")
+            var start = new ProcessStartInfo("script", "-qfec \"exec mono Veltatec.Flow.exe\" /dev/null")
             {
                 WorkingDirectory = _dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
             };
             start.EnvironmentVariables["HOME"] = Path.Combine(_dir, "home");
-            // Mono takes Ctrl+C only through a terminal driver; CI runs with TERM=dumb.
+            // Mono takes Ctrl+C only through a terminal driver (none with TERM=dumb), and writes
+            // the Russian texts in UTF-8 only under a UTF-8 locale; exec keeps script's shell
+            // (dash where SHELL is unset) from ending on the same Ctrl+C with 130.
             start.EnvironmentVariables["TERM"] = "xterm";
+            start.EnvironmentVariables["LANG"] = "C.UTF-8";
+            start.StandardOutputEncoding = System.Text.Encoding.UTF8;
             _flow = Process.Start(start);
             _flow.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
             _flow.BeginOutputReadLine();
