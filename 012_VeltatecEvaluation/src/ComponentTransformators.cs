@@ -1,3 +1,4 @@
+using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Tools;
 using System;
@@ -29,6 +30,78 @@ namespace Veltatec.Evaluation
 			}
 
 			return 0;
+		}
+
+		/// <summary>
+		/// Тождественное преобразование, затем пересчёты хроматограммы из TransformedPeaks
+		/// </summary>
+		public static void ApplyTransformations(ref Chromatogram chromatogram, ILogger logger, Func<MeasureTemperature> measureTemperature)
+		{
+			IdentityTransformation(ref chromatogram);
+			// The identity transformation always runs, even when no other transformations are
+			// configured.
+			if(chromatogram.TransformedPeaks == null) return;
+
+			foreach(Pair<TransformationFormula, List<string>> peaks in chromatogram.TransformedPeaks)
+			{
+				int retval = 0;
+				switch(peaks.First)
+				{
+					case TransformationFormula.MassConcentrationToMassPercentage:
+						logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (г/м3) в масс. долю (%масс)\" с параметрами {0}", string.Join(", ", chromatogram.TransformationParameters));
+						retval = MassConcentrationToMassPercentage(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
+						break;
+					case TransformationFormula.MassConcentrationToOrganicallyBoundChlorine:
+						logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (мг/л) в масс. долю органически связанного хлора (ppm)\" с параметрами {0}", string.Join(", ", chromatogram.TransformationParameters));
+						retval = MassConcentrationToOrganicallyBoundChlorinePPM(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
+						break;
+					case TransformationFormula.MolarFractionToMassFraction:
+						logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в массовую долю (%масс)\"");
+						retval = MolarFractionToMassFraction(ref chromatogram, peaks.Second);
+						break;
+					case TransformationFormula.MolarFractionToMassPPM:
+						logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в ppm (масс)\"");
+						retval = MolarFractionToMassPPM(ref chromatogram, peaks.Second);
+						break;
+					case TransformationFormula.FractionToPPM:
+						logger.Info("Выполняется пересчёт компонентов \"Проценты в PPM того же типа\"");
+						retval = FractionToPPM(ref chromatogram, peaks.Second);
+						break;
+					case TransformationFormula.MassConcentrationToMassPPM:
+						logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (г/м3) в масс. долю (ppm)\" с параметрами {0}", string.Join(", ", chromatogram.TransformationParameters));
+						retval = MassConcentrationToMassPPM(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
+						break;
+					case TransformationFormula.MassConcentrationToOBCNaphtaPPM:
+						logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (мг/л) в масс. долю орг. связ. хлора в пересчёте на нафту (ppm)\" с параметрами {0}", string.Join(", ", chromatogram.TransformationParameters));
+						retval = MassConcentrationToOBCNaphtaPPM(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
+						break;
+					case TransformationFormula.MolarFractionToVolPPM_AGCC:
+						logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в ppm (об) АГХК\"");
+						retval = MolarFractionToVolPPMAGCC(ref chromatogram, peaks.Second);
+						break;
+					case TransformationFormula.MolarFractionToVolPPM:
+						logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в ppm (об)\"");
+						retval = MolarFractionToVolPPM(ref chromatogram, peaks.Second, measureTemperature());
+						break;
+					case TransformationFormula.MolarFractionToVolFraction:
+						logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в объёмную долю (%об)\"");
+						retval = MolarFractionToVolFraction(ref chromatogram, peaks.Second, measureTemperature());
+						break;
+					case TransformationFormula.MolarFractionToVolFractionLiquid:
+						logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в объёмную долю (%об) УВ в жидком состоянии\" с параметрами {0}", string.Join(", ", chromatogram.TransformationParameters));
+						retval = MolarFractionToVolFractionLiquid(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
+						break;
+					case TransformationFormula.PPMToFraction:
+						logger.Info("Выполняется пересчёт компонентов \"PPM в проценты того же типа\"");
+						retval = PPMToFraction(ref chromatogram, peaks.Second);
+						break;
+				}
+				// A negative return only logs here. Any marking of the assay is left to the
+				// transformer.
+				if(retval == -1) logger.Error("Отсутствуют необходимые параметры для пересчёта. Измерение помечено как неверное.");
+				else if(retval == -2) logger.Error("Исходные единицы измерения одного или нескольких компонентов неверны. Измерение помечено как неверное.");
+				else if(retval == -3) logger.Error("В процессе пересчёта получен 0 в знаменателе. Измерение помечено как неверное.");
+			}
 		}
 
 		/// <summary>

@@ -144,66 +144,7 @@ namespace Veltatec.Processor
                     }
                 }
 
-                ComponentTransformators.IdentityTransformation(ref chromatogram);
-                var parameters = string.Join(", ", chromatogram.TransformationParameters);
-                foreach (var peaks in chromatogram.TransformedPeaks)
-                {
-                    var retval = 0;
-                    switch (peaks.First)
-                    {
-                        case TransformationFormula.MassConcentrationToMassPercentage:
-                            _logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (г/м3) в масс. долю (%масс)\" с параметрами {0}", parameters);
-                            retval = ComponentTransformators.MassConcentrationToMassPercentage(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
-                            break;
-                        case TransformationFormula.MassConcentrationToOrganicallyBoundChlorine:
-                            _logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (мг/л) в масс. долю органически связанного хлора (ppm)\" с параметрами {0}", parameters);
-                            retval = ComponentTransformators.MassConcentrationToOrganicallyBoundChlorinePPM(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
-                            break;
-                        case TransformationFormula.MolarFractionToMassFraction:
-                            _logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в массовую долю (%масс)\"");
-                            retval = ComponentTransformators.MolarFractionToMassFraction(ref chromatogram, peaks.Second);
-                            break;
-                        case TransformationFormula.MolarFractionToMassPPM:
-                            _logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в ppm (масс)\"");
-                            retval = ComponentTransformators.MolarFractionToMassPPM(ref chromatogram, peaks.Second);
-                            break;
-                        case TransformationFormula.FractionToPPM:
-                            _logger.Info("Выполняется пересчёт компонентов \"Проценты в PPM того же типа\"");
-                            retval = ComponentTransformators.FractionToPPM(ref chromatogram, peaks.Second);
-                            break;
-                        case TransformationFormula.MassConcentrationToMassPPM:
-                            _logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (г/м3) в масс. долю (ppm)\" с параметрами {0}", parameters);
-                            retval = ComponentTransformators.MassConcentrationToMassPPM(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
-                            break;
-                        case TransformationFormula.MassConcentrationToOBCNaphtaPPM:
-                            _logger.Info("Выполняется пересчёт компонентов \"Масс. конц. (мг/л) в масс. долю орг. связ. хлора в пересчёте на нафту (ppm)\" с параметрами {0}", parameters);
-                            retval = ComponentTransformators.MassConcentrationToOBCNaphtaPPM(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
-                            break;
-                        case TransformationFormula.MolarFractionToVolPPM_AGCC:
-                            _logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в ppm (об) АГХК\"");
-                            retval = ComponentTransformators.MolarFractionToVolPPMAGCC(ref chromatogram, peaks.Second);
-                            break;
-                        case TransformationFormula.MolarFractionToVolPPM:
-                            _logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в ppm (об)\"");
-                            retval = ComponentTransformators.MolarFractionToVolPPM(ref chromatogram, peaks.Second, db.Option.SelectCalcOptions().MeasureTemperature);
-                            break;
-                        case TransformationFormula.MolarFractionToVolFraction:
-                            _logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в объёмную долю (%об)\"");
-                            retval = ComponentTransformators.MolarFractionToVolFraction(ref chromatogram, peaks.Second, db.Option.SelectCalcOptions().MeasureTemperature);
-                            break;
-                        case TransformationFormula.MolarFractionToVolFractionLiquid:
-                            _logger.Info("Выполняется пересчёт компонентов \"Молярная доля (%мол) в объёмную долю (%об) УВ в жидком состоянии\" с параметрами {0}", parameters);
-                            retval = ComponentTransformators.MolarFractionToVolFractionLiquid(ref chromatogram, chromatogram.TransformationParameters, peaks.Second);
-                            break;
-                        case TransformationFormula.PPMToFraction:
-                            _logger.Info("Выполняется пересчёт компонентов \"PPM в проценты того же типа\"");
-                            retval = ComponentTransformators.PPMToFraction(ref chromatogram, peaks.Second);
-                            break;
-                    }
-                    if (retval == -1) _logger.Error("Отсутствуют необходимые параметры для пересчёта. Измерение помечено как неверное.");
-                    else if (retval == -2) _logger.Error("Исходные единицы измерения одного или нескольких компонентов неверны. Измерение помечено как неверное.");
-                    else if (retval == -3) _logger.Error("В процессе пересчёта получен 0 в знаменателе. Измерение помечено как неверное.");
-                }
+                ComponentTransformators.ApplyTransformations(ref chromatogram, _logger, () => db.Option.SelectCalcOptions().MeasureTemperature);
             }
         }
 
