@@ -5,8 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json;
 using Veltatec.Communication;
@@ -32,7 +30,7 @@ namespace Veltatec.Tests
         private readonly Guid[] _sensors = { Guid.NewGuid(), Guid.NewGuid() };
         private readonly List<Process> _servers = new List<Process>();
         private readonly string _mixtures = Path.GetTempFileName();
-        private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() }) { Timeout = TimeSpan.FromMinutes(2) };
+        private readonly Browser _browser;
         private readonly PipeServer _listener = new PipeServer();
         private readonly BlockingCollection<Tuple<string, uint, uint>> _sent = new BlockingCollection<Tuple<string, uint, uint>>();
 
@@ -55,9 +53,8 @@ namespace Veltatec.Tests
             Mixture("V-17", 4);
             System.IO.File.WriteAllText(_mixtures, JsonConvert.SerializeObject(new[] { "V-17", "V-18" }.Select(n => new
                 { number = n, date_until = DateTime.Now.AddYears(1), components = new[] { new { name = "propane", concentration = 4.0, uncertainty = 0.1 } } })));
-            _client.BaseAddress = new Uri(site.Url);
-            Assert.Equal(HttpStatusCode.Redirect, _client.PostAsync("Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-                { { "UserName", "web-admin" }, { "Password", "admin-pass" } })).Result.StatusCode);
+            _browser = new Browser(site);
+            _browser.LogIn("web-admin", "admin-pass");
             _listener.Listen("has", (message, w, l) => _sent.Add(Tuple.Create(message, w, l)));
             using (var probe = new PipeClient())
                 for (var i = 0; !_sent.TryTake(out _, 300); i++)
@@ -109,19 +106,12 @@ namespace Veltatec.Tests
             });
         }
 
-        private string Page(string path)
-        {
-            var response = _client.GetAsync(path).Result;
-            Assert.True(response.StatusCode == HttpStatusCode.OK, path + ": " + response.StatusCode);
-            return WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result);
-        }
+        private string Page(string path) => WebUtility.HtmlDecode(_browser.Page(path));
 
         /// <summary>Posts a form of the page; the scheduler_runjob messages it sends.</summary>
         private List<Tuple<string, uint, uint>> Post(string path, int count, string fields)
         {
-            var token = Regex.Match(Page(path.StartsWith("Verification") ? "Verification" : path), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;
-            var values = (fields + " __RequestVerificationToken=" + token).Split(' ').Select(x => x.Split(new[] { '=' }, 2)).Select(x => new KeyValuePair<string, string>(x[0], x[1]));
-            Assert.Equal(HttpStatusCode.Redirect, _client.PostAsync(path, new FormUrlEncodedContent(values)).Result.StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, _browser.Post(path, path.StartsWith("Verification") ? "Verification" : path, fields.Split(' ')).StatusCode);
             var jobs = new List<Tuple<string, uint, uint>>();
             while (jobs.Count < count)
             {

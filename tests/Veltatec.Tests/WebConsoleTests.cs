@@ -99,54 +99,66 @@ namespace Veltatec.Tests
         }
     }
 
-    [Collection("MariaDB")]
-    public class WebConsoleTests : IClassFixture<WebSite>
+    /// <summary>
+    /// A user's browser on the site: keeps its session cookie and does not follow redirects.
+    /// </summary>
+    public class Browser
     {
         private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
             { Timeout = TimeSpan.FromMinutes(2) };
 
-        public WebConsoleTests(WebSite site) => _client.BaseAddress = new Uri(site.Url);
+        public Browser(WebSite site) => _client.BaseAddress = new Uri(site.Url);
 
-        private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
+        public HttpResponseMessage Get(string path) => _client.GetAsync(path).Result;
 
-        private HttpResponseMessage Get(string path) => _client.GetAsync(path).Result;
-
-        private string Page(string path)
+        public string Page(string path)
         {
             var response = Get(path);
-            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.True(response.StatusCode == HttpStatusCode.OK, path + ": " + response.StatusCode);
             return response.Content.ReadAsStringAsync().Result;
         }
 
-        private HttpResponseMessage Post(string path, string tokenPage, params string[] fields)
+        /// <summary>Posts the fields ("name=value") with the anti-forgery token of the form on tokenPage, if given.</summary>
+        public HttpResponseMessage Post(string path, string tokenPage, params string[] fields)
         {
             var form = fields.Select(x => x.Split(new[] { '=' }, 2)).Select(x => new KeyValuePair<string, string>(x[0], x[1])).ToList();
             if (tokenPage != null)
                 form.Add(new KeyValuePair<string, string>("__RequestVerificationToken",
                     Regex.Match(Page(tokenPage), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value));
-            return _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+            return Post(path, form);
         }
 
-        private void LogIn(string role)
-        {
-            var response = Post("Account/Login", null, "UserName=web-" + role, "Password=" + role + "-pass");
-            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
-        }
+        public HttpResponseMessage Post(string path, IEnumerable<KeyValuePair<string, string>> form) => _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
 
-        private void AssertRefused(string path) => Assert.StartsWith("/Account/Login?ReturnUrl=", Get(path).Headers.Location.OriginalString);
+        public void LogIn(string user, string password) =>
+            Assert.Equal(HttpStatusCode.Redirect, Post("Account/Login", null, "UserName=" + user, "Password=" + password).StatusCode);
+    }
+
+    [Collection("MariaDB")]
+    public class WebConsoleTests : IClassFixture<WebSite>
+    {
+        private readonly Browser _browser;
+
+        public WebConsoleTests(WebSite site) => _browser = new Browser(site);
+
+        private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
+
+        private void LogIn(string role) => _browser.LogIn("web-" + role, role + "-pass");
+
+        private void AssertRefused(string path) => Assert.StartsWith("/Account/Login?ReturnUrl=", _browser.Get(path).Headers.Location.OriginalString);
 
         [Fact]
         public void LogInWithUserOfUserTableAndOut()
         {
-            var login = Page("Account/Login?ReturnUrl=%2FSettings");
+            var login = _browser.Page("Account/Login?ReturnUrl=%2FSettings");
             Assert.Contains("action=\"/Account/Login?ReturnUrl=%2FSettings\"", login);
             Assert.Contains("name=\"Password\" type=\"password\"", login);
-            Assert.NotEqual(HttpStatusCode.Redirect, Post("Account/Login", null, "UserName=web-admin", "Password=wrong").StatusCode);
+            Assert.NotEqual(HttpStatusCode.Redirect, _browser.Post("Account/Login", null, "UserName=web-admin", "Password=wrong").StatusCode);
             AssertRefused("Settings");
             LogIn("admin");
-            Assert.Contains("web-admin", Page("Settings"));
-            Assert.Contains(WebConsole.Resources.Resources.HomeLabelDeviceMode, Page(""));
-            Assert.Equal(HttpStatusCode.Redirect, Post("Account/LogOff", "Settings").StatusCode);
+            Assert.Contains("web-admin", _browser.Page("Settings"));
+            Assert.Contains(WebConsole.Resources.Resources.HomeLabelDeviceMode, _browser.Page(""));
+            Assert.Equal(HttpStatusCode.Redirect, _browser.Post("Account/LogOff", "Settings").StatusCode);
             AssertRefused("Settings");
         }
 
@@ -155,7 +167,7 @@ namespace Veltatec.Tests
         {
             AssertRefused("Settings/Scheduler");
             LogIn("operator");
-            Page("Settings");
+            _browser.Page("Settings");
             AssertRefused("Settings/Scheduler");
         }
 
@@ -178,11 +190,11 @@ namespace Veltatec.Tests
                 db.Scheduler.CreateScheduler(scheduler);
             }
             LogIn("admin");
-            Assert.Contains("00:01:17", Page("Settings"));
-            Assert.Contains(scheduler.Id.ToString(), Page("Settings/Scheduler"));
-            Assert.Contains("flow-2026-01-02.log", Page("Archive/LogFilesVeltatec"));
-            Assert.Contains("value=\"methane\"", Page("Analyzes/Trends"));
-            Assert.Contains("value=\"methane\"", Page("Analyzes/Shewhart"));
+            Assert.Contains("00:01:17", _browser.Page("Settings"));
+            Assert.Contains(scheduler.Id.ToString(), _browser.Page("Settings/Scheduler"));
+            Assert.Contains("flow-2026-01-02.log", _browser.Page("Archive/LogFilesVeltatec"));
+            Assert.Contains("value=\"methane\"", _browser.Page("Analyzes/Trends"));
+            Assert.Contains("value=\"methane\"", _browser.Page("Analyzes/Shewhart"));
             Directory.Delete(logs, true);
         }
 
@@ -205,7 +217,7 @@ namespace Veltatec.Tests
             }
             var start = DateTime.Now.AddSeconds(-1);
             LogIn("admin");
-            var response = Post("Settings/ExternalComponentDelete?nameId=nitrogen&flowNumber=2", "Settings/ExternalComponentDelete?nameId=nitrogen&flowNumber=2",
+            var response = _browser.Post("Settings/ExternalComponentDelete?nameId=nitrogen&flowNumber=2", "Settings/ExternalComponentDelete?nameId=nitrogen&flowNumber=2",
                 "NameId=nitrogen", "FlowNumber=2", "Concentration=1", "SourceId=" + Guid.Empty);
             Assert.Equal("/Settings/Calc", response.Headers.Location.OriginalString);
             using (var db = Open())
@@ -222,7 +234,7 @@ namespace Veltatec.Tests
         [Fact]
         public void TrendsExportIsPdf()
         {
-            var response = Post("Analyzes/Trends", "Analyzes/Trends", "DateTimeFrom=01.01.2026 0:00:00", "DateTimeTo=02.01.2026 0:00:00",
+            var response = _browser.Post("Analyzes/Trends", "Analyzes/Trends", "DateTimeFrom=01.01.2026 0:00:00", "DateTimeTo=02.01.2026 0:00:00",
                 "FlowNumber=-1", "GroupBy=-1", "NameId=methane", "Export=true");
             Assert.Equal("application/pdf", response.Content.Headers.ContentType.MediaType);
             Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(response.Content.ReadAsByteArrayAsync().Result, 0, 4));

@@ -4,8 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
-using System.Text.RegularExpressions;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json.Linq;
 using Veltatec.DataBase;
@@ -27,15 +25,14 @@ namespace Veltatec.Tests
         private static readonly CultureInfo Ru = new CultureInfo("ru-RU");
         private static Chromatogram _c1, _c2;
         private static Guid _calibration, _calibrationControl, _control, _mixture, _intervention, _verification;
-        private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
-            { Timeout = TimeSpan.FromMinutes(2) };
+        private readonly Browser _browser;
 
         public WebViewsAnalyzesTests(WebSite site)
         {
-            _client.BaseAddress = new Uri(site.Url);
+            _browser = new Browser(site);
             if (_c1 == null)
                 Seed();
-            Post("Account/Login", null, "UserName=views13", "Password=views13-pass");
+            _browser.LogIn("views13", "views13-pass");
         }
 
         private static Chromatogram Analysis(int flow, DateTime date, string nameId, double concentration)
@@ -86,21 +83,7 @@ namespace Veltatec.Tests
             }
         }
 
-        private HttpResponseMessage Post(string path, string tokenPage, params string[] fields)
-        {
-            var form = fields.Select(x => x.Split(new[] { '=' }, 2)).Select(x => new KeyValuePair<string, string>(x[0], x[1])).ToList();
-            if (tokenPage != null)
-                form.Add(new KeyValuePair<string, string>("__RequestVerificationToken",
-                    Regex.Match(Page(tokenPage), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value));
-            return _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
-        }
-
-        private string Page(string path)
-        {
-            var response = _client.GetAsync(path).Result;
-            Assert.True(response.StatusCode == HttpStatusCode.OK, path + ": " + response.StatusCode + response.Content.ReadAsStringAsync().Result);
-            return WebUtility.HtmlDecode(response.Content.ReadAsStringAsync().Result);
-        }
+        private string Page(string path) => WebUtility.HtmlDecode(_browser.Page(path));
 
         private static string Range => $"dateTimeFrom={Now.AddDays(-3):yyyy-MM-ddTHH:mm:ss}&dateTimeTo={Now.AddMinutes(1):yyyy-MM-ddTHH:mm:ss}";
 
@@ -141,16 +124,16 @@ namespace Veltatec.Tests
         public void FormPostsNarrowTheListsOrComeBackWithTheirMessage()
         {
             var to = Now.AddMinutes(1).ToString(Ru);
-            var location = Post("Analyzes", "Analyzes", "DateTimeRange.DateTimeFrom=" + Now.AddDays(-1).ToString(Ru), "DateTimeRange.DateTimeTo=" + to, "DateTimeRange.FlowNumber=1").Headers.Location.OriginalString;
+            var location = _browser.Post("Analyzes", "Analyzes", "DateTimeRange.DateTimeFrom=" + Now.AddDays(-1).ToString(Ru), "DateTimeRange.DateTimeTo=" + to, "DateTimeRange.FlowNumber=1").Headers.Location.OriginalString;
             var page = Page(location);
             Assert.Contains(_c2.AssayDate.ToString(Ru), page);
             Assert.DoesNotContain(_c1.AssayDate.ToString(Ru), page);
-            location = Post("Archive/Intervention", "Archive/Intervention", "InterventionDateTimeRange.DateTimeFrom=" + Now.AddDays(-1).ToString(Ru), "InterventionDateTimeRange.DateTimeTo=" + to,
+            location = _browser.Post("Archive/Intervention", "Archive/Intervention", "InterventionDateTimeRange.DateTimeFrom=" + Now.AddDays(-1).ToString(Ru), "InterventionDateTimeRange.DateTimeTo=" + to,
                 "InterventionDateTimeRange.InterventionCode=UploadComponentUnit").Headers.Location.OriginalString;
             Assert.Contains("admin v13", Page(location));
-            location = Post("Archive/ErrorMessage", "Archive/ErrorMessage", "ErrorMessageDateTimeRange.DateTimeFrom=" + Now.AddDays(-1).ToString(Ru), "ErrorMessageDateTimeRange.DateTimeTo=" + to).Headers.Location.OriginalString;
+            location = _browser.Post("Archive/ErrorMessage", "Archive/ErrorMessage", "ErrorMessageDateTimeRange.DateTimeFrom=" + Now.AddDays(-1).ToString(Ru), "ErrorMessageDateTimeRange.DateTimeTo=" + to).Headers.Location.OriginalString;
             Assert.DoesNotContain("4242", Page(location));
-            var invalid = Post("Analyzes/Calibration", "Analyzes/Calibration", "CalibrationDateTimeRange.DateTimeFrom=вчера", "CalibrationDateTimeRange.DateTimeTo=" + to,
+            var invalid = _browser.Post("Analyzes/Calibration", "Analyzes/Calibration", "CalibrationDateTimeRange.DateTimeFrom=вчера", "CalibrationDateTimeRange.DateTimeTo=" + to,
                 "CalibrationDateTimeRange.FlowNumber=-1", "CalibrationDateTimeRange.IsInitial=-1", "CalibrationDateTimeRange.IsOk=-1", "CalibrationDateTimeRange.IsActive=-1");
             Assert.Contains("field-validation-error", invalid.Content.ReadAsStringAsync().Result);
             var run = "CalibrationRunViewModel.";
@@ -158,7 +141,7 @@ namespace Veltatec.Tests
             for (var i = 0; i < 2; i++)
                 fields.AddRange(new[] { "Id=" + Guid.NewGuid(), "Name=ГСО-" + i, "IsSelected=true", "IsActive=1", "Concentrations[0].IsSelected=true", "Concentrations[0].NameId=methane" }
                     .Select(x => run + "Mixtures[" + i + "]." + x));
-            var calibration = Post("Verification/Calibration", "Verification", fields.ToArray());
+            var calibration = _browser.Post("Verification/Calibration", "Verification", fields.ToArray());
             Assert.Contains("содержатся в нескольких смесях", calibration.Content.ReadAsStringAsync().Result);
         }
 
@@ -179,15 +162,15 @@ namespace Veltatec.Tests
                 ("Verification/Details/" + _verification + "?export=true", "application/pdf", "%PDF"),
             })
             {
-                var response = _client.GetAsync(path).Result;
+                var response = _browser.Get(path);
                 Assert.Equal(type, response.Content.Headers.ContentType?.MediaType);
                 Assert.Contains(text, System.Text.Encoding.GetEncoding(1251).GetString(response.Content.ReadAsByteArrayAsync().Result));
             }
-            var report = Post("Analyzes/Report", "Analyzes/Report", "DateFrom=" + Now.AddDays(-1).ToString("d", Ru), "DateTo=" + Now.ToString("d", Ru), "FlowNumber=0", "GroupBy=0", "Area=true");
+            var report = _browser.Post("Analyzes/Report", "Analyzes/Report", "DateFrom=" + Now.AddDays(-1).ToString("d", Ru), "DateTo=" + Now.ToString("d", Ru), "FlowNumber=0", "GroupBy=0", "Area=true");
             Assert.Contains("1234,500", System.Text.Encoding.GetEncoding(1251).GetString(report.Content.ReadAsByteArrayAsync().Result));
             var range = new[] { "DateRange.DateTimeFrom=" + Now.AddDays(-1).ToString(Ru), "DateRange.DateTimeTo=" + Now.AddMinutes(1).ToString(Ru), "DateRange.FlowNumber=0" };
-            Assert.Contains("94,321", Post("Analyzes/Middle", "Analyzes/Middle", range).Content.ReadAsStringAsync().Result);
-            Assert.Equal("application/pdf", Post("Analyzes/Middle", "Analyzes/Middle", range.Concat(new[] { "export=true" }).ToArray()).Content.Headers.ContentType.MediaType);
+            Assert.Contains("94,321", _browser.Post("Analyzes/Middle", "Analyzes/Middle", range).Content.ReadAsStringAsync().Result);
+            Assert.Equal("application/pdf", _browser.Post("Analyzes/Middle", "Analyzes/Middle", range.Concat(new[] { "export=true" }).ToArray()).Content.Headers.ContentType.MediaType);
         }
     }
 }

@@ -20,31 +20,19 @@ namespace Veltatec.Tests
     [Collection("MariaDB")]
     public class WebViewsMixtureTests : IClassFixture<WebSite>
     {
-        private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
-            { Timeout = TimeSpan.FromMinutes(2) };
+        private readonly Browser _browser;
 
         private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
 
-        private string Page(string path)
-        {
-            var response = _client.GetAsync(path).Result;
-            Assert.True(response.StatusCode == HttpStatusCode.OK, path + ": " + response.StatusCode);
-            return response.Content.ReadAsStringAsync().Result;
-        }
+        private string Page(string path) => _browser.Page(path);
 
-        private HttpResponseMessage Post(string path, params string[] fields)
-        {
-            var form = fields.Select(x => x.Split(new[] { '=' }, 2)).Select(x => new KeyValuePair<string, string>(x[0], x[1])).ToList();
-            form.Add(new KeyValuePair<string, string>("__RequestVerificationToken",
-                Regex.Match(Page(path), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value));
-            return _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
-        }
+        private HttpResponseMessage Post(string path, params string[] fields) => _browser.Post(path, path, fields);
 
         private string PostTo(string path, params string[] fields) => Post(path, fields).Headers.Location.OriginalString;
 
         public WebViewsMixtureTests(WebSite site)
         {
-            _client.BaseAddress = new Uri(site.Url);
+            _browser = new Browser(site);
             using (var db = Open())
             {
                 var options = db.Option.SelectWebOptions();
@@ -53,8 +41,7 @@ namespace Veltatec.Tests
                 if (db.User.SelectUserByName("settings-admin") == null)
                     db.User.CreateUser(new User { UserId = Guid.NewGuid(), UserName = "settings-admin", Roles = "admin", PasswordHash = WebConsole.Global.PasswordHasher.HashPassword("pass") });
             }
-            Assert.Equal(HttpStatusCode.Redirect, _client.PostAsync("Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-                { ["UserName"] = "settings-admin", ["Password"] = "pass" })).Result.StatusCode);
+            _browser.LogIn("settings-admin", "pass");
         }
 
         /// <summary>
@@ -189,7 +176,7 @@ namespace Veltatec.Tests
             var id = Guid.Parse(edit.Split('/').Last());
             var select = WebUtility.HtmlDecode(Page(Regex.Match(Page(edit.TrimStart('/')), "href=\"/(Settings/RelativeResponseTableSelectChromatogram[^\"]*chromatogramIndex=1[^\"]*)\"").Groups[1].Value));
             var add = Regex.Match(select, "href=\"/(Settings/RelativeResponseTableAddChromatogram[^\"]*chromatogramId=" + chromatograms[0].Id + "[^\"]*)\"").Groups[1].Value;
-            Assert.Equal(edit, _client.GetAsync(add).Result.Headers.Location.OriginalString);
+            Assert.Equal(edit, _browser.Get(add).Headers.Location.OriginalString);
             using (var db = Open())
                 Assert.Equal(chromatograms[0].Id, db.RelativeResponseTable.SelectRelativeResponseTableById(id).ChromatogramId1);
         }

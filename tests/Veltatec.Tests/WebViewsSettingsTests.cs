@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using MySql.Data.MySqlClient;
@@ -43,15 +42,14 @@ namespace Veltatec.Tests
     [Collection("MariaDB")]
     public class WebViewsSettingsTests : IClassFixture<SettingsSite>, IDisposable
     {
-        private readonly HttpClient _client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() })
-            { Timeout = TimeSpan.FromMinutes(2) };
+        private readonly Browser _browser;
         private readonly DateTime _start = DateTime.Now.AddSeconds(-1);
         private readonly DbServiceMySQL _db = new DbServiceMySQL(new MySqlConnection());
         private readonly Guid _sensor = Guid.NewGuid();
 
         public WebViewsSettingsTests(SettingsSite site)
         {
-            _client.BaseAddress = new Uri(site.Url);
+            _browser = new Browser(site);
             var calc = _db.Option.SelectCalcOptions();
             calc.ExternalComponents.RemoveAll(x => x.NameId == "nitrogen");
             calc.ExternalComponents.Add(new ExternalComponent { NameId = "nitrogen", Concentration = 1, FlowNumber = 2 });
@@ -80,8 +78,7 @@ namespace Veltatec.Tests
                 modbus.RtuByteOrder.Add(ByteOrder._4321);
             }
             _db.Option.UpdateModbusOptions(modbus);
-            Assert.Equal(HttpStatusCode.Redirect, _client.PostAsync("Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-                { { "UserName", "web-admin" }, { "Password", "admin-pass" } })).Result.StatusCode);
+            _browser.LogIn("web-admin", "admin-pass");
             Page("Settings");
         }
 
@@ -91,12 +88,7 @@ namespace Veltatec.Tests
             _db.Dispose();
         }
 
-        private string Page(string path)
-        {
-            var response = _client.GetAsync(path).Result;
-            Assert.True(response.StatusCode == HttpStatusCode.OK, path + ": " + response.StatusCode);
-            return response.Content.ReadAsStringAsync().Result;
-        }
+        private string Page(string path) => _browser.Page(path);
 
         /// <summary>
         /// Posts the page's form as a browser would send it unchanged, but for the given fields; gives
@@ -122,7 +114,7 @@ namespace Veltatec.Tests
             var changes = fields.Select(x => x.Split(new[] { '=' }, 2)).ToList();
             values.RemoveAll(x => changes.Any(c => c[0] == x.Key));
             values.AddRange(changes.Where(x => x.Length == 2).Select(x => new KeyValuePair<string, string>(x[0], x[1])));
-            var response = _client.PostAsync(path, new FormUrlEncodedContent(values)).Result;
+            var response = _browser.Post(path, values);
             if (response.StatusCode == HttpStatusCode.Redirect)
                 return response.Headers.Location.OriginalString;
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
@@ -200,7 +192,7 @@ namespace Veltatec.Tests
             Assert.Equal(new[] { 9600, 19200 }, modbus.RtuComBaudRate);
             Assert.Equal(new[] { System.IO.Ports.Parity.Even, System.IO.Ports.Parity.Even }, modbus.RtuComParity.ToArray());
             Assert.Equal(ByteOrder._4321, modbus.RtuByteOrder[1]);
-            Assert.Equal("/Settings/Modbus", _client.GetAsync("Settings/ModbusRtuDelete").Result.Headers.Location.OriginalString);
+            Assert.Equal("/Settings/Modbus", _browser.Get("Settings/ModbusRtuDelete").Headers.Location.OriginalString);
             Assert.Equal(new byte[] { 1 }, _db.Option.SelectModbusOptions().ServerRtuId);
         }
     }
