@@ -14,7 +14,7 @@ using MySql.Data.MySqlClient;
 using Veltatec.Communication;
 using Veltatec.DataBase.Models;
 using Veltatec.DataBase.Services;
-using Veltatec.WebConsole.Global;
+using Microsoft.AspNet.Identity;
 using Xunit;
 
 namespace Veltatec.Tests

@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.DataBase.Services;
-using Veltatec.WebConsole.Global;
+using Microsoft.AspNet.Identity;
 using Xunit;
 
 namespace Veltatec.Tests

@@ -39,7 +39,7 @@ namespace Veltatec.Tests
                 options.Actions = new List<string> { "Cooling", "GenericCalibration" };
                 db.Option.UpdateWebOptions(options);
                 if (db.User.SelectUserByName("settings-admin") == null)
-                    db.User.CreateUser(new User { UserId = Guid.NewGuid(), UserName = "settings-admin", Roles = "admin", PasswordHash = WebConsole.Global.PasswordHasher.HashPassword("pass") });
+                    db.User.CreateUser(new User { UserId = Guid.NewGuid(), UserName = "settings-admin", Roles = "admin", PasswordHash = Microsoft.AspNet.Identity.PasswordHasher.HashPassword("pass") });
             }
             _browser.LogIn("settings-admin", "pass");
         }

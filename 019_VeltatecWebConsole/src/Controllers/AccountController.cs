@@ -6,7 +6,7 @@ using MvcFlash.Core.Extensions;
 using NPoco;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
-using Veltatec.WebConsole.Global;
+using Microsoft.AspNet.Identity;
 using Veltatec.WebConsole.Models.ViewModels;
 
 namespace Veltatec.WebConsole.Controllers

@@ -1,8 +1,10 @@
+// Stands for ASP.NET Identity's password hasher (Microsoft.AspNet.Identity, not served by any registry):
+// its v2 hash form, PBKDF2 over the System.Security.Cryptography classes.
 using System;
 using System.Linq;
 using System.Security.Cryptography;
 
-namespace Veltatec.WebConsole.Global
+namespace Microsoft.AspNet.Identity
 {
     /// <summary>
     /// Password hashes of the user table in the ASP.NET Identity (v2) form: base64 of a zero byte,
