@@ -7,6 +7,7 @@ using Veltatec.DataBase.Services;
 using Veltatec.Device;
 using Veltatec.Evaluation;
 using Veltatec.Flow.Guardian;
+using Veltatec.Flow.Helpers;
 using Veltatec.Flow.Watchdog;
 using Veltatec.Link;
 using Veltatec.Logic;

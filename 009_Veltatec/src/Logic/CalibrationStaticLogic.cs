@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
+using Veltatec.Flow.Helpers;
 using Veltatec.Tools;
 // ReSharper disable AssignNullToNotNullAttribute
 

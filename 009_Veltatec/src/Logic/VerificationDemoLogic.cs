@@ -14,6 +14,7 @@ using Veltatec.Communication.Models;
 using Veltatec.DataBase;
 using Veltatec.DataBase.Models;
 using Veltatec.Device;
+using Veltatec.Flow.Helpers;
 using Veltatec.Tools;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;

@@ -11,6 +11,13 @@ namespace Veltatec.Flow.Helpers
     /// </summary>
     public static class SettingsHelpers
     {
+        public static T Get<T>(this NameValueCollection settings, string name, T def) => GetValue(settings, name, def);
+
+        /// <summary>
+        /// Метод получения параметра из конфигурации по ключу name + suffix
+        /// </summary>
+        public static T Get<T>(this NameValueCollection settings, string name, string suffix, T def) => GetValue(settings, name + suffix, def);
+
         /// <summary>
         /// Метод получения параметра из конфигурации
         /// </summary>
