@@ -72,8 +72,6 @@ namespace Veltatec.ModBus
     /// </summary>
     public enum ExternalValidationResult
     {
-        None,
-        Success,
-        Failure
+        Failure = 2
     }
 }

@@ -24,7 +24,6 @@ namespace Veltatec.DataBase.Models
         public double AvgHeight { get; set; }
         public double AvgConcentration { get; set; }
         public double AvgUConcentration { get; set; }
-        public double AvgBaseConcentration { get; set; }
         public long Count { get; set; }
         public Guid ComponentGroupId { get; set; }
         public Unit Unit { get; set; }
