@@ -80,7 +80,7 @@ namespace Veltatec.Modbus
                 var err = db.ErrorMessage.SelectLastError(_startDateTime, errorMessageType);
                 // Only errors recorded after _startDateTime count, so CleanError hides older
                 // errors by moving that point.
-                return err != null ? (ushort)err.ErrorCode : (ushort)0;
+                return err != null ? err.ErrorCode : (ushort)0;
             }
         }
         private ushort GetDeviceMode()

@@ -210,7 +210,7 @@ namespace Veltatec.Processor
                 var mixtureId = calibration?.MixtureChromatograms?.FirstOrDefault()?.First;
                 var mixture = mixtureId.HasValue ? db.Mixture.SelectMixtureById(mixtureId.Value) : null;
                 chromatogram.IsGasChecking = true;
-                chromatogram.AssayType = absolute || mixture != null ? atype : AssayType.NotCalculated;
+                chromatogram.AssayType = absolute || mixture != null ? atype : AssayType.Defect;
                 foreach (var peak in chromatogram.Peaks)
                 {
                     peak.UConcentration = Evaluation.Evaluation.GetUX(peak.NameId, peak.Concentration, false);
@@ -221,7 +221,7 @@ namespace Veltatec.Processor
                 db.Chromatogram.InsertChromatogram(chromatogram);
             }
             UpdateChromatogram(currentFlow);
-            return chromatogram.AssayType != AssayType.NotCalculated;
+            return chromatogram.AssayType != AssayType.Defect;
         }
 
         // A = K * C ^ N => C = 10 ^ ((lg A - lg K) / N).
@@ -268,10 +268,10 @@ namespace Veltatec.Processor
             CoefficientAssayProcessing(currentFlow, id, assayDate, atype, Unit.mg_m3, true, CalibrationFormula.Gost533672009Linear, LinearConcentration, Properties533672009);
 
         public bool Gost347232021AssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype) =>
-            CoefficientAssayProcessing(currentFlow, id, assayDate, atype, Unit.Percent, false, CalibrationFormula.Gost347232021, PowerConcentration, null);
+            CoefficientAssayProcessing(currentFlow, id, assayDate, atype, Unit.MoleFrac, false, CalibrationFormula.Gost347232021, PowerConcentration, null);
 
         public bool Gost347232021LinearAssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default) =>
-            CoefficientAssayProcessing(currentFlow, id, assayDate, atype, Unit.Percent, false, CalibrationFormula.Gost347232021LinearCalibration, LinearConcentration, null);
+            CoefficientAssayProcessing(currentFlow, id, assayDate, atype, Unit.MoleFrac, false, CalibrationFormula.Gost347232021LinearCalibration, LinearConcentration, null);
 
         public bool GenericAssayProcessing(int currentFlow, Guid id, DateTime assayDate, AssayType atype = default) =>
             CoefficientAssayProcessing(currentFlow, id, assayDate, atype, Unit.Undefined, false, null, GenericConcentration, null);
@@ -292,14 +292,14 @@ namespace Veltatec.Processor
                 foreach (var ec in externals)
                     chromatogram.AddPeak(ec.NameId, 0, 0, 0, ec.Concentration, 0, 0, 0, Unit.Undefined, "");
 
-                chromatogram.AssayType = AssayType.Assay;
+                chromatogram.AssayType = AssayType.Normal;
                 chromatogram.IsGasChecking = true;
                 CheckChromatogram(db, options.AssayThreshold, chromatogram);
                 ApplyTransformation(ref chromatogram);
                 db.Chromatogram.InsertChromatogram(chromatogram);
             }
             UpdateChromatogram(currentFlow);
-            return chromatogram.AssayType != AssayType.NotCalculated;
+            return chromatogram.AssayType != AssayType.Defect;
         }
 
         /// <summary>
@@ -309,9 +309,9 @@ namespace Veltatec.Processor
         private static void CheckChromatogram(IDbService db, double treshold, Chromatogram chr)
         {
             if (Math.Abs(treshold) < 0.001) return;
-            var abs = db.Chromatogram.SelectChromatogramWithPeaks(AssayType.Assay);
+            var abs = db.Chromatogram.SelectChromatogramWithPeaks(AssayType.Normal);
             if (abs != null && abs.Peaks.Any(a => chr.Peaks.Any(c => c.NameId == a.NameId && Math.Abs(1 - c.Concentration / a.Concentration) > treshold / 100)))
-                chr.AssayType = AssayType.NotCalculated;
+                chr.AssayType = AssayType.Defect;
         }
 
         #endregion

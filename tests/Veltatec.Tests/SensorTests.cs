@@ -69,8 +69,8 @@ namespace Veltatec.Tests
                 using (var db = Open())
                 {
                     var logged = db.ErrorMessage.SelectLogTop(since).Select(x => x.ErrorCode).ToList();
-                    Assert.Contains(19, logged);
-                    Assert.Contains(20, logged);
+                    Assert.Contains((ushort)19, logged);
+                    Assert.Contains((ushort)20, logged);
                 }
             }
         }

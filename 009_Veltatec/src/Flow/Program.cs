@@ -121,7 +121,7 @@ namespace Veltatec.Flow
             {
                 logger.Error("Проверка целостности не пройдена");
                 using (var db = dbFactory())
-                    db.ErrorMessage.InsertLog(new ErrorMessage { ErrorType = ErrorMessageType.Error, ErrorCode = (int)ErrorCodeBot.IntegrityCheckFailed });
+                    db.ErrorMessage.InsertLog(new ErrorMessage { ErrorType = ErrorMessageType.Bot, ErrorCode = (ushort)ErrorCodeBot.IntegrityCheckFailed });
                 modbus.SendError();
                 mapper.SendError();
             }
@@ -239,7 +239,7 @@ namespace Veltatec.Flow
                             preparation.SetStarted();
                             break;
                         case "preparation_setstate":
-                            preparation.SetState(wParam == (uint)ModBus.PreparationStatus.Filled ? PreparationState.Complete : PreparationState.Started);
+                            preparation.SetState(wParam == (uint)ModBus.PreparationStatus.Filled ? PreparationState.Completed : PreparationState.Started);
                             break;
                         case "preparation_settime":
                             preparation.SetCurrentChromatogramTime();

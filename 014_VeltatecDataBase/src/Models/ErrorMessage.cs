@@ -10,7 +10,7 @@ namespace Veltatec.DataBase.Models
         public Guid Id { get; set; } = Guid.NewGuid();
         public DateTime ErrorDate { get; set; } = DateTime.Now;
         public ErrorMessageType ErrorType { get; set; }
-        public int ErrorCode { get; set; }
+        public ushort ErrorCode { get; set; }
     }
 
     [TableName("intervention")]

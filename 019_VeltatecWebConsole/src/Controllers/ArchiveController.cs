@@ -289,7 +289,7 @@ namespace Veltatec.WebConsole.Controllers
 				output.Add(error.ErrorDate, "dd.MM.yyyy HH:mm:ss");
 				output.Add(ErrorMessageViewModel.GetErrorTypeName(error.ErrorType));
 				output.Add((int) error.ErrorCode);
-				output.Add(Messages.GetMessage((ushort) error.ErrorType, (ushort) error.ErrorCode));
+				output.Add(Messages.GetMessage((ushort) error.ErrorType, error.ErrorCode));
 				output.AddLine();
 			}
 

@@ -47,7 +47,7 @@ namespace Veltatec.WebConsole.Controllers
             {
                 DbService.Intervention.InsertIntervention(new Intervention
                 {
-                    InterventionCode = InterventionCode.UI_101 /*Изменение флага IsAutomationEnabled*/,
+                    InterventionCode = InterventionCode.StartupIsAutomationEnabled /*Изменение флага IsAutomationEnabled*/,
                     OldValue = options.IsAutomationEnabled ? 1 : 0,
                     NewValue = isAutomationEnabled ? 1 : 0,
                     InterventionValueType = InterventionValueType.Int,

@@ -57,7 +57,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
             Id = model.Id;
             ErrorDate = model.ErrorDate;
             ErrorType = model.ErrorType;
-            ErrorCode = (ushort)model.ErrorCode;
+            ErrorCode = model.ErrorCode;
         }
 
         public static ErrorMessageViewModel Init(ErrorMessage model)
