@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using NPoco;
 
 namespace Veltatec.DataBase.Extensions
@@ -11,8 +12,6 @@ namespace Veltatec.DataBase.Extensions
         /// </summary>
         public static Page<T> HPage<T>(this IDatabase db, long page, long itemsPerPage, string sql, params object[] args)
         {
-            if (page < 1) page = 1;
-            if (itemsPerPage < 1) itemsPerPage = 1;
             var total = db.ExecuteScalar<long>($"SELECT COUNT(*) FROM ({sql}) AS hpage", args);
             return new Page<T>
             {
@@ -20,7 +19,7 @@ namespace Veltatec.DataBase.Extensions
                 ItemsPerPage = itemsPerPage,
                 TotalItems = total,
                 TotalPages = (total + itemsPerPage - 1) / itemsPerPage,
-                Items = db.Fetch<T>($"{sql} LIMIT {itemsPerPage} OFFSET {(page - 1) * itemsPerPage}", args)
+                Items = db.Fetch<T>($"{sql} LIMIT @{args.Length} OFFSET @{args.Length + 1}", args.Concat(new object[] { itemsPerPage, (page - 1) * itemsPerPage }).ToArray())
             };
         }
     }
