@@ -9,8 +9,12 @@ namespace ASP {
     using System.Web.Security;
     using System.Web.UI;
     using System.Web.WebPages;
+    using Veltatec.Tools.PhoneModels;
     using Veltatec.WebConsole.Models.ViewModels;
     using Veltatec.WebConsole.Controllers;
+    using Veltatec.WebConsole.CustomHtmlHelpers;
+    using Veltatec.WebConsole.Languages;
+    using Foolproof;
     
     
     [System.Runtime.CompilerServices.CompilerGlobalScopeAttribute()]

@@ -160,7 +160,7 @@ public class CalibrationGost352282024Logic : AnalysisLogic
                 // Проверка приемлемости первого баллона
                 var isAcceptable = Processor.Gost352282024CalibrationAssayCheck(_calibrationAssays0, NumberFlow, firstMixture: true);
 
-                // forceLast3 is true for the first cylinder and false for the second; its effect
+                // firstMixture is true for the first cylinder and false for the second; its effect
                 // is decided inside the processor.
                 if (isAcceptable)
                 {
