@@ -25,7 +25,7 @@ namespace Veltatec.Tests
             public void Send(string pipeName, string message, uint wParam = 0, uint lParam = 0) => Sent.Enqueue($"{pipeName} {message} {wParam}");
         }
 
-        private readonly LinkTests.Folders _folders = new LinkTests.Folders();
+        private readonly TempFolders _folders = new TempFolders();
         private readonly Transfer _transfer = new Transfer();
         private readonly Workstation _workstation;
         private readonly VeltatecDevice _device;

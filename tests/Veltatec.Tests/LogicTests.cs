@@ -25,7 +25,7 @@ namespace Veltatec.Tests
     /// </summary>
     internal sealed class LogicRig : IDisposable
     {
-        public readonly LinkTests.Folders Folders = new LinkTests.Folders();
+        public readonly TempFolders Folders = new TempFolders();
         public readonly ListLogger Log = new ListLogger();
         public readonly ListTransfer Transfer = new ListTransfer();
         public readonly Workstation Workstation;

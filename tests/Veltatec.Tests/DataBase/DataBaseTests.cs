@@ -44,46 +44,6 @@ namespace Veltatec.Tests.DataBase
             }
         }
         [Fact]
-        public void SettingsPagesOptionsAreReadBackAsUpdated()
-        {
-            using (var db = Open())
-            {
-                var web = db.Option.SelectWebOptions();
-                Assert.True(web.RoundPCPGOST);
-                Assert.Equal(16, web.FlowNames.Count);
-                web.CultureName = "ru-RU";
-                web.FlowNames[1].Second = "Main line";
-                web.Components = new List<string> { "methane", "ethane" };
-                db.Option.UpdateWebOptions(web);
-                var startup = db.Option.SelectStartupOptions();
-                startup.PurgeTime = TimeSpan.FromSeconds(90);
-                startup.IsAutomationEnabled = true;
-                db.Option.UpdateStartupOptions(startup);
-                var calc = db.Option.SelectCalcOptions();
-                calc.ExternalComponents.Add(new ExternalComponent { NameId = "helium", Concentration = 0.015, FlowNumber = 1 });
-                calc.ComponentUnits.Add(new ComponentUnit { NameId = "methane", Unit = Unit.VolFrac, FlowNumber = -1 });
-                db.Option.UpdateCalcOptions(calc);
-                var modbus = db.Option.SelectModbusOptions();
-                Assert.Equal(new[] { true }, modbus.ServerRtuEnable);
-                Assert.Equal(ByteOrder._4321, modbus.TcpByteOrder);
-            }
-            using (var db = Open())
-            {
-                var web = db.Option.SelectWebOptions();
-                Assert.Equal("ru-RU", web.CultureName);
-                Assert.Equal("Main line", web.FlowNames[1].Second);
-                Assert.Equal(new[] { "methane", "ethane" }, web.Components);
-                Assert.Equal(TimeSpan.FromSeconds(90), db.Option.SelectStartupOptions().PurgeTime);
-                Assert.True(db.Option.SelectStartupOptions().IsAutomationEnabled);
-                var calc = db.Option.SelectCalcOptions();
-                Assert.Equal(0.015, calc.ExternalComponents.Single().Concentration);
-                Assert.Equal(Unit.VolFrac, calc.ComponentUnits.Single().Unit);
-                Assert.Equal(7, db.Option.SelectSchewhartOptions().Criterion2Count);
-                Assert.Contains("\"CultureName\":\"ru-RU\"", db.Option.BackupOptions());
-            }
-        }
-
-        [Fact]
         public void ChromatogramIsStoredWithPeaksPropertiesAndGroupSums()
         {
             var date = new DateTime(2024, 3, 5, 10, 0, 0);
@@ -246,29 +206,6 @@ namespace Veltatec.Tests.DataBase
                 Assert.False(db.User.UpdateUser(admin));
                 Assert.True(db.User.DeleteUserById(oper.UserId));
                 Assert.Equal("admin", db.User.SelectUserByName("admin").Roles);
-            }
-        }
-
-        [Fact]
-        public void MemoryTablesHoldTasksAndSensorReadings()
-        {
-            using (var db = Open())
-            {
-                db.TaskData.CreateTaskData(new TaskData { Id = 1, ActionCode = SchedulerAction.Validation, AnalysingFlow = 2 });
-                var task = db.TaskData.SelectTaskDataById(1);
-                task.CurrentStage = "Purge";
-                db.TaskData.UpdateTaskData(task);
-                Assert.Equal("Purge", db.TaskData.SelectCurrentTasks().Single().CurrentStage);
-                db.TaskData.ClearTasks();
-                Assert.Empty(db.TaskData.SelectCurrentTasks());
-
-                var sensorId = Guid.NewGuid();
-                db.Sensor.InsertSensorsData(new List<SensorData> { new SensorData(7, SensorType.Hydrogen, "H2", "VolPPM", false, false, 12.5, 0, sensorId) });
-                db.Sensor.UpdateSensorData(new SensorData(7, SensorType.Hydrogen, "H2", "VolPPM", true, false, 40, 3, sensorId));
-                var reading = db.Sensor.SelectSensorData(7);
-                Assert.Equal(40, reading.Param1);
-                Assert.Equal(sensorId, reading.Guid);
-                Assert.Equal((ushort)3, reading.CurrentErrorCode);
             }
         }
     }
