@@ -14,7 +14,8 @@ stop() {
 }
 stop
 [ "${1:-}" = stop ] && exit 0
-[ -d node_modules ] || npm install --no-audit --no-fund
+# Scripts and styles from npm, again when package-lock.json has changed since the last install.
+[ node_modules/.package-lock.json -nt package-lock.json ] || npm install --no-audit --no-fund
 dotnet build -v q -nologo -clp:ErrorsOnly Veltatec.WebConsole.csproj
 # Table names case-insensitive, as on the analyser's Windows (the services name some tables in mixed case).
 cnf=/etc/mysql/mariadb.conf.d/99-veltatec.cnf

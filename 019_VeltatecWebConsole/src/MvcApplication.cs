@@ -57,7 +57,7 @@ namespace Veltatec.WebConsole
                 modules + "eonasdan-bootstrap-datetimepicker/build/js/bootstrap-datetimepicker.min.js"));
             bundles.Add(new ScriptBundle("~/bundles/jform-chosen").Include(modules + "chosen-js/chosen.jquery.min.js", "~/Scripts/form-chosen.js"));
             bundles.Add(new ScriptBundle("~/bundles/flot").Include(modules + "moment/min/moment-with-locales.min.js",
-                modules + "flot/dist/es5/jquery.flot.js"));
+                modules + "flot/jquery.flot.js", modules + "flot/jquery.flot.time.js", modules + "flot/jquery.flot.navigate.js"));
             bundles.Add(new StyleBundle("~/Content/css").Include(modules + "bootstrap/dist/css/bootstrap.min.css"));
             bundles.Add(new StyleBundle("~/Content/form").Include(modules + "eonasdan-bootstrap-datetimepicker/build/css/bootstrap-datetimepicker.min.css",
                 modules + "chosen-js/chosen.min.css"));
