@@ -4,7 +4,7 @@ namespace Veltatec.DataBase.Migrations
 {
     /// <summary>
     /// The tables that the later migrations alter but none creates, as they stood before
-    /// migration 2.
+    /// migration 2, and the option rows that a later migration changes but none inserts.
     /// </summary>
     [Migration(1)]
     public class M001CreateCoreTables : Migration
@@ -101,6 +101,12 @@ namespace Veltatec.DataBase.Migrations
                 .WithColumn("calibrationmixtureid").AsGuid().NotNullable()
                 .WithColumn("index").AsInt32().NotNullable().WithDefaultValue(0)
                 .WithColumn("concentration").AsDouble().NotNullable().WithDefaultValue(0);
+
+            // The Modbus options as migration 63 finds them: the TCP server and one RTU line, with the
+            // defaults of the code (slave 1, port 502, the serial port's COM1 at 9600 8N1).
+            foreach (var option in new[] { ("ServerTcp", "True"), ("ServerTcpId", "1"), ("TcpPort", "502"), ("ServerRtu", "True"), ("ServerRtuId", "1"),
+                         ("RtuComPort", "COM1"), ("RtuComBaudRate", "9600"), ("RtuComDataBits", "8"), ("RtuComParity", "None"), ("RtuComStopBits", "One") })
+                Insert.IntoTable("option").Row(new { id = System.Guid.NewGuid(), name = "Modbus" + option.Item1, value = option.Item2 });
         }
 
         public override void Down()

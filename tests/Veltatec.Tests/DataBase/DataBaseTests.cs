@@ -65,6 +65,7 @@ namespace Veltatec.Tests.DataBase
                 db.Option.UpdateCalcOptions(calc);
                 var modbus = db.Option.SelectModbusOptions();
                 Assert.Equal(new[] { true }, modbus.ServerRtuEnable);
+                Assert.Equal(new byte[] { 1 }, modbus.ServerRtuId);
                 Assert.Equal(ByteOrder._4321, modbus.TcpByteOrder);
             }
             using (var db = Open())
