@@ -174,7 +174,12 @@ namespace Veltatec.Tests
                 chromatograms = SeedMixtureAndTable(db).Item3;
             var edit = PostTo("Settings/RelativeResponseTableCreate", "Name=From chromatogram", "FlowNumber=0", "IsManual=false");
             var id = Guid.Parse(edit.Split('/').Last());
-            var select = WebUtility.HtmlDecode(Page(Regex.Match(Page(edit.TrimStart('/')), "href=\"/(Settings/RelativeResponseTableSelectChromatogram[^\"]*chromatogramIndex=1[^\"]*)\"").Groups[1].Value));
+            var choose = WebUtility.HtmlDecode(Regex.Match(Page(edit.TrimStart('/')), "href=\"/(Settings/RelativeResponseTableSelectChromatogram[^\"]*chromatogramIndex=1[^\"]*)\"").Groups[1].Value);
+            // The filter form posts to its own address, which carries the table and the slot.
+            var filter = WebUtility.HtmlDecode(Regex.Match(Page(choose), "<form action=\"/(Settings/[^\"]*)\"").Groups[1].Value);
+            var filtered = _browser.Post(filter, choose, "DateTimeRange.DateTimeFrom=" + DateTime.Now.AddDays(-1).ToString("dd.MM.yyyy H:mm:ss"),
+                "DateTimeRange.DateTimeTo=" + DateTime.Now.AddDays(1).ToString("dd.MM.yyyy H:mm:ss"), "DateTimeRange.FlowNumber=0");
+            var select = WebUtility.HtmlDecode(Page(filtered.Headers.Location.OriginalString.TrimStart('/')));
             var add = Regex.Match(select, "href=\"/(Settings/RelativeResponseTableAddChromatogram[^\"]*chromatogramId=" + chromatograms[0].Id + "[^\"]*)\"").Groups[1].Value;
             Assert.Equal(edit, _browser.Get(add).Headers.Location.OriginalString);
             using (var db = Open())
