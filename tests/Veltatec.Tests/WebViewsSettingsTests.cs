@@ -184,6 +184,14 @@ namespace Veltatec.Tests
         }
 
         [Fact]
+        public void SchewhartResetStoresMigratedValues()
+        {
+            Assert.Equal("/Settings/SchewhartOptions", _browser.Get("Settings/ResetSchewhartOptions").Headers.Location.OriginalString);
+            var options = _db.Option.SelectSchewhartOptions();
+            Assert.Equal(new[] { 15, 7, 14, 8 }, new[] { options.UsageMask, options.Criterion2Count, options.WERCriterion4Count, options.WERCriterion8OutOf });
+        }
+
+        [Fact]
         public void ModbusRtuPortIsStoredOrShownAgainWithItsMessage()
         {
             Assert.Equal(string.Format(Resources.VmModbusRtuComDataBitsError, Resources.VmModbusComDataBits, 5, 8), Message(Submit("Settings/Modbus", "ModbusRtu[1].RtuComDataBits=9"), "ModbusRtu[1].RtuComDataBits"));

@@ -74,23 +74,24 @@ namespace Veltatec.DataBase.Models
     }
 
     /// <summary>
-    /// Shewhart control chart criteria (Western Electric rules and their counts).
+    /// Shewhart control chart criteria (Western Electric rules and their counts); the defaults are
+    /// those that migration 51 inserts.
     /// </summary>
     public class SchewhartOptions
     {
-        public int UsageMask { get; set; }
-        public int Criterion2Count { get; set; }
-        public int Criterion3Count { get; set; }
-        public double Criterion4Threshold { get; set; }
-        public int WERCriterion2Count { get; set; }
-        public int WERCriterion3Count { get; set; }
-        public int WERCriterion4Count { get; set; }
-        public int WERCriterion5Count { get; set; }
-        public int WERCriterion5OutOf { get; set; }
-        public int WERCriterion6Count { get; set; }
-        public int WERCriterion6OutOf { get; set; }
-        public int WERCriterion7Count { get; set; }
-        public int WERCriterion8OutOf { get; set; }
+        public int UsageMask { get; set; } = 15;
+        public int Criterion2Count { get; set; } = 7;
+        public int Criterion3Count { get; set; } = 7;
+        public double Criterion4Threshold { get; set; } = 2d / 3d;
+        public int WERCriterion2Count { get; set; } = 9;
+        public int WERCriterion3Count { get; set; } = 6;
+        public int WERCriterion4Count { get; set; } = 14;
+        public int WERCriterion5Count { get; set; } = 2;
+        public int WERCriterion5OutOf { get; set; } = 3;
+        public int WERCriterion6Count { get; set; } = 4;
+        public int WERCriterion6OutOf { get; set; } = 5;
+        public int WERCriterion7Count { get; set; } = 15;
+        public int WERCriterion8OutOf { get; set; } = 8;
     }
 
     public class WebOptions
