@@ -118,20 +118,21 @@ namespace Veltatec.Tests
             return response.Content.ReadAsStringAsync().Result;
         }
 
-        /// <summary>Posts the fields ("name=value") with the anti-forgery token of the form on tokenPage, if given.</summary>
+        /// <summary>Posts the fields ("name=value") with the anti-forgery token of the page's own form on tokenPage, if given
+        /// (the last: the layout's log-off form comes first).</summary>
         public HttpResponseMessage Post(string path, string tokenPage, params string[] fields)
         {
             var form = fields.Select(x => x.Split(new[] { '=' }, 2)).Select(x => new KeyValuePair<string, string>(x[0], x[1])).ToList();
             if (tokenPage != null)
                 form.Add(new KeyValuePair<string, string>("__RequestVerificationToken",
-                    Regex.Match(Page(tokenPage), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value));
+                    Regex.Matches(Page(tokenPage), "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Cast<Match>().Last().Groups[1].Value));
             return Post(path, form);
         }
 
         public HttpResponseMessage Post(string path, IEnumerable<KeyValuePair<string, string>> form) => _client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
 
         public void LogIn(string user, string password) =>
-            Assert.Equal(HttpStatusCode.Redirect, Post("Account/Login", null, "UserName=" + user, "Password=" + password).StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, Post("Account/Login", "Account/Login", "UserName=" + user, "Password=" + password).StatusCode);
     }
 
     [Collection("MariaDB")]
@@ -153,7 +154,7 @@ namespace Veltatec.Tests
             var login = _browser.Page("Account/Login?ReturnUrl=%2FSettings");
             Assert.Contains("action=\"/Account/Login?ReturnUrl=%2FSettings\"", login);
             Assert.Contains("name=\"Password\" type=\"password\"", login);
-            Assert.NotEqual(HttpStatusCode.Redirect, _browser.Post("Account/Login", null, "UserName=web-admin", "Password=wrong").StatusCode);
+            Assert.NotEqual(HttpStatusCode.Redirect, _browser.Post("Account/Login", "Account/Login", "UserName=web-admin", "Password=wrong").StatusCode);
             AssertRefused("Settings");
             LogIn("admin");
             Assert.Contains("web-admin", _browser.Page("Settings"));

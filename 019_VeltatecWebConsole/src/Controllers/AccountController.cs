@@ -26,7 +26,7 @@ namespace Veltatec.WebConsole.Controllers
             return View(new LoginViewModel());
         }
 
-        [HttpPost, AllowAnonymous]
+        [HttpPost, AllowAnonymous, ValidateAntiForgeryToken]
         public ActionResult Login(LoginViewModel model, string returnUrl)
         {
             var user = ModelState.IsValid ? DbService.User.SelectUserByName(model.UserName) : null;
