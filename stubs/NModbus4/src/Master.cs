@@ -1,5 +1,6 @@
 // Stand-in for NModbus4's masters (not served): Modbus TCP (MBAP) and RTU (CRC16) framing after the
 // Modbus Application Protocol v1.1b3 and Modbus over Serial Line v1.02, with the calls the parts make.
+// Masters and slaves log each frame they send (TX) and receive (RX) on the NLog logger "Modbus".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,10 @@ namespace Modbus.Device
 
     internal static class Frame
     {
+        private static readonly NLog.Logger Logger = NLog.LogManager.GetLogger("Modbus");
+
+        public static void Log(string direction, IEnumerable<byte> frame) => Logger.Info("{0}: {1}", direction, string.Join(" ", frame.Select(x => x.ToString("X2"))));
+
         public static ushort Crc(IList<byte> b, int n)
         {
             var crc = 0xFFFF;
@@ -143,11 +148,13 @@ namespace Modbus.Device
         {
             var id = ++_transactionId;
             var adu = new byte[] { (byte)(id >> 8), (byte)id, 0, 0, (byte)((pdu.Length + 1) >> 8), (byte)(pdu.Length + 1), slaveAddress }.Concat(pdu).ToArray();
+            Frame.Log("TX", adu);
             _stream.Write(adu, 0, adu.Length);
             while (true)
             {
                 var header = Frame.Read(_stream.Read, 7);
                 var body = Frame.Read(_stream.Read, Math.Max(((header[4] << 8) | header[5]) - 1, 0));
+                Frame.Log("RX", header.Concat(body));
                 // A late answer to an earlier request is skipped.
                 if (((header[0] << 8) | header[1]) == id && body.Length > 1)
                     return body;
@@ -168,11 +175,13 @@ namespace Modbus.Device
         {
             var adu = Frame.Rtu(slaveAddress, pdu);
             _port.DiscardInBuffer();
+            Frame.Log("TX", adu);
             _port.Write(adu, 0, adu.Length);
             // Address, function and the next byte; then the rest by the function code.
             var f = new List<byte>(Frame.Read(_port.Read, 3));
             var rest = (f[1] & 0x80) != 0 ? 2 : f[1] <= 4 ? f[2] + 2 : 5;
             f.AddRange(Frame.Read(_port.Read, rest));
+            Frame.Log("RX", f);
             if (Frame.Crc(f, f.Count) != 0)
                 throw new IOException("Modbus: CRC error in response");
             if (f[0] != slaveAddress)

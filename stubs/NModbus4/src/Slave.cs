@@ -1,5 +1,6 @@
 // Stand-in for NModbus4's slaves (not served): serve a DataStore over Modbus TCP and RTU, functions
-// 1-6, 15 and 16 of the Modbus Application Protocol v1.1b3, with its exception responses.
+// 1-6, 15 and 16 of the Modbus Application Protocol v1.1b3, with its exception responses; each frame
+// received and sent is logged on the NLog logger "Modbus".
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -123,8 +124,11 @@ namespace Modbus.Device
                 while (!Cts.IsCancellationRequested)
                 {
                     var header = Frame.Read(stream.Read, 7);
-                    var response = Apply(Frame.Read(stream.Read, ((header[4] << 8) | header[5]) - 1));
+                    var request = Frame.Read(stream.Read, ((header[4] << 8) | header[5]) - 1);
+                    Frame.Log("RX", header.Concat(request));
+                    var response = Apply(request);
                     var adu = header.Take(4).Concat(new[] { (byte)((response.Length + 1) >> 8), (byte)(response.Length + 1), header[6] }).Concat(response).ToArray();
+                    Frame.Log("TX", adu);
                     stream.Write(adu, 0, adu.Length);
                 }
             }
@@ -177,10 +181,12 @@ namespace Modbus.Device
                     }
                     if (f.Count < 4 || Frame.Crc(f, f.Count) != 0 || f[0] != UnitId && f[0] != 0)
                         continue;
+                    Frame.Log("RX", f);
                     var response = Apply(f.Skip(1).Take(f.Count - 3).ToArray());
                     if (f[0] != 0)
                     {
                         var adu = Frame.Rtu(UnitId, response);
+                        Frame.Log("TX", adu);
                         _port.Write(adu, 0, adu.Length);
                     }
                 }
