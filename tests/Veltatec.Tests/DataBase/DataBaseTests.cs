@@ -33,7 +33,7 @@ namespace Veltatec.Tests.DataBase
         private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
 
         [Fact]
-        public void EmptyDatabaseMigratesToLastVersionWithPeakColumnsInInsertOrder()
+        public void EmptyDatabaseMigratesToLastVersionWithPeakColumnsInInsertOrderAndAModbusRtuLine()
         {
             using (var db = Open())
             {
@@ -41,6 +41,7 @@ namespace Veltatec.Tests.DataBase
                 var columns = db.Database.Fetch<string>("SELECT column_name FROM information_schema.columns WHERE table_schema = DATABASE() AND table_name = 'peak' ORDER BY ordinal_position");
                 Assert.Equal("id chromatogramid area height concentration uconcentration flownumber assaydate assaytype time nameid width05h platescount rjmax relativecomponent ismassconcentration componentgroupid istransformed rawconcentration rawuconcentration baseconcentration baseuconcentration unit rawunit",
                     string.Join(" ", columns));
+                Assert.NotEmpty(db.Option.SelectModbusOptions().ServerRtuId);
             }
         }
         [Fact]
