@@ -20,7 +20,7 @@ namespace Veltatec.Tests
 {
     /// <summary>
     /// The parts a logic runs on, wired as the Flow service wires them: the device on the workstation
-    /// stand-in (method "Газ" on device 1, channel 1 for flow 1), preparation through the device,
+    /// stand-in with its natural gas (method "Газ" on device 1, channel 1 for flow 1), preparation through the device,
     /// sensors, the processor and MariaDB.
     /// </summary>
     internal sealed class LogicRig : IDisposable
@@ -37,10 +37,7 @@ namespace Veltatec.Tests
 
         public LogicRig(int delay = 10)
         {
-            Workstation = new Workstation(Folders, new Dictionary<string, double> { { "Метан", 90 }, { "Этан", 6 }, { "Пропан", 4 } }) { Delay = delay, TimeScale = 0.02 };
-            var times = new Dictionary<string, double> { { "Метан", 20 }, { "Этан", 40 }, { "Пропан", 60 } };
-            foreach (var method in new[] { "Газ", "Охлаждение", "Кондиционирование" })
-                Workstation.SaveMethod(method, 100, times);
+            Workstation = new Workstation(Folders, new[] { "Газ", "Охлаждение", "Кондиционирование" }) { Delay = delay, TimeScale = 0.02 };
             Workstation.Start();
             Device = new VeltatecDevice(Workstation, Log, Open, Transfer, Folders);
             Preparation = new VeltatecPreparation(Device);
@@ -126,7 +123,7 @@ namespace Veltatec.Tests
                 options.AssayThreshold = 0;
                 db.Option.UpdateCalcOptions(options);
                 db.Mixture.CreateMixture(_mixture);
-                foreach (var c in new Dictionary<string, double> { { "methane", 90 }, { "ethane", 6 }, { "propane", 4 } })
+                foreach (var c in new Dictionary<string, double> { { "nitrogen", 1.5 }, { "methane", 94 }, { "ethane", 3.5 }, { "propane", 1 } })
                     db.MixtureConcentration.CreateMixtureConcentration(new MixtureConcentration { Id = Guid.NewGuid(), MixtureId = _mixture.Id, NameId = c.Key, Concentration = c.Value });
             }
         }
@@ -156,7 +153,7 @@ namespace Veltatec.Tests
             {
                 var calibration = new Calibration { Id = Guid.NewGuid(), Created = DateTime.Now, IsOk = true, FlowNumber = 0, Formula = CalibrationFormula.ThreeParametric,
                     MixtureChromatograms = new List<Pair<Guid, List<Guid>>> { new Pair<Guid, List<Guid>>(_mixture.Id, new List<Guid>()) } };
-                calibration.Coefficients.AddRange(new[] { "methane", "ethane", "propane" }.Select(n => new Coefficient
+                calibration.Coefficients.AddRange(new[] { "nitrogen", "methane", "ethane", "propane" }.Select(n => new Coefficient
                     { Id = Guid.NewGuid(), CalibrationId = calibration.Id, NameId = n, IsOk = true, Formula = calibration.Formula, Values = new Dictionary<string, double> { { "AverageCoefficient", 0.001 } } }));
                 db.Calibration.InsertCalibration(calibration);
                 db.Calibration.SetActiveCalibration(calibration.Id, 0);
@@ -165,13 +162,14 @@ namespace Veltatec.Tests
             var since = DateTime.Now;
             var task = _rig.Run(new AnalysisGost3137172008Logic(0), SchedulerAction.AnalysisGost3137172008);
             Assert.True(_rig.Log.Has("Запуск продувки в течение 2 сек."));
-            Assert.Equal(new object[] { 0, "Processing", 100, 0 }, new object[] { task.AnalysingFlow, task.CurrentStage, task.AnalysisTime, task.PurgeTime });
+            Assert.Equal(new object[] { 0, "Processing", 200, 0 }, new object[] { task.AnalysingFlow, task.CurrentStage, task.AnalysisTime, task.PurgeTime });
             Assert.True(task.AnalysisStartedTime > 0);
             using (var db = LogicRig.Open())
             {
                 var chromatogram = db.Chromatogram.SelectChromatogramWithPeaks(AssayType.Assay, 0);
                 Assert.True(chromatogram.AssayDate >= since.AddSeconds(-1));
-                Assert.InRange(chromatogram.Peaks.Single(x => x.NameId == "methane").Concentration, 89, 91);
+                Assert.InRange(chromatogram.Peaks.Single(x => x.NameId == "nitrogen").Concentration, 1.49, 1.51);
+                Assert.InRange(chromatogram.Peaks.Single(x => x.NameId == "methane").Concentration, 93.9, 94.1);
                 Assert.Equal("Measurement", db.Bridge.SelectLastActionType());
             }
             Assert.Empty(Directory.GetFiles(_rig.Folders.GetChromatogramStoragePath()));

@@ -62,15 +62,8 @@ namespace Veltatec.Flow
             }
 
             var info = new RegistryVeltatecInfoProvider();
-            // Станция-заменитель вне Windows: методы потоков из настроек, состав природного газа
-            ILink StandIn()
-            {
-                var workstation = new Workstation(info, new Dictionary<string, double> { { "Азот", 1.5 }, { "Метан", 94 }, { "Этан", 3.5 }, { "Пропан", 1 } });
-                foreach (var method in botOptions.FlowMethods.Select(x => x.Method).Concat(new[] { botOptions.MethodCooling, botOptions.MethodConditioning })
-                             .Where(x => !string.IsNullOrEmpty(x) && !File.Exists(Path.Combine(info.GetMethodStoragePath(), x + ".mtd"))))
-                    workstation.SaveMethod(method, 200, new Dictionary<string, double> { { "Азот", 30 }, { "Метан", 40 }, { "Этан", 90 }, { "Пропан", 150 } });
-                return workstation;
-            }
+            // Станция-заменитель вне Windows, с методами потоков, охлаждения и кондиционирования из настроек
+            ILink StandIn() => new Workstation(info, botOptions.FlowMethods.Select(x => x.Method).Concat(new[] { botOptions.MethodCooling, botOptions.MethodConditioning }));
 
             var container = new ServiceContainer();
             container.SetDefaultLifetime<PerContainerLifetime>();
