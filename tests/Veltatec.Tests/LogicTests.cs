@@ -184,6 +184,19 @@ namespace Veltatec.Tests
         }
 
         [Fact]
+        public void ManualAnalysisStoresTheConcentrationsOfTheWorkstation()
+        {
+            var since = DateTime.Now;
+            _rig.Run(new ManualAnalysisLogic(0), SchedulerAction.ManualAnalysis);
+            using (var db = LogicRig.Open())
+            {
+                var chromatogram = db.Chromatogram.SelectChromatogramWithPeaks(AssayType.Assay, 0);
+                Assert.True(chromatogram.AssayDate >= since.AddSeconds(-1));
+                Assert.Equal(new[] { 1.5, 94, 3.5, 1 }, new[] { "nitrogen", "methane", "ethane", "propane" }.Select(n => Math.Round(chromatogram.Peaks.Single(x => x.NameId == n).Concentration, 3)));
+            }
+        }
+
+        [Fact]
         public void ConditioningAndCoolingSetTheirMethodsAndEnd()
         {
             _rig.Run(new ConditioningLogic(), SchedulerAction.Conditioning);

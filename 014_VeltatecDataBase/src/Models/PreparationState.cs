@@ -10,7 +10,7 @@ namespace Veltatec.DataBase.Models
         Started = 2,
         Completed = 3,
         Error = 4,
-        NotConfigured = 5,
+        NotConfigured = NotStarted,
         None = NotStarted,
         Inactive = NotStarted,
         Ready = NotStarted,
