@@ -617,7 +617,7 @@ namespace Veltatec.Processor
 
         /// <summary>
         ///     Заполняет результат поверки: параметры канала, времена и площади пика поверочного компонента,
-        ///     ОСКО, предел обнаружения и нормативы детектора.
+        ///     ОСКО, предел обнаружения и нормативы детектора. Температуру и давление задаёт логика поверки.
         /// </summary>
         public bool VerificationProcessing(VerificationOptions verificationOptions, ref VerificationResult verificationResult)
         {
@@ -639,9 +639,6 @@ namespace Veltatec.Processor
 
             using (var db = _dbFactory())
             {
-                var sensors = db.Sensor.SelectSensorsData();
-                r.Temperature = sensors.Find(x => x.Guid == p.Get("TemperatureSensorId", Guid.Empty))?.Param1 ?? 0;
-                r.Pressure = sensors.Find(x => x.Guid == p.Get("PressureSensorId", Guid.Empty))?.Param1 ?? 0;
                 r.Concentration = db.Mixture.SelectActiveMixtureForVerification(r.ChannelNum)?.Concentrations.Find(x => x.NameId == r.Component)?.Concentration ?? 0;
                 foreach (var id in r.Chromatograms)
                 {

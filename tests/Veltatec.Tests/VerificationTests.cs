@@ -194,7 +194,7 @@ namespace Veltatec.Tests
                 var job = Post("Verification/Verification", 1, "VerificationRunViewModel.ActionCode=VerificationPGH10001Demo " + Channel1).Single();
                 var result = Run(new Jobs().Logic(job), "V-17");
                 Assert.True(result.IsOk, string.Join("\n", _rig.Log.Lines));
-                Assert.Equal(("propane", 2), (result.Component, result.Areas.Count));
+                Assert.Equal(("propane", 2, 20, 101.3), (result.Component, result.Areas.Count, result.Temperature, result.Pressure));
             }
             finally
             {
