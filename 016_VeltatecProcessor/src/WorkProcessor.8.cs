@@ -337,6 +337,7 @@ namespace Veltatec.Processor
 
         /// <summary>
         ///     Градуировка по трём последним хроматограммам смеси №1: коэффициенты C/A, их размах Delta (%) против check(компонент, C).
+        ///     Пик, которого нет в паспорте смеси, статическую градуировку (Single) не проваливает.
         /// </summary>
         private bool SingleMixtureCalibration(int currentFlow, List<Guid> param, CalibrationType type, CalibrationFormula formula, Func<string, double, double> check)
         {
@@ -378,7 +379,7 @@ namespace Veltatec.Processor
                     }
                     var coeff = new Coefficient
                     {
-                        Id = Guid.NewGuid(), CalibrationId = calibration.Id, NameId = nameId, IsOk = mc != null && delta <= limit,
+                        Id = Guid.NewGuid(), CalibrationId = calibration.Id, NameId = nameId, IsOk = mc != null ? delta <= limit : type == CalibrationType.Single,
                         CalibrationType = type, Formula = formula,
                         Values = new Dictionary<string, double> { { "AverageCoefficient", average }, { "Delta", delta }, { "CalibrationCheck", limit } }
                     };

@@ -181,6 +181,29 @@ namespace Veltatec.Tests
         }
 
         [Fact]
+        public void StaticCalibrationLetsAPeakOutsideThePassportPass()
+        {
+            // On a flow of its own: the passport is the flow's newest active mixture.
+            const int flow = Flow + 1;
+            using (var db = Open())
+            {
+                var mixture = CreateMixture(db, ("methane", 95), ("ethane", 3));
+                mixture.FlowNumber = flow;
+                db.Mixture.UpdateMixture(mixture);
+            }
+            var ids = new List<Guid>();
+            for (var i = 0; i < 3; i++)
+            {
+                Assay(1000, new Dictionary<string, double> { { "Метан", 95 }, { "Этан", 3 }, { "Пропан", 2 } });
+                ids.Add(_processor.ProcessingChromatogram(flow, Guid.NewGuid(), Unit.Calibration, DateTime.Now));
+            }
+
+            Assert.True(_processor.StaticCalibrationAssayProcessing(flow, ids));
+            using (var db = Open())
+                Assert.True(db.Calibration.SelectCalibrationByUsedChromatogramId(ids[0]).Coefficients.Single(x => x.NameId == "propane").IsOk);
+        }
+
+        [Fact]
         public void VerificationTakesNullSignalAndPeaksOfTheDetectorSubstanceByMethod()
         {
             const int channel = 2;
