@@ -114,7 +114,8 @@ namespace Veltatec.Evaluation
 		/// </summary>
 		private static double U313717(double x) => x * Step(x, 0.01, 20, 0.1, 10, 1, 5, 10, 2, 50, 1, 0.2) / 100;
 
-		// Индексы 1..56 компонентов ГОСТ 31369 (Veltatec.Calc.GostTable)
+		// Индексы 1..56 компонентов ГОСТ 31369 (Veltatec.Calc.GostTable), затем без индекса (0) С6+, С6+* ГОСТ 31371.7-2020
+		// и сернистые компоненты ГОСТ Р 53367-2009 и ГОСТ 35228-2024, которых в ГОСТ 31369 нет
 		private static readonly List<Component> Components =
 			("methane ethane propane n_butane iso_butane n_pentane isopentane neopentane n_hexane 2_methylpentane " +
 			"3_methylpentane 2_2_dimethylbutane 2_3_dimethylbutane n_heptane n_octane nonane n_decane ethylene propylene " +
@@ -126,7 +127,17 @@ namespace Veltatec.Evaluation
 			.Select((n, i) => new Component
 			{
 				NameId = n, Index = i + 1, Name = Calc.GostTable.ComponentTable[i + 1].Name, Ux = U313717, Uxc = x => U313717(x) / 3
-			}).ToList();
+			}).Concat(new Dictionary<string, string>
+			{
+				{ "c6plus", "С6+" }, { "c6plusstar", "С6+*" }, { "dimethyl_sulfide", "Диметилсульфид" },
+				{ "methyl_ethyl_sulfide", "Метилэтилсульфид" }, { "diethyl_sulfide", "Диэтилсульфид" }, { "thiophene", "Тиофен" },
+				{ "methyl_mercaptan", "Метилмеркаптан" }, { "ethyl_mercaptan", "Этилмеркаптан" }, { "propyl_mercaptan", "Пропилмеркаптан" },
+				{ "isopropyl_mercaptan", "Изопропилмеркаптан" }, { "sec_butyl_mercaptan", "втор-Бутилмеркаптан" },
+				{ "tert_butyl_mercaptan", "трет-Бутилмеркаптан" }, { "isobutyl_mercaptan", "Изобутилмеркаптан" },
+				{ "butyl_mercaptan", "Бутилмеркаптан" }, { "dimethyldisulfide", "Диметилдисульфид" }, { "thiacyclopentane", "Тиациклопентан" },
+				{ "2_ethylthiophene", "2-Этилтиофен" }, { "methylethyldisulfide", "Метилэтилдисульфид" },
+				{ "2,5_dimethylthiophene", "2,5-Диметилтиофен" }, { "diethyldisulfide", "Диэтилдисульфид" },
+			}.Select(c => new Component { NameId = c.Key, Name = c.Value, Ux = U313717, Uxc = x => U313717(x) / 3 })).ToList();
 
 		public static int GetIndexByNameId(string nameId) => GetComponentByNameId(nameId)?.Index ?? 0;
 

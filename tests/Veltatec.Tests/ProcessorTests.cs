@@ -46,7 +46,7 @@ namespace Veltatec.Tests
                 db.Option.UpdateCalcOptions(options);
             }
             _workstation = new Workstation(_folders, new Dictionary<string, double>()) { Delay = 1, TimeScale = 0.001 };
-            _workstation.SaveMethod("Газ", 200, new Dictionary<string, double> { { "Метан", 20 }, { "Этан", 50 }, { "Пропан", 80 }, { "Сульфид водорода", 110 }, { "Карбонил сульфид", 140 } });
+            _workstation.SaveMethod("Газ", 200, new Dictionary<string, double> { { "Метан", 20 }, { "Этан", 50 }, { "Пропан", 80 }, { "Сульфид водорода", 110 }, { "Карбонил сульфид", 140 }, { "С6+", 170 } });
             _workstation.Start();
             _workstation.ConnectDevice(0);
             var logger = new NLogFileLogger();
@@ -152,6 +152,24 @@ namespace Veltatec.Tests
                 Assert.InRange(Concentration(chromatogram, "hydrogen_sulphide"), 1.98, 2.02);
                 Assert.InRange(Concentration(chromatogram, "carbonyl_sulfide"), 0.99, 1.01);
                 Assert.True(chromatogram.Properties.Single(x => x.NameId == "Gost533672009HydrogenSulphideSulphur").Value > 0);
+            }
+        }
+
+        [Fact]
+        public void Gost3137172020BAssayWithC6PlusPeakIsStoredAsNormal()
+        {
+            using (var db = Open())
+                CreateCalibration(db, CalibrationFormula.GOST3137172020, CreateMixture(db, ("methane", 95), ("ethane", 3), ("propane", 1.5), ("n_hexane", 0.5)),
+                    new Dictionary<string, double> { { "AverageCoefficient", 0.001 } }, "methane", "ethane", "propane", "c6plus");
+
+            Assay(1000, new Dictionary<string, double> { { "Метан", 95 }, { "Этан", 3 }, { "Пропан", 1.5 }, { "С6+", 0.5 } });
+            var id = Guid.NewGuid();
+            Assert.True(_processor.Gost3137172020BAssayProcessing(Flow, id, DateTime.Now));
+            using (var db = Open())
+            {
+                var chromatogram = db.Chromatogram.SelectChromatogramWithPeaks(id);
+                Assert.Equal(AssayType.Normal, chromatogram.AssayType);
+                Assert.InRange(Concentration(chromatogram, "c6plus"), 0.49, 0.51);
             }
         }
 
