@@ -175,6 +175,7 @@ namespace Veltatec.Processor
             var absolute = concentration == null;
             var chromatogram = GetChromatograms(currentFlow, id, unit, assayDate, isMassConcentration, absolute, absolute)
                                ?? throw new Exception("Не могу получить хроматограммы");
+            var noPeaks = chromatogram.Peaks.Count == 0;
             using (var db = _dbFactory())
             {
                 var options = db.Option.SelectCalcOptions();
@@ -217,6 +218,8 @@ namespace Veltatec.Processor
                     peak.BaseUConcentration = Evaluation.Evaluation.GetUX(peak.NameId, peak.BaseConcentration, false);
                     peak.RjMax = 0;
                 }
+                // Хроматограмма без пиков - брак
+                if (noPeaks) chromatogram.AssayType = AssayType.Defect;
                 ApplyTransformation(ref chromatogram);
                 db.Chromatogram.InsertChromatogram(chromatogram);
             }

@@ -136,7 +136,7 @@ namespace Veltatec.Tests
         }
 
         [Fact]
-        public void Gost533672009AssayIsStoredWithConcentrationsAndSulphurFromPowerCalibration()
+        public void Gost533672009AssayIsStoredWithConcentrationsAndSulphurFromPowerCalibrationOrAsDefect()
         {
             using (var db = Open())
                 CreateCalibration(db, CalibrationFormula.Gost533672009, CreateMixture(db, ("hydrogen_sulphide", 2), ("carbonyl_sulfide", 1)),
@@ -153,6 +153,13 @@ namespace Veltatec.Tests
                 Assert.InRange(Concentration(chromatogram, "carbonyl_sulfide"), 0.99, 1.01);
                 Assert.True(chromatogram.Properties.Single(x => x.NameId == "Gost533672009HydrogenSulphideSulphur").Value > 0);
             }
+
+            // A chromatogram without peaks: stored, but as a defect.
+            Assay(1000, new Dictionary<string, double>());
+            id = Guid.NewGuid();
+            Assert.False(_processor.Gost533672009AssayProcessing(Flow, id, DateTime.Now, AssayType.Assay));
+            using (var db = Open())
+                Assert.Equal(AssayType.Defect, db.Chromatogram.SelectChromatogramWithPeaks(id).AssayType);
         }
 
         [Fact]
