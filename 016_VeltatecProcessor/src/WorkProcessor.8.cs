@@ -175,6 +175,7 @@ namespace Veltatec.Processor
             var absolute = concentration == null;
             var chromatogram = GetChromatograms(currentFlow, id, unit, assayDate, isMassConcentration, absolute, absolute)
                                ?? throw new Exception("Не могу получить хроматограммы");
+            var noPeaks = chromatogram.Peaks.Count == 0;
             using (var db = _dbFactory())
             {
                 var options = db.Option.SelectCalcOptions();
@@ -217,6 +218,8 @@ namespace Veltatec.Processor
                     peak.BaseUConcentration = Evaluation.Evaluation.GetUX(peak.NameId, peak.BaseConcentration, false);
                     peak.RjMax = 0;
                 }
+                // Хроматограмма без пиков - брак
+                if (noPeaks) chromatogram.AssayType = AssayType.Defect;
                 ApplyTransformation(ref chromatogram);
                 db.Chromatogram.InsertChromatogram(chromatogram);
             }
@@ -337,6 +340,7 @@ namespace Veltatec.Processor
 
         /// <summary>
         ///     Градуировка по трём последним хроматограммам смеси №1: коэффициенты C/A, их размах Delta (%) против check(компонент, C).
+        ///     Пик, которого нет в паспорте смеси, статическую градуировку (Single) не проваливает.
         /// </summary>
         private bool SingleMixtureCalibration(int currentFlow, List<Guid> param, CalibrationType type, CalibrationFormula formula, Func<string, double, double> check)
         {
@@ -378,7 +382,7 @@ namespace Veltatec.Processor
                     }
                     var coeff = new Coefficient
                     {
-                        Id = Guid.NewGuid(), CalibrationId = calibration.Id, NameId = nameId, IsOk = mc != null && delta <= limit,
+                        Id = Guid.NewGuid(), CalibrationId = calibration.Id, NameId = nameId, IsOk = mc != null ? delta <= limit : type == CalibrationType.Single,
                         CalibrationType = type, Formula = formula,
                         Values = new Dictionary<string, double> { { "AverageCoefficient", average }, { "Delta", delta }, { "CalibrationCheck", limit } }
                     };
@@ -617,7 +621,7 @@ namespace Veltatec.Processor
 
         /// <summary>
         ///     Заполняет результат поверки: параметры канала, времена и площади пика поверочного компонента,
-        ///     ОСКО, предел обнаружения и нормативы детектора.
+        ///     ОСКО, предел обнаружения и нормативы детектора. Температуру и давление задаёт логика поверки.
         /// </summary>
         public bool VerificationProcessing(VerificationOptions verificationOptions, ref VerificationResult verificationResult)
         {
@@ -639,9 +643,6 @@ namespace Veltatec.Processor
 
             using (var db = _dbFactory())
             {
-                var sensors = db.Sensor.SelectSensorsData();
-                r.Temperature = sensors.Find(x => x.Guid == p.Get("TemperatureSensorId", Guid.Empty))?.Param1 ?? 0;
-                r.Pressure = sensors.Find(x => x.Guid == p.Get("PressureSensorId", Guid.Empty))?.Param1 ?? 0;
                 r.Concentration = db.Mixture.SelectActiveMixtureForVerification(r.ChannelNum)?.Concentrations.Find(x => x.NameId == r.Component)?.Concentration ?? 0;
                 foreach (var id in r.Chromatograms)
                 {

@@ -46,7 +46,7 @@ namespace Veltatec.Tests
                 db.Option.UpdateCalcOptions(options);
             }
             _workstation = new Workstation(_folders, new Dictionary<string, double>()) { Delay = 1, TimeScale = 0.001 };
-            _workstation.SaveMethod("Газ", 200, new Dictionary<string, double> { { "Метан", 20 }, { "Этан", 50 }, { "Пропан", 80 }, { "Сульфид водорода", 110 }, { "Карбонил сульфид", 140 } });
+            _workstation.SaveMethod("Газ", 200, new Dictionary<string, double> { { "Метан", 20 }, { "Этан", 50 }, { "Пропан", 80 }, { "Сульфид водорода", 110 }, { "Карбонил сульфид", 140 }, { "С6+", 170 } });
             _workstation.Start();
             _workstation.ConnectDevice(0);
             var logger = new NLogFileLogger();
@@ -136,7 +136,7 @@ namespace Veltatec.Tests
         }
 
         [Fact]
-        public void Gost533672009AssayIsStoredWithConcentrationsAndSulphurFromPowerCalibration()
+        public void Gost533672009AssayIsStoredWithConcentrationsAndSulphurFromPowerCalibrationOrAsDefect()
         {
             using (var db = Open())
                 CreateCalibration(db, CalibrationFormula.Gost533672009, CreateMixture(db, ("hydrogen_sulphide", 2), ("carbonyl_sulfide", 1)),
@@ -152,6 +152,31 @@ namespace Veltatec.Tests
                 Assert.InRange(Concentration(chromatogram, "hydrogen_sulphide"), 1.98, 2.02);
                 Assert.InRange(Concentration(chromatogram, "carbonyl_sulfide"), 0.99, 1.01);
                 Assert.True(chromatogram.Properties.Single(x => x.NameId == "Gost533672009HydrogenSulphideSulphur").Value > 0);
+            }
+
+            // A chromatogram without peaks: stored, but as a defect.
+            Assay(1000, new Dictionary<string, double>());
+            id = Guid.NewGuid();
+            Assert.False(_processor.Gost533672009AssayProcessing(Flow, id, DateTime.Now, AssayType.Assay));
+            using (var db = Open())
+                Assert.Equal(AssayType.Defect, db.Chromatogram.SelectChromatogramWithPeaks(id).AssayType);
+        }
+
+        [Fact]
+        public void Gost3137172020BAssayWithC6PlusPeakIsStoredAsNormal()
+        {
+            using (var db = Open())
+                CreateCalibration(db, CalibrationFormula.GOST3137172020, CreateMixture(db, ("methane", 95), ("ethane", 3), ("propane", 1.5), ("n_hexane", 0.5)),
+                    new Dictionary<string, double> { { "AverageCoefficient", 0.001 } }, "methane", "ethane", "propane", "c6plus");
+
+            Assay(1000, new Dictionary<string, double> { { "Метан", 95 }, { "Этан", 3 }, { "Пропан", 1.5 }, { "С6+", 0.5 } });
+            var id = Guid.NewGuid();
+            Assert.True(_processor.Gost3137172020BAssayProcessing(Flow, id, DateTime.Now));
+            using (var db = Open())
+            {
+                var chromatogram = db.Chromatogram.SelectChromatogramWithPeaks(id);
+                Assert.Equal(AssayType.Normal, chromatogram.AssayType);
+                Assert.InRange(Concentration(chromatogram, "c6plus"), 0.49, 0.51);
             }
         }
 
@@ -178,6 +203,29 @@ namespace Veltatec.Tests
                 Assert.InRange(methane.Values["Delta"], 3.9, 4.2);
                 Assert.Equal(methane.Values["Delta"] <= methane.Values["CalibrationCheck"], methane.IsOk);
             }
+        }
+
+        [Fact]
+        public void StaticCalibrationLetsAPeakOutsideThePassportPass()
+        {
+            // On a flow of its own: the passport is the flow's newest active mixture.
+            const int flow = Flow + 1;
+            using (var db = Open())
+            {
+                var mixture = CreateMixture(db, ("methane", 95), ("ethane", 3));
+                mixture.FlowNumber = flow;
+                db.Mixture.UpdateMixture(mixture);
+            }
+            var ids = new List<Guid>();
+            for (var i = 0; i < 3; i++)
+            {
+                Assay(1000, new Dictionary<string, double> { { "Метан", 95 }, { "Этан", 3 }, { "Пропан", 2 } });
+                ids.Add(_processor.ProcessingChromatogram(flow, Guid.NewGuid(), Unit.Calibration, DateTime.Now));
+            }
+
+            Assert.True(_processor.StaticCalibrationAssayProcessing(flow, ids));
+            using (var db = Open())
+                Assert.True(db.Calibration.SelectCalibrationByUsedChromatogramId(ids[0]).Coefficients.Single(x => x.NameId == "propane").IsOk);
         }
 
         [Fact]
