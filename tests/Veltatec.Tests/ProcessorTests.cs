@@ -74,8 +74,10 @@ namespace Veltatec.Tests
             _workstation.AssayChanged -= stopped;
         }
 
-        private static Mixture CreateMixture(IDbService db, params (string nameId, double c)[] concentrations)
+        private static Mixture CreateMixture(DbServiceMySQL db, params (string nameId, double c)[] concentrations)
         {
+            // The flow's newest active mixture is the passport, and created is stored to the second: earlier tests' mixtures go.
+            db.Database.Execute("UPDATE mixture SET isactive = 0 WHERE flownumber = @0", Flow);
             var mixture = new Mixture { Id = Guid.NewGuid(), Name = "ГСО", Created = DateTime.Now, ExpiryDate = DateTime.Now.AddYears(1), IsActive = 1, FlowNumber = Flow };
             db.Mixture.CreateMixture(mixture);
             foreach (var (nameId, c) in concentrations)
