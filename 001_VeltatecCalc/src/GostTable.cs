@@ -706,7 +706,7 @@ namespace Veltatec.Calc
                 Mass15V = 45.770,
                 Mass15N = 48.99,
                 Mass0V = 45.780,
-                Mass0N = 37.100,
+                Mass0N = 87.100,
             },
             new ConstRow {
                 Num = 20,
