@@ -36,7 +36,7 @@ namespace Veltatec.Shell.Tools
                             null,
                             null);
 
-                        if (outParams != null)
+                        if (outParams != null && outParams["OutputElement"] != null)
                         {
                             // Iterate through all executing requests.
                             foreach (ManagementBaseObject outParam in (ManagementBaseObject[])outParams["OutputElement"])
