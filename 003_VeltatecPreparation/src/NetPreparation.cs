@@ -141,7 +141,8 @@ namespace Veltatec.Preparation
         }
         
         /// <summary>
-        /// Builds flowCount - 1 coils with at most one set. Linear: coil i is set for flow i.
+        /// Builds flowCount coils (linear) or flowCount - 1 coils (otherwise) with at most one
+        /// set. Linear: coil i is set for flow i.
         /// Otherwise coil i is set for flow i + 1, so flow 0 sets none. Example, 4 flows
         /// non-linear, flow 2: false, true, false.
         /// </summary>
@@ -149,7 +150,7 @@ namespace Veltatec.Preparation
         {
             var bools = new Collection<bool>();
 
-            for (int i = 0; i < _flowCount - 1; i++)
+            for (int i = 0; i < (_isLinear ? _flowCount : _flowCount - 1); i++)
             {
                 bools.Add(i + (_isLinear ? 0 : 1) == flow);
             }
@@ -172,8 +173,8 @@ namespace Veltatec.Preparation
                 using (var client = new TcpClient(_hostname, _port))
                 {
                     var master = ModbusIpMaster.CreateIp(client);
-                    // All coils false; the array length is flowCount, one more than a switch
-                    // writes.
+                    // All coils false; the array length is flowCount, one more than a non-linear
+                    // switch writes.
                     master.WriteMultipleCoils(1, _startAddress, _closeAll);
                 }
 

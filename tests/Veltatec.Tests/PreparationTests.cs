@@ -13,7 +13,7 @@ namespace Veltatec.Tests
     {
         private static DbServiceMySQL Open() => new DbServiceMySQL(new MySqlConnection());
 
-        private static NetPreparation Create(int port, ListLogger logger)
+        private static NetPreparation Create(int port, ListLogger logger, bool linear = false)
         {
             using (var db = Open())
             {
@@ -22,7 +22,7 @@ namespace Veltatec.Tests
                 bot.NetPreparationPort = port;
                 bot.NetPreparationStartAddress = 10;
                 bot.NetPreparationFlowCount = 4;
-                bot.NetPreparationLinear = false;
+                bot.NetPreparationLinear = linear;
                 db.Option.UpdateBotOptions(bot);
             }
             return new NetPreparation(logger, Open);
@@ -45,6 +45,19 @@ namespace Veltatec.Tests
                 preparation.StopFlow();
                 Assert.DoesNotContain(true, slave.Store.CoilDiscretes.Skip(10).Take(4));
                 Assert.Equal(PreparationState.Ready, preparation.State);
+            }
+        }
+
+        [Fact]
+        public void NetPreparationLinearOpensTheLastFlow()
+        {
+            using (var slave = new TestSlave())
+            {
+                using (var db = Open())
+                    db.TaskData.CreateTaskData(new TaskData { Id = 32, ActionCode = SchedulerAction.Validation, AnalysingFlow = 0 });
+                // Linear: flow i sets coil i, so the last of flowCount flows has a coil of its own.
+                Create(slave.Port, new ListLogger(), true).SwitchToFlow(32, 3);
+                Assert.Equal(new[] { false, false, false, true }, slave.Store.CoilDiscretes.Skip(10).Take(4));
             }
         }
 
