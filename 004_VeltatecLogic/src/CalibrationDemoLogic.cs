@@ -148,9 +148,8 @@ namespace Veltatec.Logic
                     int index = random.Next(val2);
                     foreach (string[] strArray in numArrayList)
                     {
-                        // File.Copy without overwrite throws if the file already exists in
-                        // storage; this exception is not caught here.
-                        System.IO.File.Copy(strArray[index], System.IO.Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), System.IO.Path.GetFileName(strArray[index])));
+                        // A file with the same name already in storage is overwritten.
+                        System.IO.File.Copy(strArray[index], System.IO.Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), System.IO.Path.GetFileName(strArray[index])), true);
                     }
 
                     Guid assay;
