@@ -131,12 +131,15 @@ namespace Veltatec.Sensor
 					{
 						sensor.Update();
 
-						// A new database service is taken per sensor write and is not disposed
-						// here, unlike the one in Init.
-						_dbFactory().Sensor.UpdateSensorData(new SensorData(
-							sensor.PollingId, sensor.Type, sensor.Name, sensor.Unit,
-							sensor.Excess, sensor.Fault, sensor.Param1, sensor.CurrentErrorCode, sensor.Id
-						));
+						// A new database service is taken per sensor write and is disposed
+						// after it, like the one in Init.
+						using (var db = _dbFactory())
+						{
+							db.Sensor.UpdateSensorData(new SensorData(
+								sensor.PollingId, sensor.Type, sensor.Name, sensor.Unit,
+								sensor.Excess, sensor.Fault, sensor.Param1, sensor.CurrentErrorCode, sensor.Id
+							));
+						}
 					}
 					catch (Exception ex)
 					{
