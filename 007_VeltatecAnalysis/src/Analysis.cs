@@ -253,6 +253,7 @@ namespace Veltatec.Analysis
                 if ((previousDifference > 0 && dataList[i][1] < dataList[i - 1][1])
                     || (previousDifference < 0 && dataList[i][1] > dataList[i - 1][1]))
                 {
+                    previousDifference = dataList[i][1] - dataList[i - 1][1];
                     inOneDirectionCounter++;
                 }
                 else

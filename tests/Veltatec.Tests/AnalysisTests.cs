@@ -29,6 +29,8 @@ namespace Veltatec.Tests
             // Two of three beyond +2S in the first window; the next two windows hold one above and one below.
             var result = AnalyseShewhartWERCriterion5(Series(3, 0, 2.5, -3, 0), 0, 1);
             Assert.Equal(new[] { new double[] { 2, 0, 3, 2, 2.5 } }, result);
+            // Up and down in turn from the first point: the alternation runs to the last one.
+            Assert.Equal(new[] { new double[] { 5, 1, 1, 5, 1 } }, AnalyseShewhartWERCriterion4(Series(0, 1, 0, 1, 0, 1), 4));
         }
     }
 }
