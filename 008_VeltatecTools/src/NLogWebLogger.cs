@@ -43,9 +43,9 @@ namespace Veltatec.Tools
             fileTarget.Encoding = Encoding.UTF8;
 
             var rule = new LoggingRule("*", NLog.LogLevel.Info, fileTarget);
-            // Final stops evaluation of any rules after this one for matching events, which
-            // affects how rules added later by AddTarget are reached.
-            rule.Final = true;
+            // Final is left off so that rules added later by AddTarget are still evaluated for
+            // matching events.
+            rule.Final = false;
             config.LoggingRules.Add(rule);
 
             // Assigning the global configuration replaces whatever was set before, so the last
