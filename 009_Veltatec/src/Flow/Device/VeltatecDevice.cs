@@ -422,9 +422,9 @@ namespace Veltatec.Flow.Device
                 if (error.Length > ierr)
                     _logger.Warning("От хромоса - Канал {0}. {1} ({2})", channel + 1, error[ierr], value);
             }
-            // This locks the instance while SetMethod and IsSetMethod lock the dictionary itself,
-            // so these writers are not serialized against each other.
-            lock (this)
+            // This locks the dictionary itself, as SetMethod and IsSetMethod do,
+            // so these writers are serialized against each other.
+            lock (_channelMethod)
             {
                 _channelMethod[channel] = value;
             }
