@@ -56,6 +56,8 @@ namespace Veltatec.Flow.Link
 
         private readonly CancellationTokenSource _cancellationTokenSource;
 
+        private volatile MessageHandler _window;
+
         /// <summary>
         /// RegisterWindowMessage returns the same id in every process that registers the same
         /// string, so these names must match the control application exactly.
@@ -100,6 +102,7 @@ namespace Veltatec.Flow.Link
             {
                 var window = new MessageHandler();
                 window.MessageReceived += window_MessageReceived;
+                _window = window;
                 Application.Run(window);
                 // This loop is reached only after Application.Run returns, and then spins the CPU
                 // until Stop cancels the token.
@@ -114,6 +117,11 @@ namespace Veltatec.Flow.Link
         public void Stop()
         {
             _cancellationTokenSource.Cancel();
+            var window = _window;
+            if (window != null && window.IsHandleCreated)
+            {
+                window.BeginInvoke(new Action(window.Close));
+            }
         }
 
         /// <summary>
