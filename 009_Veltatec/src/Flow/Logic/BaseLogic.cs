@@ -38,6 +38,9 @@ namespace Veltatec.Flow.Logic
         // список сконфигурированных пар каналов и метода
         private List<KeyValuePair<int, string>> _methodsList;
 
+        // номер потока, для которого построен _methodsList
+        private int _methodsListFlow;
+
         /// <summary>
         /// Метод получения времени таймаута логики
         /// </summary>
@@ -244,14 +247,15 @@ namespace Veltatec.Flow.Logic
         /// <returns>Результат получения списка методов</returns>
         protected List<KeyValuePair<int, string>> GetMethodsList(int flow)
         {
-            // The list is built for the first flow asked for and cached for the life of this
-            // instance; later calls with another flow get the same list.
-            if (_methodsList != null)
+            // The list is cached for the last flow asked for; a call with another flow builds it
+            // again.
+            if (_methodsList != null && _methodsListFlow == flow)
             {
                 return _methodsList;
             }
 
             _methodsList = new List<KeyValuePair<int, string>>();
+            _methodsListFlow = flow;
 
             for (var i = 0; i < ChannelCount; i++)
             {
