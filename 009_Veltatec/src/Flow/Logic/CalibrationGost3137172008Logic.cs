@@ -54,6 +54,7 @@ namespace Veltatec.Flow.Logic
 
             _isFinished = false;
             _currentFlow = preparation.CurrentFlow;
+            lock (_calibrationAssays) { _calibrationAssays.Clear(); }
         }
 
         protected override long RunProcessing()
