@@ -63,6 +63,10 @@ namespace Veltatec.Flow.Logic
             base.Initialization(device, preparation, logger, processor, dbFactory);
 
             _isFinished = false;
+            lock (_calibrationAssays)
+            {
+                _calibrationAssays.Clear();
+            }
             // Captured before any switching, so the original flow can be restored.
             _currentFlow = preparation.CurrentFlow;
             // Tolerance passed to the processor; default 10.0 when not configured.
@@ -76,8 +80,8 @@ namespace Veltatec.Flow.Logic
                 return -1L;
             }
 
-            // The list collects all chromatograms of this run; it is never cleared, so a second
-            // run of the same instance adds to the old ones.
+            // The list collects all chromatograms of this run; it is cleared at initialization,
+            // so a second run of the same instance starts from an empty list.
             lock (_calibrationAssays)
             {
                 _calibrationAssays.Add(Processor.ProcessingChromatogram(NumberFlow));
