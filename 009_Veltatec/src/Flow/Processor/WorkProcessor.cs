@@ -99,12 +99,12 @@ namespace Veltatec.Flow.Processor
 
                 var extComponents = options.ExternalComponents;
                 chromatogram.AtmospherePressure = _device.AtmospherePressure;
-                var pressureCoef = 0f;
+                var pressureCoef = 1f;
                 // The ratio is calibration pressure over current pressure, so 1000 / 1010 gives
-                // about 0.990. If there is no calibration or the current pressure is not positive,
-                // the coefficient stays 0. With pressure correction switched on, that drives every
-                // calibrated concentration to 0.
-                if (calibration != null && chromatogram.AtmospherePressure > 0 && calibration.AtmospherePressure >= 0)
+                // about 0.990. If there is no calibration or either pressure is not positive,
+                // the coefficient stays 1. With pressure correction switched on, calibrated
+                // concentrations are then left uncorrected.
+                if (calibration != null && chromatogram.AtmospherePressure > 0 && calibration.AtmospherePressure > 0)
                 {
                     pressureCoef = calibration.AtmospherePressure / chromatogram.AtmospherePressure;
                 }
