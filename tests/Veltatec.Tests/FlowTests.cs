@@ -169,10 +169,13 @@ namespace Veltatec.Tests
             SetOption("StartupHydrogenLFLPercent", 10);
             SetOption("StartupHydrogenMonitoringRate", 1);
             _client.Send("has", "appsettings_changed");
+            // The error log out of reach: the alarm still goes on to its signals.
+            Sql("RENAME TABLE errormessage TO errormessage_off");
             _client.Send("has", "hydrogen_monitornig_changed");
+            Until(() => Log().Contains("Для константных датчиков аварийное завершение работы отключено"));
+            Sql("RENAME TABLE errormessage_off TO errormessage");
             Until(() => Convert.ToInt64(Sql("SELECT COUNT(*) FROM errormessage WHERE errorcode = 200")) > 0);
             Assert.Equal(200, Read(port, 4));
-            Assert.Contains("Для константных датчиков аварийное завершение работы отключено", Log());
 
             _flow.StandardInput.Write("\x03");
             _flow.StandardInput.Flush();

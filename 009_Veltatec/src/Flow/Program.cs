@@ -495,18 +495,32 @@ namespace Veltatec.Flow
                     logger.Fatal("Измеренная концентрация водорода {0} ppm достигла заданного лимита {1} ppm", (int)sensor.Param1, (int)lflppm);
 
                     // добавить авария в протокол
-                    using (var db = dbFactory())
+                    try
                     {
-                        // The short timeout keeps the alarm path from waiting long on the database
-                        // before the alarm signals are sent.
-                        db.SetOneTimeCommandTimeout(3);
-                        // Error code 200 marks a hydrogen limit alarm in the error log.
-                        db.ErrorMessage.InsertLog(new ErrorMessage { ErrorType = ErrorMessageType.ChromatographError, ErrorCode = 200 });
+                        using (var db = dbFactory())
+                        {
+                            // The short timeout keeps the alarm path from waiting long on the database
+                            // before the alarm signals are sent.
+                            db.SetOneTimeCommandTimeout(3);
+                            // Error code 200 marks a hydrogen limit alarm in the error log.
+                            db.ErrorMessage.InsertLog(new ErrorMessage { ErrorType = ErrorMessageType.ChromatographError, ErrorCode = 200 });
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Error(ex);
                     }
 
                     // передать управляющий сигнал аварии в хроматограф и устройство подготовки
-                    modbus.SendError();
-                    mapper.SendError();
+                    try
+                    {
+                        modbus.SendError();
+                        mapper.SendError();
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Error(ex);
+                    }
 
                     // если это обычный датчик
                     if (sensor.Type > SensorType.Switch)
