@@ -43,14 +43,23 @@ namespace Veltatec.Flow.Scheduler
             while (!_cts.IsCancellationRequested)
             {
                 // Count and dequeue are separate locked calls, so a clear in between empties the
-                // queue and the dequeue throws; nothing in this loop catches that.
+                // queue and the dequeue throws; the loop logs that and checks again.
                 if (_queue.CountJobs() == 0)
                 {
                     Thread.Sleep(500);
                     continue;
                 }
 
-                var job = _queue.DequeueJobs();
+                SchedulerJob job;
+                try
+                {
+                    job = _queue.DequeueJobs();
+                }
+                catch (Exception e)
+                {
+                    _logger.Error(e);
+                    continue;
+                }
 
                 var action = GetAction(job);
 
