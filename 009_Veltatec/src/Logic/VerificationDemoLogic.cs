@@ -105,6 +105,12 @@ namespace Veltatec.Logic
             // Выбираются случайные поверочные хроматограммы
             string type=_options?.Parameters?.Get("Method", "NONE") ?? "NONE";
             string[] folders = Directory.GetDirectories("C:\\verification\\", type + "*");
+            if (folders.Length == 0)
+            {
+                Logger.Error(@"Не найдены поверочные хроматограммы.");
+                _options = null;
+                return;
+            }
             var rnd = new Random();
             var folder=folders[rnd.Next(folders.Length)];
             null_chrm=Directory.GetFiles(folder, "*.stg")[0];
