@@ -225,6 +225,7 @@ namespace Veltatec.Scheduler
                     case SchedulerAction.AnalysisLinear347232021:
                     case SchedulerAction.Analysis3137172020B:
                     case SchedulerAction.Analysis3137172020C2:
+                    case SchedulerAction.Analysis352282024:
                         // Every analysis variant listed shares bit 2, so the flags show only that
                         // some analysis is queued, not which one.
                         currentTask |= 2;
@@ -241,6 +242,7 @@ namespace Veltatec.Scheduler
                     case SchedulerAction.Calibration3137172020C2:
                     case SchedulerAction.Control3137172008:
                     case SchedulerAction.Control3137172020C2:
+                    case SchedulerAction.Calibration352282024:
                         // Calibrations and control jobs share bit 4.
                         currentTask |= 4;
                         break;
