@@ -101,7 +101,7 @@ namespace Veltatec.File
             ref NoiseDriftData noiseDriftData )
         {
             int sw = (int)Math.Floor(window / Dt);
-            int ss = (int)Math.Floor(step / Dt);
+            int ss = Math.Max(1, (int)Math.Floor(step / Dt));
             int i;
             int x = 0;
 
