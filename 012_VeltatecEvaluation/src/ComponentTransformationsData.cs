@@ -60,13 +60,13 @@ namespace Veltatec.Evaluation
                     new { Name = "isovaleraldehyde" , MM = 86.13 },     //C5H10O   ~    https://webbook.nist.gov/cgi/cbook.cgi?ID=C590863&Mask=200#Mass-Spec
                     new { Name = "valeraldehyde" , MM = 86.13 },        //C5H10O    https://webbook.nist.gov/cgi/cbook.cgi?Formula=C5H10O&NoIon=on&cTP=on&Units=SI
                     new { Name = "aceton" , MM = 58.08 },               //C3H6O     https://webbook.nist.gov/cgi/cbook.cgi?ID=C67641&Mask=200#Mass-Spec
-                    new { Name = "2_butanone" , MM = 74.122 },          //C4H8O     https://webbook.nist.gov/cgi/cbook.cgi?Formula=C4H8O&NoIon=on&cTP=on&Units=SI
+                    new { Name = "2_butanone" , MM = 72.107 },          //C4H8O     https://webbook.nist.gov/cgi/cbook.cgi?Formula=C4H8O&NoIon=on&cTP=on&Units=SI
                     new { Name = "dimethylether" , MM = 46.07 },        //C2H6O     https://chemicalbook.com/CAS/EN/115-10-6
                     new { Name = "diethylether" , MM = 74.12 },         //C4H10O    https://chemicalbook.com/CAS/EN/60-29-7
                     new { Name = "mtbe" , MM = 88.15 },                 //C5H12O~   https://www.druginfosys.com/Drugs/144-methyl-tert-butyl-ether-structure-cas-no-1634-04-4.aspx#200
                     new { Name = "etbe" , MM = 102.18 },                //C6H14O    https://chemicalbook.com/CAS/EN/637-92-3
                     new { Name = "diispropylether" , MM = 102.18 },     //C6H14O    https://webbook.nist.gov/cgi/cbook.cgi?ID=C108203&Mask=200
-                    new { Name = "dipropylether" , MM = 108.18 },       //C6H14O    https://webbook.nist.gov/cgi/cbook.cgi?ID=C111436&Units=SI
+                    new { Name = "dipropylether" , MM = 102.18 },       //C6H14O    https://webbook.nist.gov/cgi/cbook.cgi?ID=C111436&Units=SI
                     new { Name = "tame" , MM = 102.17 },                //C5H14O ~  https://webbook.nist.gov/cgi/cbook.cgi?ID=C994058&Mask=200#Mass-Spec
                     new { Name = "propanol" , MM = 60.1 },              //C3H8O     https://webbook.nist.gov/cgi/cbook.cgi?Formula=C3H8O&NoIon=on&cTP=on&Units=SI
                     new { Name = "allylalcohol" , MM = 58.08 },         //C3H6O     https://webbook.nist.gov/cgi/cbook.cgi?ID=C107186&Mask=200#Mass-Spec
