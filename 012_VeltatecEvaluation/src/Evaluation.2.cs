@@ -203,7 +203,7 @@ namespace Veltatec.Evaluation
 						}
 				}
 			// The result is expanded with coverage factor 2.
-			return 2.0 * Math.Sqrt(U0A * U0A + u0b_Sample / 3);
+			return 2.0 * Math.Sqrt(U0A * U0A + u0b_Sample);
 		}
 	}
 
