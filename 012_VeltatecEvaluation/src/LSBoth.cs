@@ -31,8 +31,10 @@ namespace Veltatec.Evaluation
 
         public void Remove(T1 t1)
         {
-            // An unknown key yields default(T2) here, and removing that default can drop an
-            // unrelated reverse entry.
+            // An unknown key is ignored, since its lookup would yield default(T2) and removing
+            // that default could drop an unrelated reverse entry.
+            if (!Forward.Contains(t1))
+                return;
             T2 t2 = Forward[t1];
             _forward.Remove(t1);
             _reverse.Remove(t2);
@@ -44,6 +46,8 @@ namespace Veltatec.Evaluation
         /// </summary>
         public void Remove(T2 t2)
         {
+            if (!Reverse.Contains(t2))
+                return;
             T1 t1 = Reverse[t2];
             _reverse.Remove(t2);
             _forward.Remove(t1);
