@@ -27,8 +27,8 @@ namespace Veltatec.DataBase.Migrations
         public override void Down()
         {
             // Rollback removes both the table and its date index.
+            Delete.Index("IDX_ERRORDATE").OnTable("errormessage");
             Delete.Table("errormessage");
-            Delete.Index("IDX_ERRORDATE");
         }
     }
 }
