@@ -26,8 +26,8 @@ namespace Veltatec.DataBase.Migrations
         /// </summary>
         public override void Down()
         {
+            Delete.Index("IDX_NOTECODE").OnTable("note");
             Delete.Table("note");
-            Delete.Index("IDX_NOTECODE");
         }
     }
 }
