@@ -275,7 +275,7 @@ namespace Veltatec.DataBase.Migrations
                 "    SELECT HAS_DATE(`assaydate`), HAS_CHECKCHRM(`assaytype`) " +
                 "    INTO vDate, vGoto " +
                 "    FROM `chromatogram` WHERE `id` = NEW.`chromatogramid`; " +
-                "    IF vDate IS NULL THEN " +
+                "    IF vDate IS NULL OR NOT vGoto THEN " +
                 "      LEAVE proc; " +
                 "    END IF; " +
                 "    SELECT `id` INTO vId " +
@@ -326,6 +326,7 @@ namespace Veltatec.DataBase.Migrations
                 "    IF NOT vGoto THEN " +
                 "      LEAVE proc; " +
                 "    END IF; " +
+                "    SET vId = NULL; " +
                 "    IF vDate IS NOT NULL THEN " +
                 "      SELECT `id` INTO vId " +
                 "      FROM `middlepeak` " +
@@ -521,6 +522,7 @@ namespace Veltatec.DataBase.Migrations
                 "    IF NOT HAS_CHECKCHRM(NEW.`assaytype`) THEN " +
                 "      LEAVE proc; " +
                 "    END IF; " +
+                "    SET vId = NULL; " +
                 "    SELECT `id` INTO vId " +
                 "    FROM `middlechromatogram` " +
                 "    WHERE `date` = HAS_DATE(NEW.`assaydate`); " +
