@@ -19,7 +19,7 @@ namespace Veltatec.DataBase.Migrations
 
         public override void Down()
         {
-            Delete.Index("IDX_PROPERTYCHROMATOGRAMID");
+            Delete.Index("IDX_PROPERTYCHROMATOGRAMID").OnTable("property");
         }
     }
 }
