@@ -20,7 +20,8 @@ namespace Veltatec.DataBase.Migrations
         public override void Down()
         {
             Delete
-                .Index("IDX_OPTIONNAME");
+                .Index("IDX_OPTIONNAME")
+                .OnTable("option");
         }
     }
 }
