@@ -35,7 +35,7 @@ namespace Veltatec.DataBase.Migrations
         private void RemoveOption(string prefix, string nameOption)
         {
             Delete.FromTable("option")
-                .Row(new { name = nameOption });
+                .Row(new { name = prefix + nameOption });
         }
     }
 }
