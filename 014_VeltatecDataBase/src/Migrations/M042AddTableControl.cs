@@ -68,8 +68,8 @@ namespace Veltatec.DataBase.Migrations
         {
             // Indexes go before their tables, and the child table before control, the reverse of
             // Up.
-            Delete.Index("IDX_CONTROLCREATED");
-            Delete.Index("IDX_CONTROLID");
+            Delete.Index("IDX_CONTROLCREATED").OnTable("control");
+            Delete.Index("IDX_CONTROLID").OnTable("controlconcentration");
             Delete.Table("controlconcentration");
             Delete.Table("control");
         }
