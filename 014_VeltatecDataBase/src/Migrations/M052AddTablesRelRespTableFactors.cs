@@ -66,7 +66,7 @@ namespace Veltatec.DataBase.Migrations
 
             // Index is dropped before its table; the tables are dropped factor first, then the
             // table they reference.
-            Delete.Index("IDX_RELATIVERESPONSEID");
+            Delete.Index("IDX_RELATIVERESPONSEID").OnTable("relativeresponsefactor");
 
             Delete.Table("relativeresponsefactor");
             Delete.Table("relativeresponsetable");
