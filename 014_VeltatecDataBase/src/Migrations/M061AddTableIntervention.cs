@@ -23,7 +23,7 @@ namespace Veltatec.DataBase.Migrations
         public override void Down()
         {
             // The index is dropped before its table.
-            Delete.Index("IDX_INTERVENTIONDATE");
+            Delete.Index("IDX_INTERVENTIONDATE").OnTable("intervention");
 
             Delete.Table("intervention");
         }
