@@ -37,7 +37,7 @@ namespace Veltatec.DataBase.Migrations
             // used in Up.
             Delete.Column("componentgroupid").FromTable("peak");
 
-            Delete.Index("IDX_COMPONENTGROUPID");
+            Delete.Index("IDX_COMPONENTGROUPID").OnTable("componentgrouppeak");
             Delete.Table("componentgrouppeak"); // componentgrouppeak
             Delete.Table("componentgroup"); // componentgroup
 
