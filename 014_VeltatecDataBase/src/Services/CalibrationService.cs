@@ -35,8 +35,8 @@ namespace Veltatec.DataBase.Services
             int formula = calibrationFormula.HasValue
                 ? (int)calibrationFormula.Value
                 : -1;
-            // A global lookup ignores the flow. A per-flow lookup accepts the given flow number or
-            // the next one, so flow 2 also matches calibrations stored under flow 3.
+            // A global lookup ignores the flow. A per-flow lookup accepts only the given flow
+            // number.
             var calibration = global
                 ? Db.FirstOrDefault<Calibration>(
                     "WHERE isok = true AND iscontrolfailed = false " +
@@ -45,10 +45,10 @@ namespace Veltatec.DataBase.Services
                     "ORDER BY created DESC", formula)
                 : Db.FirstOrDefault<Calibration>(
                     "WHERE isok = true AND iscontrolfailed = false " +
-                    "AND (flownumber = @0 OR flownumber = @1) " +
+                    "AND flownumber = @0 " +
                     "AND isactive = TRUE " +
-                    "AND (-1 = @2 OR formula = @2) " +
-                    "ORDER BY created DESC", flow, flow + 1, formula);
+                    "AND (-1 = @1 OR formula = @1) " +
+                    "ORDER BY created DESC", flow, formula);
             if (calibration != null)
             {
                 // Coefficients live in their own table and are loaded by calibration id. Without

@@ -113,6 +113,14 @@ namespace Veltatec.Tests.DataBase
                 db.Calibration.SetInitialCalibration(first.Id);
                 var current = db.Calibration.SelectCurrentCalibration(0, false, CalibrationFormula.GOST_3137172008);
                 Assert.Equal(first.Id, current.Id);
+                // A newer active calibration of the next flow is not this flow's.
+                var next = Make(true);
+                next.FlowNumber = 1;
+                next.Created = DateTime.Now.AddHours(2);
+                db.Calibration.InsertCalibration(next);
+                db.Calibration.SetActiveCalibration(next.Id, 1);
+                Assert.Equal(first.Id, db.Calibration.SelectCurrentCalibration(0, false, CalibrationFormula.GOST_3137172008).Id);
+                db.Calibration.DeleteCalibration(next.Id);
                 Assert.Equal(1.25, current.Coefficients.Single().Values["AverageCoefficient"]);
                 Assert.False(db.Calibration.SelectCalibrationById(bad.Id).IsActive);
                 Assert.Equal(first.Id, db.Calibration.SelectCalibrationByUsedChromatogramId(first.MixtureChromatograms[0].Second[0]).Id);
