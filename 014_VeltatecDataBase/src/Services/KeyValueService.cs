@@ -179,8 +179,8 @@ namespace Veltatec.DataBase.Services {
             sValue = "";
           }
           if (option == null) {
-            // This always inserts an Option row, whatever type Table is.
-            Db.Insert(new Option { Id = Guid.NewGuid(), Name = uname, Value = sValue });
+            // This inserts a row of the service's own Table type.
+            Db.Insert(CreateInstance(uname, sValue));
             continue;
           }
           option.Value  = sValue;
