@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Veltatec.Mapper
@@ -38,7 +39,7 @@ namespace Veltatec.Mapper
                 if (typeof (T).IsEnum)
                     return (T) Enum.Parse(typeof (T), attr.Value, true);
 
-                return (T) Convert.ChangeType(attr.Value, typeof (T));
+                return (T) Convert.ChangeType(attr.Value, typeof (T), CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
