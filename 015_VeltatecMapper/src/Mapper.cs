@@ -866,7 +866,7 @@ namespace Veltatec.Mapper
 					}
 				}
 				catch (Exception ex) when (ex is ArgumentNullException || ex is ArgumentOutOfRangeException ||
-                                           ex is SocketException)
+                                           ex is SocketException || ex is IOException || ex is TimeoutException)
 				{
 					_logger.Error(ex.Message);
 				}
