@@ -69,11 +69,11 @@ namespace Veltatec.Processor {
 
 					bool conc_in_range = exists && Evaluation.INS_ConcInRange(conc.Concentration, row.Fl, row.Fr, row.Zl, row.Zr);
 					// Only hexane mixtures get a second try with the concentration widened by its
-					// tolerance percent. The result passes if either widened edge reaches into the
+					// tolerance percent. The result passes if the widened interval overlaps the
 					// range.
 					if (exists && !conc_in_range && has_hexane) {
 						double tol = Evaluation.INS_MixtureTolerance(conc.Concentration);
-						conc_in_range = (Evaluation.INS_ConcCompare(conc.Concentration * (1 + tol / 100.0), row.Fl, row.Zl) >= 0 || Evaluation.INS_ConcCompare(conc.Concentration * (1 - tol / 100.0), row.Fr, row.Zr) <= 0);
+						conc_in_range = (Evaluation.INS_ConcCompare(conc.Concentration * (1 + tol / 100.0), row.Fl, row.Zl) >= 0 && Evaluation.INS_ConcCompare(conc.Concentration * (1 - tol / 100.0), row.Fr, row.Zr) <= 0);
 					}
 
 					bool uncertainty = exists && conc.Uncertainty <= error_limit;
