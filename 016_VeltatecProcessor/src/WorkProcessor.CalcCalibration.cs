@@ -58,9 +58,9 @@ namespace Veltatec.Processor {
 					return false;
 				}
 
-				// In a non-hexane mixture the C6+ peak areas are also scored against the C6+*
+				// In a non-hexane mixture any C6+ peak areas are also scored against the C6+*
 				// concentration, which adds an extra component.
-				if (!has_hexane) {
+				if (!has_hexane && nameIds.Contains("c6plus")) {
 					nameIds.Add("c6plusstar");
 				}
 

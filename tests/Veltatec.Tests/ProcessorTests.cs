@@ -183,6 +183,26 @@ namespace Veltatec.Tests
         }
 
         [Fact]
+        public void Gost3137172020BRefusesAMixtureOutOfRangeAndACalibrationWithoutC6PlusPeak()
+        {
+            // Ethane 24 % lies above the 0.001-15 % of table B.11 even widened by its 2 % tolerance.
+            using (var db = Open())
+                CreateMixture(db, ("methane", 75), ("ethane", 24), ("propane", 0.5), ("n_hexane", 0.5));
+            Assert.False(_processor.Gost3137172020MixturesCheck(Veltatec.Evaluation.CalcLib31371720.MethodType.B, Flow));
+
+            // A mixture without hexane, and chromatograms without a C6+ peak.
+            using (var db = Open())
+                CreateMixture(db, ("methane", 94), ("ethane", 3), ("propane", 2), ("c6plus", 0.5), ("c6plusstar", 0.5));
+            var ids = new List<Guid>();
+            for (var i = 0; i < 3; i++)
+            {
+                Assay(1000, new Dictionary<string, double> { { "Метан", 94 }, { "Этан", 3 }, { "Пропан", 2 } });
+                ids.Add(_processor.ProcessingChromatogram(Flow, Guid.NewGuid(), Unit.Calibration, DateTime.Now));
+            }
+            Assert.False(_processor.Gost3137172020BCalibrationAssayProcessing(Flow, ids));
+        }
+
+        [Fact]
         public void CalibrationFromThreeChromatogramsIsStoredWithCoefficientsAndSpread()
         {
             using (var db = Open())
