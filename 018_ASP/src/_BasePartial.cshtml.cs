@@ -92,7 +92,7 @@ using static Veltatec.WebConsole.ResourceReader;
     
     /// <summary>
     /// Shared partial that picks an HTML input type from the runtime type of the model and renders
-    /// a single form-control text box.
+    /// a single form-control input.
     /// </summary>
     [System.Web.WebPages.PageVirtualPathAttribute("~/Views/Shared/EditorTemplates/_BasePartial.cshtml")]
     public class _Page_Views_Shared_EditorTemplates__BasePartial_cshtml : System.Web.Mvc.WebViewPage<object>
@@ -136,8 +136,8 @@ switch (CType)
             CType = "text";
             break;
         }
-    // Boolean maps to "checkbox", yet the value is still written through TextBox, so the checked
-    // state is not set from the model.
+    // Boolean maps to "checkbox", and the value is written through CheckBox, so the checked
+    // state is set from the model.
     case "Boolean":
         {
             CType = "checkbox";
@@ -157,7 +157,7 @@ WriteLiteral(" ");
 
             
             #line 38 "..\..\Views\Shared\EditorTemplates\_BasePartial.cshtml"
-Write(Html.TextBox("", ViewData.TemplateInfo.FormattedModelValue, new { @type = CType, @class = TextBoxClass }));
+Write(CType == "checkbox" ? Html.CheckBox("", (bool)Model, new { @class = TextBoxClass }) : Html.TextBox("", ViewData.TemplateInfo.FormattedModelValue, new { @type = CType, @class = TextBoxClass }));
             
             #line default
             #line hidden
