@@ -745,7 +745,7 @@ namespace Veltatec.WebConsole.Controllers
         /// </summary>
         /// <param name="id">идентификатор калибровки</param>
         /// <param name="flow">номер потока</param>
-        [HttpGet]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult CalibrationSetAsInitial(Guid id, int flow)
         {
             var calcOptions = DbService.Option.SelectCalcOptions();
@@ -760,7 +760,7 @@ namespace Veltatec.WebConsole.Controllers
         /// </summary>
         /// <param name="id">идентификатор калибровки</param>
         /// <param name="flow">номер потока</param>
-        [HttpGet]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult CalibrationSetAsActive(Guid id, int flow)
         {
             if (Options.EnableManualCalibrationActivation)
