@@ -391,9 +391,9 @@ namespace Veltatec.WebConsole.Controllers
 		public ActionResult InterventionDetails (Guid id, bool export = false)
 		{
 			Intervention result = DbService.Intervention.SelectIntervention(id);
-			// The view model is created before the check, so a null from SelectIntervention
-			// reaches the constructor first.
-			InterventionViewModel model = new InterventionViewModel(result);
+			// The view model is created only for a stored intervention, so a null from
+			// SelectIntervention leaves the model null for the check below.
+			InterventionViewModel model = result == null ? null : new InterventionViewModel(result);
 
 			if (model == null)
 			{
