@@ -172,6 +172,9 @@ namespace Veltatec.Tests
             Assert.Equal("/Settings/Bot?selectedFlowMethodTab=4", Submit("Settings/FlowMethodCreate", "Flow=4", "Device=1", "Channel=3", "Method=Analysis"));
             var bot = _db.Option.SelectBotOptions();
             Assert.Single(bot.FlowMethods, x => x.Flow == 4 && x.Device == 1 && x.Channel == 3 && x.Method == "Analysis");
+            // Copying a flow onto itself leaves its methods.
+            _browser.Get("Settings/FlowMethodsCopy?src=4&dest=4");
+            Assert.Single(_db.Option.SelectBotOptions().FlowMethods, x => x.Flow == 4);
             bot.FlowMethods.RemoveAll(x => x.Flow == 4);
             _db.Option.UpdateBotOptions(bot);
             Logged(InterventionCode.InterventionFlowMethodInsert);

@@ -42,6 +42,10 @@ namespace Veltatec.WebConsole.Controllers
         [Authorize(Roles = "admin")]
         public ActionResult FlowMethodsCopy(int src, int dest)
         {
+            if (src == dest)
+            {
+                return RedirectToAction("Bot", new { flow = dest });
+            }
             var botOptions = DbService.Option.SelectBotOptions();
 
             var added = false;
