@@ -136,6 +136,8 @@ namespace Veltatec.WebConsole.Controllers
 				return RedirectToAction("Calc");
 			}
 			ShowMessageError(Resources.Resources.FlashingSettingsNotChanged);
+			collection.ComponentNamesInstance = ComponentNames;
+			collection.FlowNamesInstance = FlowNames;
 			return View(collection);
 		}
 
