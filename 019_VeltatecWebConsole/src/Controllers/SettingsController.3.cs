@@ -599,6 +599,7 @@ namespace Veltatec.WebConsole.Controllers
 
                 // Every concentration gets a new id and is bound to the new mixture's id, so the
                 // copy shares no rows with the source mixture.
+                if (collection.Concentrations != null)
                 foreach(MixtureConcentrationViewModel item in collection.Concentrations)
                 {
                     newMixture.Concentrations.Add(new MixtureConcentration()
