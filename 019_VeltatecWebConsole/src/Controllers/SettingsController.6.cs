@@ -59,8 +59,13 @@ namespace Veltatec.WebConsole.Controllers
                 if (collection.ActionCode == SchedulerAction.CalibrationBatching)
                 {
                     // IsActive is used here as an integer group number for a mixture, and the loop
-                    // below visits groups 1..iMaxMix. If no mixture is selected, the sequence is
-                    // empty and Max throws InvalidOperationException.
+                    // below visits groups 1..iMaxMix. With no mixture selected, the form comes back
+                    // with the message of the calibration create action.
+                    if (!collection.Mixtures.Any(x => x.IsSelected))
+                    {
+                        ShowMessageError(Resources.Resources.FlashingCalibrationNoSelectedMixtures);
+                        return View(collection);
+                    }
                     int iMaxMix = collection.Mixtures.Where(x => x.IsSelected).Max(x => x.IsActive);
 
                     string sepTitle = "";
@@ -710,6 +715,10 @@ namespace Veltatec.WebConsole.Controllers
         public ActionResult RelativeResponseTableDelete(Guid id)
         {
             RelativeResponseTable model = DbService.RelativeResponseTable.SelectRelativeResponseTableById(id);
+            if (model == null)
+            {
+                return RedirectToAction(nameof(RelativeResponseTable));
+            }
             // A table marked as used cannot be deleted. The user is sent back to the list with a
             // read-only message.
             if (model.IsUsed)
