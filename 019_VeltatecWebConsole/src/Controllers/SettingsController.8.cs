@@ -186,7 +186,12 @@ namespace Veltatec.WebConsole.Controllers
             // The table id is kept for the redirect after the factor row is gone.
             var rrtId = collection.RelativeResponseTableId;
 
-            // No read-only check is made here, unlike the edit action.
+            // A table marked as used is read-only, as in the edit action.
+            if (rrt.IsUsed)
+            {
+                ShowMessageError(Resources.Resources.FlashingSettingsRelativeResponseTableReadonly);
+                return RedirectToAction("RelativeResponseTableEdit", new { id = rrtId });
+            }
             DbService.RelativeResponseFactor.DeleteRelativeResponseFactorById(collection.Id);
 
             // Готовим новую модель для интервенции
@@ -376,7 +381,7 @@ namespace Veltatec.WebConsole.Controllers
                 var list = DbService.ComponentGroup.SelectGroupNames();
                 // A new group's NameId must not match another group or any component name id,
                 // because both live in the same name space on chromatograms. The edit check below
-                // compares only against groups.
+                // applies the same rule.
                 if (list.Select(x => x.Key).Contains(collection.NameId) || ComponentNames.GetResourcesList().Select(x => x.Key).Contains(collection.NameId))
                 {
                     ShowMessageError(Resources.Resources.FlashingSettingsGroupNameIdNotUnique);
@@ -461,7 +466,7 @@ namespace Veltatec.WebConsole.Controllers
 
             //проверка на уникальность имен в базе
             var list = DbService.ComponentGroup.SelectGroupNames(id.ToString());
-            if (list.Select(x => x.Key).Contains(collection.NameId))
+            if (list.Select(x => x.Key).Contains(collection.NameId) || ComponentNames.GetResourcesList().Select(x => x.Key).Contains(collection.NameId))
             {
                 ShowMessageError(Resources.Resources.FlashingSettingsGroupNameIdNotUnique);
 
