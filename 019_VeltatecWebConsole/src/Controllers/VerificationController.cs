@@ -123,7 +123,7 @@ namespace Veltatec.WebConsole.Controllers
 
             var model = GetShewhartViewModel(dateFrom, dateTo, nameId, flowNumber);
 
-            if (bool.Parse(collection["model2.Export"]))
+            if (model != null && bool.Parse(collection["model2.Export"]))
             {
                 ViewBag.PDF = true;
                 var htmlString = RenderRazorViewToString("~/Views/Analyzes/Shewhart.cshtml", model);
