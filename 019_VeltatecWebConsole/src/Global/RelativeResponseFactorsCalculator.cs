@@ -101,7 +101,7 @@ namespace Veltatec.WebConsole.Global {
                 var u0 = Evaluation.Evaluation.GetU0X(nameId, concentration.Concentration);
                 var u = concentration.Uncertainty == 0
                     ? Evaluation.Evaluation.GetU0X(nameId, concentration.Concentration, true)
-                    : concentration.Uncertainty;
+                    : concentration.Uncertainty / concentration.Concentration * 100;
                 // The acceptance limit is 0.8*sqrt(u0^2 - 2u^2). Example: u0=5, u=2 gives
                 // 0.8*sqrt(17) ≈ 3.30. When 2u^2 reaches u0^2 the limit is -1, so any spread of
                 // zero or more fails the component.
@@ -149,6 +149,8 @@ namespace Veltatec.WebConsole.Global {
             var coeffs = new List<Triple<string, double, double>>();
             foreach (var nameId in allPeaksNames) {
                 var areas1 = peaks1.Where(x => x.NameId == nameId).Select(x => x.Area).ToList();
+                if (!allPeaksNames2.Contains(nameId))
+                    return new List<Quadruple<string, string, double, double>>();
                 var areas2 = peaks2.Where(x => x.NameId == nameId).Select(x => x.Area).ToList();
                 var concentration1 = mixture1.Concentrations.Find(x => x.NameId == nameId);
                 var concentration2 = mixture2.Concentrations.Find(x => x.NameId == nameId);
