@@ -80,7 +80,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
                 }
                 // With no instance names, the resource list leaves out ids already in
                 // ExistingItems but keeps the current NameId. ExistingItems must not be null here,
-                // yet the two-argument constructor leaves it unset.
+                // so every constructor sets it.
                 return new System.Web.Mvc.SelectList(ComponentNamesInstance?.GetList(NameId, true) ?? ComponentNames.GetResourcesList().Where(x => x.Key == NameId || !ExistingItems.Contains(x.Key)), "Key", "Value");
             }
         }
@@ -117,6 +117,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
             MultiplierK = 1.0;
             FactorN = 1.0;
             MultiplierN = 1.0;
+            ExistingItems = new List<string>();
         }
 
         /// <summary>
