@@ -78,7 +78,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
                     {
                         Text = componentNames.GetName(y.Second) + " – " + y.Third.ToString(),
                         Value = y.Second + "|" + y.Third.ToString(),
-                        Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.Second) ?? true
+                        Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.Second) ?? false
                     }).ToList();
    
                     // Pairs where this component is the reference are flipped: a factor of 4
@@ -88,7 +88,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
                         {
                             Text = componentNames.GetName(y.First) + " – " + (1.0 / y.Third).ToString(),
                             Value = y.First + "|" + (1.0 / y.Third).ToString(),
-                            Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.First) ?? true
+                            Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.First) ?? false
                         }));
 
                     // The blank entry goes in after the candidates, so it comes first but is never
@@ -126,7 +126,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
                     {
                         Text = componentNames.GetName(y.Second) + " – K: " + y.Third.ToString() + ", N: " + y.Fourth.ToString(),
                         Value = y.Second + "|" + y.Third.ToString() + "|" + y.Fourth.ToString(),
-                        Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.Second) ?? true
+                        Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.Second) ?? false
                     }).ToList();
 
                     items.AddRange(
@@ -134,7 +134,7 @@ namespace Veltatec.WebConsole.Models.ViewModels
                         {
                             Text = componentNames.GetName(y.First) + " – K: " + (1.0 / y.Third).ToString() + ", N: " + (1.0 / y.Fourth).ToString(),
                             Value = y.First + "|" + (1.0 / y.Third).ToString() + "|" + (1.0 / y.Fourth).ToString(),
-                            Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.First) ?? true
+                            Selected = CurrentFactors?.Any(z => z.NameId == nameid && z.ByNameId == y.First) ?? false
                         }));
 
                     items.Insert(0, new SelectListItem { Text = " ", Value = "" });
