@@ -110,9 +110,13 @@ namespace Veltatec.Link
             {
                 MessageHandler messageHandler = new MessageHandler();
                 messageHandler.MessageReceived += Window_MessageReceived;
+                CancellationTokenRegistration registration = default(CancellationTokenRegistration);
+                messageHandler.Load += (sender, args) => registration = _cancellationTokenSource.Token.Register(
+                    () => messageHandler.BeginInvoke(new Action(messageHandler.Close)));
                 // Blocks until the hidden form closes, so the cancellation check below runs only
                 // after the message loop has ended.
                 Application.Run(messageHandler);
+                registration.Dispose();
 
                 while (!_cancellationTokenSource.IsCancellationRequested) ;
                 // Exit is reached only after cancellation; the loop above spins the thread until
@@ -124,8 +128,8 @@ namespace Veltatec.Link
 
         public void Stop()
         {
-            // Cancelling before the task starts means the task never runs; after that, it does not
-            // close the form.
+            // Cancelling before the task starts means the task never runs; after that, it closes
+            // the form and ends its message loop.
             _cancellationTokenSource.Cancel();
         }
 
