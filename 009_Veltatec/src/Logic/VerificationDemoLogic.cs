@@ -374,7 +374,7 @@ namespace Veltatec.Logic
                 }
 
                 Thread.Sleep(measurementsDelay);
-                System.IO.File.Copy(null_chrm,Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(null_chrm)));
+                System.IO.File.Copy(null_chrm,Path.Combine(VeltatecInfoProvider.GetChromatogramStoragePath(), Path.GetFileName(null_chrm)), true);
 
                 // NULL - хроматограмма
                 Processor.ProcessNullChromatogram(_verificationResult.ChannelNum, out var noise, out var drift);
