@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -18,8 +19,8 @@ namespace Veltatec.ModBus
         /// <summary>
         /// Returns dval when the node has no attributes, the attribute is absent, or its text does
         /// not convert to T. Enums match by name or number, case-insensitively; other types go
-        /// through Convert.ChangeType with the current culture, so "1.5" may fail where the decimal
-        /// separator is a comma.
+        /// through Convert.ChangeType with the invariant culture, so "1.5" reads the same on every
+        /// machine.
         /// </summary>
         public static T Get<T>(this XmlNode node, string param, T dval = default(T))
         {
@@ -32,7 +33,7 @@ namespace Veltatec.ModBus
             {
                 if(typeof(T).IsEnum)
                     return (T)Enum.Parse(typeof(T), attr.Value, true);
-                return (T)Convert.ChangeType(attr.Value, typeof(T));
+                return (T)Convert.ChangeType(attr.Value, typeof(T), CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
