@@ -607,22 +607,22 @@ namespace Veltatec.Flow
                 switch (cfgpreparation)
                 {
                     case "NetPreparation":
-                        cfgbotopt.PreparationType = PreparationType.MoovAndJulie;
+                        cfgbotopt.PreparationType = PreparationType.Net;
                         break;
                     case "ComplexPreparation":
-                        cfgbotopt.PreparationType = PreparationType.Whale;
+                        cfgbotopt.PreparationType = PreparationType.Complex;
                         break;
                     case "PUKPreparation":
                         cfgbotopt.PreparationType = PreparationType.Puk;
                         break;
                     default:
-                        cfgbotopt.PreparationType = PreparationType.Immortal;
+                        cfgbotopt.PreparationType = PreparationType.Veltatec;
                         break;
                 }
             }
             else
             {
-                cfgbotopt.PreparationType = PreparationType.Immortal;
+                cfgbotopt.PreparationType = PreparationType.Veltatec;
             }
 
             Guid g;
