@@ -675,8 +675,8 @@ namespace Veltatec.Flow
             {
                 Name = "Водород",
                 NameId = "",
-                Type = SensorType.Analytical,
-                Unit = Sensor.GetDefaultUnit(SensorType.Analytical),
+                Type = SensorType.Hydrogen,
+                Unit = Sensor.GetDefaultUnit(SensorType.Hydrogen),
                 IsPolling = SettingsHelpers.Get(ConfigurationManager.AppSettings, cfgsnskey, "", false),
                 Parameters = new Dictionary<string, string>
                 {
