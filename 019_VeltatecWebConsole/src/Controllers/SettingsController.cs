@@ -279,7 +279,7 @@ namespace Veltatec.WebConsole.Controllers
 					DbService.Intervention.InsertIntervention(new Intervention
 					{
 						InterventionDate = now,
-						InterventionCode = InterventionCode.MethaneByDifficulty,
+						InterventionCode = InterventionCode.CalcIsMethaneByDifference,
 						OldValue = calcOption.IsMethaneByDifference ? 1 : 0,
 						NewValue = collection.IsMethaneByDifference ? 1 : 0,
 						InterventionValueType = InterventionValueType.Boolean,
