@@ -89,7 +89,7 @@ WriteLiteral(">\n");
             Write(Html.HiddenFor(model => model.Id));
 
             // CalibrationType is not editable here, but it must round-trip so the posted model
-            // still selects the BroadRe columns if the page is shown again.
+            // still selects the NonLinear columns if the page is shown again.
             Write(Html.HiddenFor(model => model.CalibrationType));
 
 WriteLiteral(" <div");
@@ -739,9 +739,9 @@ WriteLiteral("</th>\n<th>");
 WriteLiteral("</th>\n");
 
 
-    // This condition must match the one inside the row loop. Otherwise BroadRe rows would have
+    // This condition must match the one inside the row loop. Otherwise NonLinear rows would have
     // more cells than the header has columns.
-    if (Model.CalibrationType == Veltatec.DataBase.Models.CalibrationType.BroadRe)
+    if (Model.CalibrationType == Veltatec.DataBase.Models.CalibrationType.NonLinear)
     {
 WriteLiteral(" <th>");
 
@@ -789,7 +789,7 @@ Write(Html.DisplayFor(modelItem => item.MultiplierK));
 
 WriteLiteral("</td>\n");
 
-        if (Model.CalibrationType == Veltatec.DataBase.Models.CalibrationType.BroadRe)
+        if (Model.CalibrationType == Veltatec.DataBase.Models.CalibrationType.NonLinear)
         {
 WriteLiteral(" <td>");
 

@@ -383,10 +383,10 @@ namespace ASP {
 
                 WriteLiteral("</th>\n");
 
-                // The extra FactorN and MultiplierN headers appear only for the HomoGlobin
+                // The extra FactorN and MultiplierN headers appear only for the NonLinear
                 // calibration type. The same test is repeated inside the row loop, and both must
                 // change together or the body cells will no longer line up under the headers.
-                if (Model.CalibrationType == CalibrationType.HomoGlobin)
+                if (Model.CalibrationType == CalibrationType.NonLinear)
                 {
                     WriteLiteral(" <th>");
 
@@ -426,8 +426,8 @@ namespace ASP {
                     WriteLiteral("</td>\n");
 
                     // This must match the header condition above so each row has the same number
-                    // of cells as the header: six for HomoGlobin, four otherwise.
-                    if (Model.CalibrationType == CalibrationType.HomoGlobin)
+                    // of cells as the header: six for NonLinear, four otherwise.
+                    if (Model.CalibrationType == CalibrationType.NonLinear)
                     {
                         WriteLiteral(" <td>");
 
