@@ -10,7 +10,7 @@ namespace Veltatec.Logic
     {
         public AnalysisGost3137172008Logic(int numberFlow) : base(numberFlow)
         {
-            LogicCalibrationFormula = 19;
+            LogicCalibrationFormula = (int) CalibrationFormula.Gost31371_7_2008;
         }
 
         /// <summary>

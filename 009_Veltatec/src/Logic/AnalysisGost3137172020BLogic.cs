@@ -16,7 +16,7 @@ namespace Veltatec.Logic
         {
             // The formula number is set as a bare value; its meaning comes from the
             // CalibrationFormula numbering.
-            LogicCalibrationFormula = 25;
+            LogicCalibrationFormula = (int) CalibrationFormula.Gost31371_7_2020_B;
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Veltatec.Logic
         public AnalysisGost352282024Logic(int numberFlow) : base(numberFlow)
         {
             // This value is the same for every instance of this logic, whatever the flow number.
-            LogicCalibrationFormula = 29;
+            LogicCalibrationFormula = (int) CalibrationFormula.Gost35228_2024;
         }
         
         #region private methods

@@ -11,7 +11,7 @@ namespace Veltatec.Logic
     {
         public AnalysisGost533672009LinearLogic(int numberFlow) : base(numberFlow)
         {
-            LogicCalibrationFormula = 21;
+            LogicCalibrationFormula = (int) CalibrationFormula.Gost53367_2009Linear;
         }
 
         protected override long RunProcessing()

@@ -10,7 +10,7 @@ namespace Veltatec.Logic
     {
         public AnalysisGost533672009Logic(int numberFlow) : base(numberFlow)
         {
-            LogicCalibrationFormula = 20;
+            LogicCalibrationFormula = (int) CalibrationFormula.Gost53367_2009;
         }
 
         protected override long RunProcessing()

@@ -18,7 +18,7 @@ namespace Veltatec.Logic
         public ControlGost3137172008Logic(int flow) : base(flow)
         {
             _controlAssays = new List<Guid>();
-            LogicCalibrationFormula = 19;
+            LogicCalibrationFormula = (int) CalibrationFormula.Gost31371_7_2008;
         }
 
         protected override long Step()
