@@ -272,10 +272,10 @@ namespace Veltatec.Shell
                     case MessageBoxResult.Cancel:
                         break;
                     case MessageBoxResult.Yes:
-                        Veltatec.Tools.HasSystem.Shutdown(1);
+                        Veltatec.Tools.HasSystem.Shutdown(Veltatec.Tools.HasSystem.Action.PowerOff);
                         break;
                     case MessageBoxResult.No:
-                        Veltatec.Tools.HasSystem.Shutdown(2);
+                        Veltatec.Tools.HasSystem.Shutdown(Veltatec.Tools.HasSystem.Action.Reboot);
                         break;
                     default:
                         break;
