@@ -90,8 +90,7 @@ namespace Veltatec.Evaluation
 		static double Rnd(double x, Int32 n)
 		{
 			var y = x*Math.Pow(10, n);
-			var z = Math.Round(y)/Math.Pow(10, n);
-			return z;
+			return Math.Round(y)/Math.Pow(10, n);
 		}
 
 		public static double INS_MixtureTolerance(double conc)

@@ -269,7 +269,7 @@ namespace Veltatec.Evaluation
             {
                 // The uncertainty is relative: the value from GetU0X352282024 at this
                 // concentration, scaled by the mass percent / 100.
-                tempPropertyValue = GetU0X352282024("hydrogen_sulphide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("hydrogen_sulphide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024HydrogenSulphideMassPercent", temp.Item1, tempPropertyValue);
                 // A factor of 10000 converts mass percent to mg/kg, since 1 % = 10000 mg/kg. Mass
                 // percents of 0.5 therefore become 5000 mg/kg.
@@ -278,105 +278,105 @@ namespace Veltatec.Evaluation
 
             if (calculationValues.TryGetValue("carbonyl_sulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("carbonyl_sulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("carbonyl_sulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024CarbonylSulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024CarbonylSulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("methyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("methyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("methyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024MethylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024MethylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("ethyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("ethyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("ethyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024EthylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024EthylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("propyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("propyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("propyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024PropylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024PropylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("isopropyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("isopropyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("isopropyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024IsopropylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024IsopropylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("sec_butyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("sec_butyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("sec_butyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024SecButylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024SecButylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("tert_butyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("tert_butyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("tert_butyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024TertButylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024TertButylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("isobutyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("isobutyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("isobutyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024IsobutylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024IsobutylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
 
             if (calculationValues.TryGetValue("butyl_mercaptan", out temp))
             {
-                tempPropertyValue = GetU0X352282024("butyl_mercaptan", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("butyl_mercaptan", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024ButylMercaptanMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024ButylMercaptanMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("carbon_disulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("carbon_disulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("carbon_disulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024CarbonDisulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024CarbonDisulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("dimethyl_sulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("dimethyl_sulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("dimethyl_sulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024DimethylSulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024DimethylSulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("methyl_ethyl_sulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("methyl_ethyl_sulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("methyl_ethyl_sulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024MethylEthylSulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024MethylEthylSulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("diethyl_sulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("diethyl_sulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("diethyl_sulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024DiethylSulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024DiethylSulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("thiophene", out temp))
             {
-                tempPropertyValue = GetU0X352282024("thiophene", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("thiophene", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024ThiopheneMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024ThiopheneMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("dimethyldisulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("dimethyldisulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("dimethyldisulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024DimethylDisulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024DimethylDisulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("thiacyclopentane", out temp))
             {
-                tempPropertyValue = GetU0X352282024("thiacyclopentane", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("thiacyclopentane", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024ThiacyclopentaneMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024ThiacyclopentaneMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
@@ -384,25 +384,25 @@ namespace Veltatec.Evaluation
             // underscore, while the property uses a hyphen right after the "Gost352282024" prefix.
             if (calculationValues.TryGetValue("2_ethylthiophene", out temp))
             {
-                tempPropertyValue = GetU0X352282024("2_ethylthiophene", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("2_ethylthiophene", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost3522820242-EthylthiopheneMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost3522820242-EthylthiopheneMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("methylethyldisulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("methylethyldisulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("methylethyldisulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024MethylethylDisulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024MethylethylDisulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("2,5_dimethylthiophene", out temp))
             {
-                tempPropertyValue = GetU0X352282024("2,5_dimethylthiophene", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("2,5_dimethylthiophene", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost3522820242,5-DimethylthiopheneMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost3522820242,5-DimethylthiopheneMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }
             if (calculationValues.TryGetValue("diethyldisulfide", out temp))
             {
-                tempPropertyValue = GetU0X352282024("diethyldisulfide", (double)temp.Item2) * temp.Item1 / 100;
+                tempPropertyValue = GetU0X352282024("diethyldisulfide", temp.Item2) * temp.Item1 / 100;
                 chr.AddProperty("Gost352282024DiethylDisulfideMassPercent", temp.Item1, tempPropertyValue);
                 chr.AddProperty("Gost352282024DiethylDisulfideMassMgKg", 10000 * temp.Item1, 10000 * tempPropertyValue);
             }

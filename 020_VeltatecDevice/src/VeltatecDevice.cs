@@ -653,8 +653,7 @@ namespace Veltatec.Device
             // top bit set compare equal to the negative value sent by the device.
             var hashError = BitConverter.ToInt32(BitConverter.GetBytes(Crc32.Compute(Encoding.GetEncoding(1251).GetBytes(methodName))),0);
 
-            var convert = calculatedError == hashError;
-            return convert;
+            return calculatedError == hashError;
 
         }
 

@@ -36,8 +36,7 @@ namespace Veltatec.DataBase.Services
                 StartupOptions = SelectStartupOptions(),
                 WebOptions = SelectWebOptions()
             };
-            var result = JsonConvert.SerializeObject(allOptions);
-            return result;
+            return JsonConvert.SerializeObject(allOptions);
         }
 
         public CalcOptions SelectCalcOptions()
