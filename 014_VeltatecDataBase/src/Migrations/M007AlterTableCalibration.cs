@@ -7,8 +7,8 @@ namespace Veltatec.DataBase.Migrations
     {
         public override void Up()
         {
-            // The new column is nullable, so existing calibration rows are left without a mixture
-            // reference.
+            // Without Nullable() FluentMigrator adds the column NOT NULL, so existing calibration
+            // rows get an empty string rather than a mixture reference, which M055 copies as it is.
             Alter
                 .Table("calibration")
                 .AddColumn("calibrationmixtureid")
