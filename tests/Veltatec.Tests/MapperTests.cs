@@ -19,16 +19,17 @@ namespace Veltatec.Tests
             {
                 using (var db = new DbServiceMySQL(new MySqlConnection()))
                 {
-                    var chromatogram = new Chromatogram { Id = Guid.NewGuid(), AssayDate = DateTime.Now, FlowNumber = 3 };
+                    // Flow 5, which no other test stores, so no analysis of the same second is read instead.
+                    var chromatogram = new Chromatogram { Id = Guid.NewGuid(), AssayDate = DateTime.Now, FlowNumber = 5 };
                     chromatogram.AddPeak("methane", 60, 1000, 50, 91.5);
                     db.Chromatogram.InsertChromatogram(chromatogram);
                 }
                 var deadPort = TestSlave.FreePort();
                 System.IO.File.WriteAllText("mapper.xml", $@"<mapper update_at_start=""true"">
   <device host=""127.0.0.1"" port=""{slave.Port}"" id=""1"">
-    <group flow=""3"" addr=""0"" type=""float"" byte_order=""4321""><param name=""Component.methane"" /></group>
-    <group flow=""3"" addr=""4"" type=""float"" byte_order=""bogus""><param name=""Component.methane"" /></group>
-    <group flow=""3"" addr=""6""><param name=""Component.methane"" /></group>
+    <group flow=""5"" addr=""0"" type=""float"" byte_order=""4321""><param name=""Component.methane"" /></group>
+    <group flow=""5"" addr=""4"" type=""float"" byte_order=""bogus""><param name=""Component.methane"" /></group>
+    <group flow=""5"" addr=""6""><param name=""Component.methane"" /></group>
     <group flow=""3"" addr=""30""><command name=""OutCommand.AnalysisEnded"" dmax=""1000"" /></group>
   </device>
   <device host=""127.0.0.1"" port=""{deadPort}""><group flow=""3"" addr=""0"" type=""float""><param name=""Component.methane"" /></group></device>
