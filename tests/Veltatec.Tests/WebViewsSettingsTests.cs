@@ -172,8 +172,8 @@ namespace Veltatec.Tests
             Assert.Equal("/Settings/Bot?selectedFlowMethodTab=4", Submit("Settings/FlowMethodCreate", "Flow=4", "Device=1", "Channel=3", "Method=Analysis"));
             var bot = _db.Option.SelectBotOptions();
             Assert.Single(bot.FlowMethods, x => x.Flow == 4 && x.Device == 1 && x.Channel == 3 && x.Method == "Analysis");
-            // Copying a flow onto itself leaves its methods.
-            _browser.Get("Settings/FlowMethodsCopy?src=4&dest=4");
+            // Copying a flow onto itself leaves its methods; the copy is posted with the Bot page's token.
+            Assert.Equal(HttpStatusCode.Redirect, _browser.Post("Settings/FlowMethodsCopy", "Settings/Bot", "src=4", "dest=4").StatusCode);
             Assert.Single(_db.Option.SelectBotOptions().FlowMethods, x => x.Flow == 4);
             bot.FlowMethods.RemoveAll(x => x.Flow == 4);
             _db.Option.UpdateBotOptions(bot);

@@ -38,8 +38,9 @@ namespace Veltatec.WebConsole.Controllers
             return RedirectToAction("Bot", new { flow });
         }
 
-        [HttpGet]
+        [HttpPost]
         [Authorize(Roles = "admin")]
+        [ValidateAntiForgeryToken]
         public ActionResult FlowMethodsCopy(int src, int dest)
         {
             if (src == dest)
