@@ -42,6 +42,9 @@ namespace Veltatec.Tests
             Assert.Equal(37.291184, r.HvolV, 6);
             // rho = M*p/(Z*R*T), p = 101.325 kPa, R = 8.31451, T = 293.15 K
             Assert.Equal(0.72329888, r.Ro, 8);
+            // Methane per kilogram: higher heat at 15 C and lower at 0 C, the molar values over M.
+            Assert.Equal(891.56 / 16.043, GostTable.GetMassHeat(1, true, BurnoutTemperature.T15), 2);
+            Assert.Equal(802.82 / 16.043, GostTable.GetMassHeat(1, false, BurnoutTemperature.T0), 2);
         }
     }
 }
