@@ -213,6 +213,15 @@ namespace Veltatec.Tests
             var t = new Dictionary<string, double> { { "Temperature", 12 } };
             Assert.Equal(0, ComponentTransformators.MolarFractionToVolFractionLiquid(ref chr, t, new List<string> { "propane" }));
             Assert.Equal(66.94880561531922, chr.Peaks[0].Concentration, 10);
+            // At -25 C, column 5: methane 319.0 kg/m3, propane 561.6 kg/m3.
+            chr = Chr(("methane", 10, 0), ("propane", 90, 0));
+            t["Temperature"] = -25;
+            Assert.Equal(0, ComponentTransformators.MolarFractionToVolFractionLiquid(ref chr, t, ids));
+            Assert.Equal(100 / (1 + 44.097 * 90 / 561.6 / (16.043 * 10 / 319.0)), chr.Peaks[0].Concentration, 6);
+            // Water at 15.55 C (ZTableDG1 column 2): Z 0.946 beside methane's 0.99804.
+            chr = Chr(("methane", 90, 0), ("water", 10, 0));
+            Assert.Equal(0, ComponentTransformators.MolarFractionToVolFraction(ref chr, new List<string> { "water" }, MeasureTemperature.T15_55));
+            Assert.Equal(100 * 10 * 0.946 / (90 * 0.99804 + 10 * 0.946), chr.Peaks[1].Concentration, 10);
 
             chr = Chr(("xenon", 100, 0));
             Assert.Equal(-3, ComponentTransformators.MolarFractionToMassFraction(ref chr, new List<string> { "xenon" }));
