@@ -73,6 +73,7 @@ namespace Veltatec.Communication
         private MqttClientOptions _mqttClientOptions;
 
         private bool _disconnectRequested;
+        private bool _stopRequested;
 
         const string MqttHostName = "localhost";
         const string MqttUsername = "veltatecflow";
@@ -92,6 +93,7 @@ namespace Veltatec.Communication
         private async Task ListenAsync(string pipeName, Action<string, uint, uint> action)
         {
             _disconnectRequested = false;
+            _stopRequested = false;
 
             TopicMessage += new DelegateMessage(action.Invoke);
 
@@ -134,7 +136,7 @@ namespace Veltatec.Communication
                         _client.ApplicationMessageReceivedAsync -= MqttMsgSubscribed;
                     }
 
-                    while (!_client.IsConnected)
+                    while (!_stopRequested && !_client.IsConnected)
                         try
                         {
                             await ConnectAndSubscribeAsync();
@@ -182,6 +184,7 @@ namespace Veltatec.Communication
             lock (deviceLock)
             {
                 _disconnectRequested = true;
+                _stopRequested = true;
             }
             if (_client?.IsConnected ?? false)
             {
@@ -216,6 +219,7 @@ namespace Veltatec.Communication
         public void Dispose()
         {
             _disconnectRequested = true;
+            _stopRequested = true;
             if (_client?.IsConnected ?? false)
             {
                 // Task.Run keeps the blocking wait off the caller's synchronization context, which
@@ -234,6 +238,7 @@ namespace Veltatec.Communication
     public class PipeClient : ITransferClient, IDisposable
     {
         private readonly IMqttClient _client;
+        private readonly SemaphoreSlim _connectLock = new SemaphoreSlim(1, 1);
 
         public PipeClient()
         {
@@ -251,14 +256,22 @@ namespace Veltatec.Communication
         {
             try
             {
-                if (!_client.IsConnected)
+                await _connectLock.WaitAsync();
+                try
                 {
-                    var mqttClientOptions = new MqttClientOptionsBuilder()
-                        .WithTcpServer(MqttHostName)
-                        .WithCredentials(MqttUsername, MqttPassword)
-                        .Build();
+                    if (!_client.IsConnected)
+                    {
+                        var mqttClientOptions = new MqttClientOptionsBuilder()
+                            .WithTcpServer(MqttHostName)
+                            .WithCredentials(MqttUsername, MqttPassword)
+                            .Build();
 
-                    await _client.ConnectAsync(mqttClientOptions, CancellationToken.None);
+                        await _client.ConnectAsync(mqttClientOptions, CancellationToken.None);
+                    }
+                }
+                finally
+                {
+                    _connectLock.Release();
                 }
 
                 var msg = new ObjMsg

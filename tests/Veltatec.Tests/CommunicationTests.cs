@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using Veltatec.Communication;
@@ -77,13 +79,40 @@ namespace Veltatec.Tests
         public void ServerReconnectsAfterBrokerRestart()
         {
             var received = Listen(new PipeServer(), "test_restart");
+            var stopped = new PipeServer();
+            var stoppedReceived = Listen(stopped, "test_restart_stopped");
             Deliver("test_restart", "update_startup", received);
+            Deliver("test_restart_stopped", "update_startup", stoppedReceived);
             var broker = Process.GetProcessById(int.Parse(System.IO.File.ReadAllText("/tmp/veltatec-mosquitto.pid").Trim()));
             Assert.Equal("mosquitto", broker.ProcessName);
             broker.Kill();
             Until(() => !BrokerUp());
+            // A server stopped while it waits for the broker does not come back with it.
+            stopped.Stop();
+            Thread.Sleep(500);
             StartBroker();
             Deliver("test_restart", "update_chromatogram", received);
+            Thread.Sleep(3500);
+            while (stoppedReceived.TryTake(out _)) { }
+            _client.Send("test_restart_stopped", "dump_database");
+            Assert.False(stoppedReceived.TryTake(out _, 1000));
+        }
+
+        [Fact]
+        public void TwoSendsOfANewClientBothArrive()
+        {
+            var received = Listen(new PipeServer(), "test_twice");
+            Deliver("test_twice", "update_task", received);
+            using (var client = new PipeClient())
+            {
+                client.Send("test_twice", "update_startup");
+                client.Send("test_twice", "update_chromatogram");
+                var texts = new List<string>();
+                while (texts.Count < 2 && received.TryTake(out var message, 3000))
+                    if (message.Item1 != "update_task")
+                        texts.Add(message.Item1);
+                Assert.Equal(new[] { "update_chromatogram", "update_startup" }, texts.OrderBy(x => x));
+            }
         }
 
         [Fact]
