@@ -196,22 +196,21 @@ namespace Veltatec.DataBase.Services {
     /// <param name="prefix">Option prefix</param>
     /// <param name="parseFunc">From string function for tier type</param>
     public void SelectOptionsListWithPrefix<TData>(ICollection<TData> data, string prefix, Func<string, TData> parseFunc) {
-      foreach (var option in SelectOptionsWithPrefix(prefix)) {
+      foreach (var option in SelectOptionsWithPrefix(prefix + "#")) {
         data.Add(parseFunc.Invoke(option.Value));
       }
     }
 
     /// <summary>
     /// Update option list with prefix within the options table
-    /// Note that prefix is typically class name e.g. 'calib' hence the update clause name like 'calib##%' which may affect 'calibnow'
     /// </summary>
     /// <param name="data">Data collection</param>
     /// <param name="prefix">Option prefix</param>
     /// <param name="toStringFunc">To string function for tier type</param>
     public void UpdateOptionsListWithPrefix<TData>(IEnumerable<TData> data, string prefix, Func<TData, string> toStringFunc) {
-      // Every row that starts with the prefix is deleted first, so shorter lists leave no stale
-      // entries behind, even rows that are not list items.
-      Db.Delete<Table>("WHERE name LIKE @0", prefix + "%");
+      // Every list item of the prefix is deleted first, so shorter lists leave no stale entries
+      // behind.
+      Db.Delete<Table>("WHERE name LIKE @0", prefix + "#%");
       var i = 0;
       foreach (var d in data) {
         // Items are written in enumeration order and numbered from 0, which keeps their order when
