@@ -198,7 +198,7 @@ namespace Veltatec.Processor
                         .Select(mix => mix.First.Id).ToList();
                     var coeffMixtureChrms = mixturesChromatograms
                         .Where(mxChrm => coeffMixtures.Contains(mxChrm.Key))
-                        .Select(mxchr => new Pair<Guid, List<Guid>>(mxchr.Key, mxchr.Value)).ToList();
+                        .Select(mxchr => new Pair<Guid, List<Guid>>(mxchr.Key, mxchr.Value.ToList())).ToList();
                     var points = new List<Pair<double, double>>();
 
                     var calibrationCheckValue = options.CalibrationChecks.GetOrDefault(nameId, 0);
