@@ -81,7 +81,7 @@ END;");
     SELECT HAS_DATE(`assaydate`), HAS_CHECKCHRM(`assaytype`)
     INTO vDate, vGoto
     FROM `chromatogram` WHERE `id` = NEW.`chromatogramid`;
-    IF vDate IS NULL THEN
+    IF vDate IS NULL OR NOT vGoto THEN
       LEAVE proc;
     END IF;
 
@@ -115,11 +115,11 @@ END;");
 
   ELSE
 
-    SELECT HAS_DATE(`assaydate`)
-    INTO vDate
+    SELECT HAS_DATE(`assaydate`), HAS_CHECKCHRM(`assaytype`)
+    INTO vDate, vGoto
     FROM `chromatogram` WHERE `id` = OLD.`chromatogramid`;
 
-    IF vDate IS NOT NULL THEN
+    IF vDate IS NOT NULL AND vGoto THEN
       SELECT `id` INTO vId
       FROM `middlepeak`
       WHERE `date` = vDate AND `index` = OLD.`index`;
@@ -142,6 +142,7 @@ END;");
       LEAVE proc;
     END IF;
 
+    SET vId = NULL;
     IF vDate IS NOT NULL THEN
       SELECT `id` INTO vId
       FROM `middlepeak`
@@ -174,11 +175,12 @@ END;");
   DECLARE vId INT;
   DECLARE vDate DATE;
   DECLARE vCount LONG;
+  DECLARE vGoto BOOL DEFAULT False;
 
-  SELECT HAS_DATE(`assaydate`)
-  INTO vDate
+  SELECT HAS_DATE(`assaydate`), HAS_CHECKCHRM(`assaytype`)
+  INTO vDate, vGoto
   FROM `chromatogram` WHERE `id` = OLD.`chromatogramid`;
-  IF vDate IS NULL THEN
+  IF vDate IS NULL OR NOT vGoto THEN
     LEAVE proc;
   END IF;
 
@@ -264,6 +266,9 @@ END;");
             IfDatabase("mysql").Execute.Sql(@"CREATE TRIGGER `upd_chromatogram` AFTER UPDATE ON `chromatogram` FOR EACH ROW proc:BEGIN
   DECLARE vId INT;
   IF OLD.`assaydate` = NEW.`assaydate` AND OLD.`assaytype` = NEW.`assaytype` THEN
+    IF NOT HAS_CHECKCHRM(NEW.`assaytype`) THEN
+      LEAVE proc;
+    END IF;
     SELECT `id` INTO vId
     FROM `middlechromatogram`
     WHERE `date` = HAS_DATE(OLD.`assaydate`);
@@ -308,7 +313,7 @@ END;");
     SELECT `id` INTO vId
     FROM `middlechromatogram`
     WHERE `date` = HAS_DATE(OLD.`assaydate`);
-    IF vId IS NOT NULL THEN
+    IF vId IS NOT NULL AND HAS_CHECKCHRM(OLD.`assaytype`) THEN
       UPDATE `middlechromatogram`
       SET 
         `zmix` = `zmix` - OLD.`zmix`,
@@ -335,6 +340,7 @@ END;");
     IF NOT HAS_CHECKCHRM(NEW.`assaytype`) THEN
       LEAVE proc;
     END IF;
+    SET vId = NULL;
     SELECT `id` INTO vId
     FROM `middlechromatogram`
     WHERE `date` = HAS_DATE(NEW.`assaydate`);
@@ -389,6 +395,9 @@ END;");
             IfDatabase("mysql").Execute.Sql(@"CREATE TRIGGER `del_chromatogram` AFTER DELETE ON `chromatogram` FOR EACH ROW proc:BEGIN
   DECLARE vId INT;
   DECLARE vCount LONG;
+  IF NOT HAS_CHECKCHRM(OLD.`assaytype`) THEN
+    LEAVE proc;
+  END IF;
 
   SELECT `id`, `count` INTO vId, vCount
   FROM `middlechromatogram`

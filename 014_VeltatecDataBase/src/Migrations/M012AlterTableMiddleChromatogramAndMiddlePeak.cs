@@ -303,10 +303,10 @@ namespace Veltatec.DataBase.Migrations
                 "      VALUES (vDate, NEW.`index`, NEW.`area`, NEW.`height`, NEW.`concentration`, 1); " +
                 "    END IF; " +
                 "  ELSE " +
-                "    SELECT HAS_DATE(`assaydate`) " +
-                "    INTO vDate " +
+                "    SELECT HAS_DATE(`assaydate`), HAS_CHECKCHRM(`assaytype`) " +
+                "    INTO vDate, vGoto " +
                 "    FROM `chromatogram` WHERE `id` = OLD.`chromatogramid`; " +
-                "    IF vDate IS NOT NULL THEN " +
+                "    IF vDate IS NOT NULL AND vGoto THEN " +
                 "      SELECT `id` INTO vId " +
                 "      FROM `middlepeak` " +
                 "      WHERE `date` = vDate AND `index` = OLD.`index`; " +
@@ -359,10 +359,11 @@ namespace Veltatec.DataBase.Migrations
                 "  DECLARE vId INT; " +
                 "  DECLARE vDate DATE; " +
                 "  DECLARE vCount LONG; " +
-                "  SELECT HAS_DATE(`assaydate`) " +
-                "  INTO vDate " +
+                "  DECLARE vGoto BOOL DEFAULT False; " +
+                "  SELECT HAS_DATE(`assaydate`), HAS_CHECKCHRM(`assaytype`) " +
+                "  INTO vDate, vGoto " +
                 "  FROM `chromatogram` WHERE `id` = OLD.`chromatogramid`; " +
-                "  IF vDate IS NULL THEN " +
+                "  IF vDate IS NULL OR NOT vGoto THEN " +
                 "    LEAVE proc; " +
                 "  END IF; " +
                 "  SELECT `id`, `count` INTO vId, vCount " +
@@ -451,6 +452,9 @@ namespace Veltatec.DataBase.Migrations
                 "CREATE TRIGGER `upd_chromatogram` AFTER UPDATE ON `chromatogram` FOR EACH ROW proc:BEGIN " +
                 "  DECLARE vId INT; " +
                 "  IF OLD.`assaydate` = NEW.`assaydate` AND OLD.`assaytype` = NEW.`assaytype` THEN " +
+                "    IF NOT HAS_CHECKCHRM(NEW.`assaytype`) THEN " +
+                "      LEAVE proc; " +
+                "    END IF; " +
                 "    SELECT `id` INTO vId " +
                 "    FROM `middlechromatogram` " +
                 "    WHERE `date` = HAS_DATE(OLD.`assaydate`); " +
@@ -495,7 +499,7 @@ namespace Veltatec.DataBase.Migrations
                 "    SELECT `id` INTO vId " +
                 "    FROM `middlechromatogram` " +
                 "    WHERE `date` = HAS_DATE(OLD.`assaydate`); " +
-                "    IF vId IS NOT NULL THEN " +
+                "    IF vId IS NOT NULL AND HAS_CHECKCHRM(OLD.`assaytype`) THEN " +
                 "      UPDATE `middlechromatogram` " +
                 "      SET " +
                 "        `zmix` = `zmix` - OLD.`zmix`, " +
@@ -576,6 +580,9 @@ namespace Veltatec.DataBase.Migrations
                 "CREATE TRIGGER `del_chromatogram` AFTER DELETE ON `chromatogram` FOR EACH ROW proc:BEGIN " +
                 "  DECLARE vId INT; " +
                 "  DECLARE vCount LONG; " +
+                "  IF NOT HAS_CHECKCHRM(OLD.`assaytype`) THEN " +
+                "    LEAVE proc; " +
+                "  END IF; " +
                 "  SELECT `id`, `count` INTO vId, vCount " +
                 "  FROM `middlechromatogram` " +
                 "  WHERE `date` = HAS_DATE(OLD.`assaydate`); " +
